@@ -105,7 +105,7 @@ public class AssetBundleController : MonoBehaviour {
 		LoadAsset (theAssetPath, theVersion, theCallback, autoDownload, loadToMemory, true);
 	}
 
-	public void LoadImageAsset(string theAssetPath, int theVersion, AssetBundleController.AssetBundleCallback theCallback,bool autoDownload = true,bool loadToMemory = false)
+	public void LoadImageAsset(string theAssetPath, int theVersion = 0, AssetBundleController.AssetBundleCallback theCallback = null,bool autoDownload = true,bool loadToMemory = false)
 	{
 		LoadAsset (theAssetPath + ".png", theVersion, theCallback, autoDownload, loadToMemory);
 	}
@@ -136,7 +136,7 @@ public class AssetBundleController : MonoBehaviour {
 		return false;
 	}
 
-	public void LoadAsset(string theAssetPath,int theVersion,AssetBundleController.AssetBundleCallback theCallback,bool autoDownload = true,bool loadToMemory = false,bool ignorePlatform = false, bool liveData = false)
+	public void LoadAsset(string theAssetPath,int theVersion = 0,AssetBundleController.AssetBundleCallback theCallback = null,bool autoDownload = true,bool loadToMemory = false,bool ignorePlatform = false, bool liveData = false)
 	{
 		theAssetPath = theAssetPath;
 

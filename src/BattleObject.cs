@@ -1101,7 +1101,7 @@ public class BattleObject : CommonObject
 
         if (attackEffectController.getEnableEffect())
         {
-            attackEffectController.playComboDamageEffect(this.transform, combo);
+            attackEffectController.playComboDamageEffect(this.transform, combo, true);
         }
         else
         {

@@ -516,7 +516,7 @@ public abstract partial class Coins : BattleObject
             Heros tempSource = source as Heros;
             damage = tempSource.attackDamage_link(damage);
         }
-        if (source.attackType == AttackType.MELLE)
+        if (source.attackType == AttackType.MELEE)
         {
             foreach (PassiveSkills passiveItem in passiveList)
             {
@@ -605,7 +605,7 @@ public abstract partial class Coins : BattleObject
         {
             var passive = (Dictionary<string, object>)passiveItem.param;
             Dictionary<string, object> param = null;
-            if (source.attackType == AttackType.MELLE && passive.ContainsKey("MeleeHitDamage"))
+            if (source.attackType == AttackType.MELEE && passive.ContainsKey("MeleeHitDamage"))
             {
                 param = (Dictionary<string, object>)passive["MeleeHitDamage"];
             }
@@ -814,7 +814,7 @@ public abstract partial class Coins : BattleObject
                 var passive = (Dictionary<string, object>)passiveItem.param;
                 Dictionary<string, object> doubleHitBuffAttack = null;
 
-                if (source.attackType == AttackType.MELLE && passive.ContainsKey("meleeDoubleHitBuff"))
+                if (source.attackType == AttackType.MELEE && passive.ContainsKey("meleeDoubleHitBuff"))
                 {
                     if (turnComboHitCount == 1)
                     {

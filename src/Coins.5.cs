@@ -785,7 +785,7 @@ public abstract partial class Coins : BattleObject
             }
             float momentDistance = Vector2.Distance(transform.position, momentTarget.transform.position);
             // Only melee units track the closest target. Ranged units keep the pure angle order.
-            if (attackType == Coins.AttackType.Melee && momentDistance < cloest)
+            if (attackType == Coins.AttackType.MELEE && momentDistance < cloest)
             {
                 cloestTarget = momentTarget;
                 cloest = momentDistance;
@@ -795,7 +795,7 @@ public abstract partial class Coins : BattleObject
         }
         // Moves the closest target to the front for melee units and keeps the angle order for the
         // rest.
-        if (newTargerList.Count > 0 && attackType == Coins.AttackType.Melee)//把最近的放前面
+        if (newTargerList.Count > 0 && attackType == Coins.AttackType.MELEE)//把最近的放前面
         {
             List<BattleObject> cloestTargetList = new List<BattleObject>();
             // The loop stops before index 0, so if the closest target already sorted first it

@@ -23,10 +23,10 @@ public class MainUITitleBar : iMono
 		public Action onExtraButtonClicked = null;
 		public iMono customActionButton = null;
 
-		public Setting(string title)
+		public Setting(string titleTranslationKey)
 		{
 			// The title is translated here, so callers pass a key, not display text.
-			this.title = Translate.T(title);
+			this.title = Translate.T(titleTranslationKey);
 		}
 
 		/// <summary>

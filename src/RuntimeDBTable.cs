@@ -2,10 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using System;
-using SimpleJSONTinyTiny;
-using SerializableClassNamespaceTinyTinyTiny;
 using MathNet.Numerics.Statistics;
-using I2.Loc;
 
 /// <summary>
 /// In-memory table keyed by GetID; dataDict is the source of truth and dataList is rebuilt from it

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
 
-using SimpleJSON;
 
 public partial class ServerConnection : MonoBehaviour {
 	/// <summary>

@@ -376,7 +376,7 @@ public partial class ServerConnection : MonoBehaviour
     {
         foreach (var story in stories)
         {
-            AssetBundleController.GetInstance().LoadJSAsset(story, TYPE_DOWNLOAD.SERVER);
+            AssetBundleController.GetInstance().LoadJSAsset(story, 0, null);
         }
 
         AssetBundleController.GetInstance().StartDownload(true, callback);
@@ -389,7 +389,7 @@ public partial class ServerConnection : MonoBehaviour
     {
         foreach (var kvp in spritesDict)
         {
-            AssetBundleController.GetInstance().LoadAsset(kvp.Key + ".png", TYPE_DOWNLOAD.SERVER, isEvent: kvp.Value);
+            AssetBundleController.GetInstance().LoadAsset(kvp.Key + ".png", 0, null, liveData: kvp.Value);
         }
 
         AssetBundleController.GetInstance().StartDownload(false, callback);

@@ -611,7 +611,7 @@ public class StoryDialogueHandler : UIController
 			}
 			if (prefabScript != null)
 			{
-				prefabScript.Play(ReportScriptDone, data, PlayBG, isFastForward);
+				prefabScript.Play(ReportScriptDone, data, bgName => PlayBG(bgName), isFastForward);
 			}
 		}
 	}

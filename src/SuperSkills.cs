@@ -640,19 +640,19 @@ public class SuperSkills : MonoBehaviour
                 int atkType = Parser.JsonParse<int>(range["atkType"]);
                 float range1 = Parser.JsonParse<float>(range["range1"]);
                 float range2 = Parser.JsonParse<float>(range["range2"]);
-                Transform paTransform = SceneResources.GetInstance().GetRange((Coins.AttackType)atkType, new Heros());
+                Transform paTransform = SceneResources.GetInstance().GetRange((Coins.AttackRange)atkType, new Heros());
                 paTransform.SetParent(baseObject);
                 paTransform.localPosition = Vector3.zero;
 
-                if (atkType == (int)Coins.AttackType.CIRCLE)
+                if (atkType == (int)Coins.AttackRange.CIRCULAR)
                 {
                     paTransform.localScale = new Vector3(range1, range1, range1);
                 }
-                else if (atkType == (int)Coins.AttackType.FAN)
+                else if (atkType == (int)Coins.AttackRange.FAN)
                 {
                     paTransform.localScale = new Vector3(range1, range1, range1);
                 }
-                else if (atkType == (int)Coins.AttackType.RECTANGLE)
+                else if (atkType == (int)Coins.AttackRange.RECTANGLE)
                 {	
                     paTransform.GetChild(0).GetComponent<SetUpRangeDisplay>().SetUp(range1, range2);
                     // Inverse of the base's scale so the rectangle preview keeps its own size

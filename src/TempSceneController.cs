@@ -4,13 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using CodeStage.AntiCheat.ObscuredTypes;
-using RandomColorNamespace;
-using neo.BuffCalculator;
-using DG.Tweening;
 using MiniJSON;
 using System.Xml.Serialization;
 
-public partial class TempSceneController : MonoBehaviour {
+public partial class TempSceneController : BattleProcess {
 	/// <summary>
 	/// Server cooldowns are matched to heroes by index, so a null hero still adds -1 to both lists
 	/// to keep every later hero aligned with its cooldown entry.

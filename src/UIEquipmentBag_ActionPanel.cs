@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Holoville.HOTween.Plugins;
 
 /// <summary>
 /// Shows stats and fuse/merge buttons for the selected item, or a description when nothing is

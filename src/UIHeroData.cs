@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using Coins;
-using Nature;
-using BattleDefine;
+using static Coins;
+using static Nature;
+using static BattleDefine;
 
 public class UIHeroData
 {

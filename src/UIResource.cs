@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Coins;
-using Nature;
-using AppSetting;
+using static Coins;
+using static Nature;
 using MiniJSON;
-using DeviceInfo;
 using System.Security.Cryptography.X509Certificates;
 using System;
 

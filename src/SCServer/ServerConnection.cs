@@ -824,7 +824,7 @@ public partial class ServerConnection : MonoBehaviour
        // under the result field here.
        ServerReturnData result = JsonUtility.FromJson<ServerReturnData>(res);
        List<GachaData> cardList = new List<GachaData>();
-       foreach (SCServer.ServerCardResultData card in result.result.cards)
+       foreach (ServerCardResultData card in result.result.cards)
        {
             bool isNew = false;
             if (!String.IsNullOrEmpty(card.status))

@@ -1,0 +1,5 @@
+using System;
+
+/// <summary>The sync changes of a table of BagHeroes rows.</summary>
+[Serializable]
+public class CardSyncList : SyncList<BagHeroes> { }

@@ -1,0 +1,5 @@
+using System;
+
+/// <summary>The sync changes of a table of BaseData rows.</summary>
+[Serializable]
+public class UserBaseSyncList : SyncList<BaseData> { }

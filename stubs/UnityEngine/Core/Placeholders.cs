@@ -1,0 +1,86 @@
+// Part of the engine stand-in (no Unity counterpart): scenes and prefabs are not written, so when a
+// component is created each of its saved fields that is still null gets what a prefab would have
+// wired: a child object named after the field carrying the component (or the GameObject itself),
+// a blank asset, an empty array / list, a new [Serializable] object, "" for a string.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	internal static class Placeholders
+	{
+		private const int MaxDepth = 3;
+		private const int MaxPlainDepth = 7;
+		private static int s_Depth;
+		private static readonly List<Type> s_Chain = new List<Type>();
+
+		internal static void Fill(Component c)
+		{
+			Type t = c.GetType();
+			if (c is Transform || s_Depth >= MaxDepth || s_Chain.Contains(t)) return;
+			s_Depth++;
+			s_Chain.Add(t);
+			try
+			{
+				FillFields(c, c.gameObject, 0);
+			}
+			finally
+			{
+				s_Chain.RemoveAt(s_Chain.Count - 1);
+				s_Depth--;
+			}
+		}
+
+		// Fields of the game's scripts only: the engine stand-ins set their own defaults.
+		private static void FillFields(object target, GameObject host, int plainDepth)
+		{
+			foreach (FieldInfo f in Serialization.SerializedFields(target.GetType()))
+			{
+				if (Serialization.IsEngineField(f) || f.GetValue(target) != null) continue;
+				object v = Make(f.FieldType, f.Name, host, plainDepth);
+				if (v != null) f.SetValue(target, v);
+			}
+		}
+
+		private static object Make(Type ft, string name, GameObject host, int plainDepth)
+		{
+			if (ft == typeof(string)) return "";
+			if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
+			if (Serialization.IsList(ft)) return Activator.CreateInstance(ft);
+			if (typeof(Component).IsAssignableFrom(ft))
+			{
+				if (ft.IsAbstract) return null;
+				GameObject child = NewChild(host, name);
+				if (ft == typeof(Transform)) return child.transform;
+				return child.AddComponent(ft);
+			}
+			if (ft == typeof(GameObject)) return NewChild(host, name);
+			if (typeof(Object).IsAssignableFrom(ft)) return Serialization.Blank(ft, name);
+			if (plainDepth < MaxPlainDepth && Serialization.IsPlainSerializable(ft))
+			{
+				object o = Serialization.New(ft);
+				FillFields(o, host, plainDepth + 1);
+				return o;
+			}
+			return null;
+		}
+
+		private static GameObject NewChild(GameObject host, string name)
+		{
+			GameObject go = new GameObject(name);
+			go.m_IsPlaceholder = true;
+			go.transform.SetParent(host.transform, false);
+			return go;
+		}
+
+		// A placeholder root standing for a prefab / asset (Resources.Load of what has no file).
+		internal static GameObject NewAsset(string name)
+		{
+			GameObject go = new GameObject(name);
+			go.m_IsPlaceholder = true;
+			go.m_AssetRoot = true;
+			return go;
+		}
+	}
+}

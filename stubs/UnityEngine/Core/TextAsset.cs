@@ -1,0 +1,32 @@
+// Stand-in for UnityEngine.TextAsset: the contents of a text or binary file under Resources.
+using System.Text;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		private readonly byte[] m_Bytes;
+
+		public TextAsset() : this("") { }
+
+		public TextAsset(string text)
+		{
+			m_Bytes = Encoding.UTF8.GetBytes(text ?? "");
+		}
+
+		internal TextAsset(byte[] bytes)
+		{
+			m_Bytes = bytes;
+		}
+
+		public string text
+		{
+			get { return Encoding.UTF8.GetString(m_Bytes); }
+		}
+
+		public byte[] bytes
+		{
+			get { return m_Bytes; }
+		}
+	}
+}
