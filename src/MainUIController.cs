@@ -420,6 +420,14 @@ public class MainUIController : UIController
 		EventManager.GetInstance().addEventListener(ServerEvent.START_GAME, gameObject, "FinishedLoadStage");
 		StageDataLoader.GetInstance().LoadFromServer();
 		StageDataLoader.GetInstance().GetTeam();
+		if (ServerConnection.GetInstance().GetTeamList().Count == 0)
+		{
+			// No team: the stage cannot be asked for.
+			EventManager.GetInstance().removeEventListener(ServerEvent.START_GAME, gameObject);
+			hideLoading();
+			MainUIPopUpController.ShowSimple("STAGE_RESTRICTED_MY_TEAM");
+			return;
+		}
 		StageDataLoader.GetInstance().LoadStage(selectedWorldId, selectedStageId,
 			globalData.currentTeamId, globalData.partnerUserId, globalData.partnerTeamId);
 	}
@@ -429,7 +437,10 @@ public class MainUIController : UIController
 		EventManager.GetInstance().removeEventListener(ServerEvent.START_GAME, gameObject);
 		hideLoading();
 		if (e.result != ServerEvent.ServerResultCode.SUCCESS)
+		{
+			showErrorPopup(e.error);
 			return;
+		}
 		GameData gameData = StageDataLoader.GetInstance().GetGameData();
 		StageDataLoader.GetInstance().LoadPrefab(false, string.Empty);
 		if (string.IsNullOrEmpty(gameData.stageInfo.story))

@@ -2,14 +2,12 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The player's exp gauge on the info bar; pressing it toggles between the progress bar alone and
-/// the exp numbers (current/next).
+/// The player's exp gauge on the info bar: the progress bar and the exp numbers (current/next).
 /// </summary>
 public class MainUIExpButton : iMono
 {
 	public Image expProgressImage;
 	public Text exp_Label;
-	public GameObject expDetail_GO;
 
 	public void Setup()
 	{
@@ -18,12 +16,5 @@ public class MainUIExpButton : iMono
 		int currentExp = Mathf.Min(playerProfile.currentExp, nextExp);
 		expProgressImage.fillAmount = nextExp > 0 ? (float)currentExp / nextExp : 0f;
 		exp_Label.text = nextExp > 0 ? currentExp.ToNumberString() + "/" + nextExp.ToNumberString() : "MAX";
-	}
-
-	public void OnClicked()
-	{
-		expDetail_GO.SetActive(!expDetail_GO.activeSelf);
-		if (expDetail_GO.activeSelf)
-			Setup();
 	}
 }

@@ -11,12 +11,6 @@ public class MainUIPopupData
 		this.message = message;
 	}
 
-	public MainUIPopupData SetTitle(string title)
-	{
-		this.title = title;
-		return this;
-	}
-
 	public MainUIPopupData SetButton01(MainUIGeneralPopup_ButtonData button01)
 	{
 		this.button01 = button01;

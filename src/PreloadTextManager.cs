@@ -56,11 +56,4 @@ public static class PreloadTextManager
 		pending.Clear();
 		return count;
 	}
-
-	/// <summary>Whether c is prepared at fontSize.</summary>
-	public static bool IsPrepared(char c, int fontSize)
-	{
-		HashSet<char> done;
-		return prepared.TryGetValue(fontSize, out done) && done.Contains(c);
-	}
 }

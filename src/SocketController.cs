@@ -127,7 +127,9 @@ public class SocketController : MonoBehaviour
 			close.Add("reason", e.Reason);
 			enqueue(SocketResultType.disconnected, Json.Serialize(close));
 		};
-		ws.ConnectAsync();
+		// The library's own ConnectAsync/CloseAsync/SendAsync use delegate BeginInvoke, which .NET
+		// does not support: connecting and closing run on a task, sending is done in place (in order).
+		System.Threading.Tasks.Task.Run(() => ws.Connect());
 	}
 
 	/// <summary>
@@ -143,7 +145,7 @@ public class SocketController : MonoBehaviour
 		{
 			if (ws.ReadyState == WebSocketState.Open || ws.ReadyState == WebSocketState.Connecting)
 			{
-				ws.CloseAsync();
+				System.Threading.Tasks.Task.Run(() => ws.Close());
 			}
 		}
 	}
@@ -203,7 +205,7 @@ public class SocketController : MonoBehaviour
 			enqueue(SocketResultType.error, Json.Serialize(error));
 			return false;
 		}
-		socket.SendAsync(text, null);
+		socket.Send(text);
 		return true;
 	}
 

@@ -58,13 +58,14 @@ namespace UnityEngine
 		}
 	}
 
+	// [Serializable] so that Instantiate gives the copy its own states (Unity copies the clips).
+	[Serializable]
 	public sealed class AnimationState
 	{
-		private readonly Animation m_Owner;
+		private AnimationState() { }
 
-		internal AnimationState(Animation owner, AnimationClip clip, string name)
+		internal AnimationState(AnimationClip clip, string name)
 		{
-			m_Owner = owner;
 			this.clip = clip;
 			this.name = name;
 			speed = 1f;
@@ -100,28 +101,24 @@ namespace UnityEngine
 		}
 
 		/// <summary>Playing: enabled and (looping or its length not yet elapsed).</summary>
-		internal bool Playing
+		internal bool Playing(WrapMode ownerMode)
 		{
-			get
-			{
-				if (!enabled || length <= 0f || speed == 0f)
-					return false;
-				WrapMode mode = wrapMode == WrapMode.Default ? m_Owner.wrapMode : wrapMode;
-				if (mode == WrapMode.Loop || mode == WrapMode.PingPong || mode == WrapMode.ClampForever)
-					return true;
-				return (Time.time - startTime) * Mathf.Abs(speed) < length;
-			}
+			if (!enabled || length <= 0f || speed == 0f)
+				return false;
+			WrapMode mode = wrapMode == WrapMode.Default ? ownerMode : wrapMode;
+			if (mode == WrapMode.Loop || mode == WrapMode.PingPong || mode == WrapMode.ClampForever)
+				return true;
+			return (Time.time - startTime) * Mathf.Abs(speed) < length;
 		}
 	}
 
 	public sealed class Animation : Behaviour
 	{
-		// Not serialized here, so no blank placeholder clip takes the default clip's place.
 		private AnimationClip m_Clip;
 		public bool playAutomatically = true;
 		public WrapMode wrapMode = WrapMode.Default;
 
-		private readonly List<AnimationState> m_States = new List<AnimationState>();
+		private List<AnimationState> m_States = new List<AnimationState>();
 
 		public AnimationClip clip
 		{
@@ -146,7 +143,7 @@ namespace UnityEngine
 				if (!isActiveAndEnabled)
 					return false;
 				foreach (AnimationState s in m_States)
-					if (s.Playing)
+					if (s.Playing(wrapMode))
 						return true;
 				return false;
 			}
@@ -155,7 +152,7 @@ namespace UnityEngine
 		public bool IsPlaying(string name)
 		{
 			AnimationState s = Find(name);
-			return s != null && isActiveAndEnabled && s.Playing;
+			return s != null && isActiveAndEnabled && s.Playing(wrapMode);
 		}
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -168,7 +165,7 @@ namespace UnityEngine
 				s.clip = clip;
 				return;
 			}
-			m_States.Add(new AnimationState(this, clip, newName));
+			m_States.Add(new AnimationState(clip, newName));
 		}
 
 		public void RemoveClip(string clipName)
@@ -200,7 +197,7 @@ namespace UnityEngine
 			AnimationState s = m_States.Find(x => x.clip == m_Clip);
 			if (s == null)
 			{
-				s = new AnimationState(this, m_Clip, m_Clip.name);
+				s = new AnimationState(m_Clip, m_Clip.name);
 				m_States.Add(s);
 			}
 			return Start(s);

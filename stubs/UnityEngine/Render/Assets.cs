@@ -133,6 +133,17 @@ namespace UnityEngine
 			name = shader != null ? shader.name : string.Empty;
 		}
 
+		public Material(Material source)
+		{
+			shader = source.shader;
+			color = source.color;
+			mainTexture = source.mainTexture;
+			name = source.name;
+			foreach (KeyValuePair<string, float> p in source.m_Floats) m_Floats[p.Key] = p.Value;
+			foreach (KeyValuePair<string, Vector2> p in source.m_Offsets) m_Offsets[p.Key] = p.Value;
+			foreach (KeyValuePair<string, Vector2> p in source.m_Scales) m_Scales[p.Key] = p.Value;
+		}
+
 		public Vector2 mainTextureScale
 		{
 			get { return GetTextureScale("_MainTex"); }

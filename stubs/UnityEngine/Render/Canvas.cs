@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Canvas, CanvasGroup and RectTransformUtility: settings kept, nothing drawn.
+// Stand-in for UnityEngine.Canvas, CanvasGroup, CanvasRenderer and RectTransformUtility: settings kept, nothing drawn.
 namespace UnityEngine
 {
 	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
@@ -24,6 +24,15 @@ namespace UnityEngine
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 		public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
 		public bool ignoreParentGroups { get { return m_IgnoreParentGroups; } set { m_IgnoreParentGroups = value; } }
+	}
+
+	/// <summary>The renderer of a UI Graphic: keeps the alpha that CrossFadeAlpha sets (multiplies color.a).</summary>
+	public sealed class CanvasRenderer : Component
+	{
+		private float m_Alpha = 1f;
+
+		public float GetAlpha() { return m_Alpha; }
+		public void SetAlpha(float alpha) { m_Alpha = alpha; }
 	}
 
 	public static class RectTransformUtility

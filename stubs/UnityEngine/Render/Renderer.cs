@@ -6,8 +6,10 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		// Not serialized here: the material is made on first use, as Unity's instance material is.
 		private Material m_Material;
+		// Id of the renderer that owns m_Material; a copy made by Instantiate shares the original's
+		// material until its first .material access makes its own, as Unity's instance material.
+		private int m_MaterialOwner;
 		private bool m_Enabled = true;
 
 		public bool enabled
@@ -26,9 +28,16 @@ namespace UnityEngine
 			{
 				if (m_Material == null)
 					m_Material = new Material((Shader)null);
+				else if (m_MaterialOwner != GetInstanceID())
+					m_Material = new Material(m_Material);
+				m_MaterialOwner = GetInstanceID();
 				return m_Material;
 			}
-			set { m_Material = value; }
+			set
+			{
+				m_Material = value;
+				m_MaterialOwner = GetInstanceID();
+			}
 		}
 
 		/// <summary>World bounds: a unit square at the object's position, scaled (nothing drawn).</summary>

@@ -4,17 +4,12 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	[RequireComponent(typeof(RectTransform))]
+	[RequireComponent(typeof(RectTransform), typeof(CanvasRenderer))]
 	public abstract class Graphic : UIBehaviour
 	{
 		[SerializeField] protected Color m_Color = Color.white;
 		[SerializeField] protected Material m_Material;
 		[SerializeField] private bool m_RaycastTarget = true;
-
-		// The CanvasRenderer alpha that CrossFadeAlpha drives (separate from color.a, as in Unity).
-		private float m_CrossFadeAlpha = 1f;
-		private bool m_VerticesDirty;
-		private bool m_MaterialDirty;
 
 		public virtual Color color
 		{
@@ -51,15 +46,15 @@ namespace UnityEngine.UI
 			get { return transform as RectTransform; }
 		}
 
-		public virtual void SetVerticesDirty()
+		public CanvasRenderer canvasRenderer
 		{
-			m_VerticesDirty = true;
+			get { return GetComponent<CanvasRenderer>(); }
 		}
 
-		public virtual void SetMaterialDirty()
-		{
-			m_MaterialDirty = true;
-		}
+		// Nothing is drawn, so there is no mesh or material to rebuild.
+		public virtual void SetVerticesDirty() { }
+
+		public virtual void SetMaterialDirty() { }
 
 		public virtual void SetAllDirty()
 		{
@@ -67,10 +62,12 @@ namespace UnityEngine.UI
 			SetMaterialDirty();
 		}
 
-		/// <summary>Nothing is drawn: the fade ends at once at its target alpha.</summary>
+		/// <summary>Nothing is drawn: the fade ends at once, the CanvasRenderer taking the target alpha.</summary>
 		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
 		{
-			m_CrossFadeAlpha = alpha;
+			CanvasRenderer r = canvasRenderer;
+			if (r != null)
+				r.SetAlpha(alpha);
 		}
 	}
 
