@@ -29,7 +29,7 @@ namespace UnityEngine
 			else s_DelayedDestroy.Add(new KeyValuePair<Object, double>(obj, Time.s_Time + t));
 		}
 
-		// One frame: Start, FixedUpdate steps, Update, coroutines, Invoke timers, LateUpdate,
+		// One frame: Start, FixedUpdate steps, Update, coroutines, Invoke timers, LateUpdate, OnGUI,
 		// end-of-frame coroutines, destruction, scene loads; then time advances.
 		public static void Step()
 		{
@@ -55,6 +55,7 @@ namespace UnityEngine
 				CoroutineRunner.Resume(CoroutineRunner.Phase.Update);
 				InvokeRunner.Run();
 				Lifecycle.RunUpdate(Lifecycle.UpdateKind.LateUpdate);
+				Lifecycle.RunUpdate(Lifecycle.UpdateKind.OnGUI);
 				CoroutineRunner.Resume(CoroutineRunner.Phase.EndOfFrame);
 				ProcessDestroys();
 				SceneManager.ProcessPendingLoads();

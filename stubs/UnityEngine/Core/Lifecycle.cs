@@ -1,5 +1,5 @@
 // Part of the engine stand-in's frame loop (no Unity counterpart): keeps the live objects and calls
-// the lifecycle methods (Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy)
+// the lifecycle methods (Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnGUI, OnDisable, OnDestroy)
 // found by reflection on each component's type, private ones included.
 using System;
 using System.Collections;
@@ -12,10 +12,10 @@ namespace UnityEngine
 	{
 		internal sealed class Methods
 		{
-			public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy;
+			public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnGUI, OnDisable, OnDestroy;
 		}
 
-		internal enum UpdateKind { FixedUpdate, Update, LateUpdate }
+		internal enum UpdateKind { FixedUpdate, Update, LateUpdate, OnGUI }
 
 		internal static GameObject s_ConstructingOwner;
 		internal static readonly List<GameObject> AllGameObjects = new List<GameObject>();
@@ -66,6 +66,7 @@ namespace UnityEngine
 			m.Update = Find(type, "Update");
 			m.FixedUpdate = Find(type, "FixedUpdate");
 			m.LateUpdate = Find(type, "LateUpdate");
+			m.OnGUI = Find(type, "OnGUI");
 			m.OnDisable = Find(type, "OnDisable");
 			m.OnDestroy = Find(type, "OnDestroy");
 			s_Methods[type] = m;
@@ -248,7 +249,7 @@ namespace UnityEngine
 			{
 				if (c.m_Destroyed || !c.m_Started || !c.m_EnableCalled) continue;
 				Methods m = GetMethods(c.GetType());
-				MethodInfo mi = kind == UpdateKind.Update ? m.Update : kind == UpdateKind.FixedUpdate ? m.FixedUpdate : m.LateUpdate;
+				MethodInfo mi = kind == UpdateKind.Update ? m.Update : kind == UpdateKind.FixedUpdate ? m.FixedUpdate : kind == UpdateKind.LateUpdate ? m.LateUpdate : m.OnGUI;
 				if (mi != null) Call(c, mi);
 			}
 		}

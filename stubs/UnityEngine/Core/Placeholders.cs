@@ -13,14 +13,15 @@ namespace UnityEngine
 		private const int MaxDepth = 3;
 		private const int MaxPlainDepth = 7;
 		private static int s_Depth;
-		private static readonly List<Type> s_Chain = new List<Type>();
+		// The components being filled, outermost first.
+		private static readonly List<Component> s_Chain = new List<Component>();
 
 		internal static void Fill(Component c)
 		{
 			Type t = c.GetType();
-			if (c is Transform || s_Depth >= MaxDepth || s_Chain.Contains(t)) return;
+			if (c is Transform || s_Depth >= MaxDepth || s_Chain.Exists(o => o.GetType() == t)) return;
 			s_Depth++;
-			s_Chain.Add(t);
+			s_Chain.Add(c);
 			try
 			{
 				FillFields(c, c.gameObject, 0);
@@ -50,6 +51,10 @@ namespace UnityEngine
 			if (Serialization.IsList(ft)) return Activator.CreateInstance(ft);
 			if (typeof(Component).IsAssignableFrom(ft))
 			{
+				// A field of a type being filled further up the chain points back at that component,
+				// as a prefab wires a child's reference to its parent.
+				Component owner = s_Chain.FindLast(o => o != s_Chain[s_Chain.Count - 1] && ft.IsInstanceOfType(o));
+				if (owner != null) return owner;
 				if (ft.IsAbstract) return null;
 				GameObject child = NewChild(host, name);
 				if (ft == typeof(Transform)) return child.transform;
