@@ -41,7 +41,8 @@ public class BattleResources : MonoBehaviour
 
 	/// <summary>
 	/// A wired prefab is kept; a blank object standing in the scene for it (a child of this
-	/// object) is replaced by the prefab from Resources.
+	/// object) is replaced by the prefab from Resources. A unit's prefab holds its unit component
+	/// and its physics body, a circle collider and a rigid body.
 	/// </summary>
 	Transform Prefab<T>(Transform current, string path) where T : Component
 	{
@@ -53,6 +54,10 @@ public class BattleResources : MonoBehaviour
 		}
 		if (current.GetComponent<T>() == null)
 			current.gameObject.AddComponent<T>();
+		if (current.GetComponent<CircleCollider2D>() == null)
+			current.gameObject.AddComponent<CircleCollider2D>();
+		if (current.GetComponent<Rigidbody2D>() == null)
+			current.gameObject.AddComponent<Rigidbody2D>();
 		return current;
 	}
 }

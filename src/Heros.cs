@@ -208,10 +208,13 @@ public class Heros : Coins
 	}
 
 	/// <summary>
-	/// The hero passes its turn: it counts as having moved.
+	/// The hero passes its turn: its round still starts and ends (its statuses act and count
+	/// down), and it counts as having moved.
 	/// </summary>
 	public void skipTurn()
 	{
+		if (mRoundEnded)
+			StartSelfRound();
 		StopSelfRound();
 	}
 

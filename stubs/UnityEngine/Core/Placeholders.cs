@@ -71,7 +71,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		private static GameObject NewChild(GameObject host, string name)
+		internal static GameObject NewChild(GameObject host, string name)
 		{
 			GameObject go = new GameObject(name);
 			go.m_IsPlaceholder = true;

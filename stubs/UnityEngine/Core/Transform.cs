@@ -154,6 +154,10 @@ namespace UnityEngine
 
 		public Transform GetChild(int index)
 		{
+			// A placeholder stands for a prefab whose children were not written: the child asked
+			// for is made blank, as GetComponent adds the component asked for.
+			while (gameObject.m_IsPlaceholder && index >= m_Children.Count && index < 16)
+				Placeholders.NewChild(gameObject, "child" + m_Children.Count);
 			if (index < 0 || index >= m_Children.Count)
 				throw new UnityException("Transform child out of bounds");
 			return m_Children[index];
