@@ -40,9 +40,20 @@ public class BattleResources : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Every unit prefab is a round body: Coins.SetUp sizes its CircleCollider2D, moves use its
+	/// Rigidbody2D. A unit prefab that lacks them (a blank stand-in) gets them.
+	/// </summary>
+	public static void AddBody(GameObject prefab)
+	{
+		if (prefab.GetComponent<CircleCollider2D>() == null)
+			prefab.AddComponent<CircleCollider2D>();
+		if (prefab.GetComponent<Rigidbody2D>() == null)
+			prefab.AddComponent<Rigidbody2D>();
+	}
+
+	/// <summary>
 	/// A wired prefab is kept; a blank object standing in the scene for it (a child of this
-	/// object) is replaced by the prefab from Resources. A unit's prefab holds its unit component
-	/// and its physics body, a circle collider and a rigid body.
+	/// object) is replaced by the prefab from Resources.
 	/// </summary>
 	Transform Prefab<T>(Transform current, string path) where T : Component
 	{
@@ -52,12 +63,9 @@ public class BattleResources : MonoBehaviour
 				Destroy(current.gameObject);
 			current = Resources.Load<GameObject>(path).transform;
 		}
+		AddBody(current.gameObject);
 		if (current.GetComponent<T>() == null)
 			current.gameObject.AddComponent<T>();
-		if (current.GetComponent<CircleCollider2D>() == null)
-			current.gameObject.AddComponent<CircleCollider2D>();
-		if (current.GetComponent<Rigidbody2D>() == null)
-			current.gameObject.AddComponent<Rigidbody2D>();
 		return current;
 	}
 }

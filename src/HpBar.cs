@@ -34,6 +34,12 @@ public class HpBar : MonoBehaviour
 		get { return shownRatio; }
 	}
 
+	// The bug cap shows only while a Bug status holds it (ShowBugHpBar).
+	void Awake()
+	{
+		HideBugHpBar();
+	}
+
 	public void UpdateHpBar(BattleObject unit, bool noAnim = false)
 	{
 		if (unit == null)

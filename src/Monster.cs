@@ -512,7 +512,9 @@ public class Monster : Coins
 	{
 		gameObject.SetActive(true);
 		enabled = true;
-		StartCoroutine(StartEffect(waveEnter, delay));
+		// Only the entrance of a new wave comes here (MonsterSpawnEnterWar), which waits for every
+		// monster to report that it entered.
+		StartCoroutine(StartEffect(true, delay));
 	}
 
 	/// <summary>

@@ -788,6 +788,7 @@ public partial class TempSceneController
 			attackers.Add(hero);
 		yield return StartCoroutine(heroAttackControl(attackers, false, summonsList, true));
 		yield return StartCoroutine(ComboBurst());
+		killDeadMonsters();
 		updateMonsterKill();
 		checkHeroKilled();
 		HeroEnd();
@@ -862,6 +863,9 @@ public partial class TempSceneController
 		for (int i = 0; i < mHeroesList.Count; i++)
 		{
 			Heros hero = mHeroesList[i];
+			// A hero whose HP the attacks of the move brought to 0 dies now.
+			if (hero != null && hero.surival && hero.CheckKilled())
+				hero.Killed();
 			if (hero != null && !hero.surival)
 			{
 				battleUIController.setIconDie(hero);
@@ -880,6 +884,18 @@ public partial class TempSceneController
 
 	// Heroes already counted as dead (a revived hero leaves the list).
 	readonly List<Heros> killedHeroes = new List<Heros>();
+
+	/// <summary>
+	/// Monsters whose HP the attacks brought to 0 die now (before the kills are counted).
+	/// </summary>
+	protected void killDeadMonsters()
+	{
+		foreach (Monster m in mMonsterList)
+		{
+			if (m != null && m.surival && m.CheckKilled())
+				m.Killed();
+		}
+	}
 
 	protected virtual void updateMonsterKill()
 	{
@@ -1053,20 +1069,20 @@ public partial class TempSceneController
 	/// </summary>
 	protected virtual void _EndRound(bool passedTurn)
 	{
-		SaveData();
 		int next = passedTurn ? -1 : NextHeroIndex(true);
 		if (next < 0)
 		{
 			// Everyone has moved: a new turn starts with the first living hero.
 			mCurrentHeroID = 0;
 			mCurrentHeroID = Math.Max(0, currentHero != null && currentHero.surival ? 0 : NextHeroIndex(false));
-			UpdateRoundStates((int)RoundStates.STARTTURN);
 		}
 		else
 		{
 			mCurrentHeroID = next;
-			UpdateRoundStates((int)RoundStates.STARTROUND);
 		}
+		// Saved with the hero who acts next, so a resumed battle goes on with that hero.
+		SaveData();
+		UpdateRoundStates((int)(next < 0 ? RoundStates.STARTTURN : RoundStates.STARTROUND));
 	}
 
 	/// <summary>

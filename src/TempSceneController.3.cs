@@ -102,6 +102,7 @@ public partial class TempSceneController
 		}
 		if (template == null)
 			template = BattleResources.instance.monster.gameObject;
+		BattleResources.AddBody(template);
 		return SetUpMonster((GameObject)Instantiate(template), i, wave);
 	}
 
@@ -194,6 +195,7 @@ public partial class TempSceneController
 			}
 			if (template == null)
 				template = BattleResources.instance.monster.gameObject;
+			BattleResources.AddBody(template);
 			monster = SetUpMonster((GameObject)Instantiate(template), i, wave);
 			monster.MonsterObject.gameObject.SetActive(false);
 			monster.gameObject.SetActive(false);
@@ -621,6 +623,7 @@ public partial class TempSceneController
 
 	protected virtual void useSkillEnd()
 	{
+		killDeadMonsters();
 		updateMonsterKill();
 		checkHeroKilled();
 		UpdateRoundStates((int)RoundStates.CHECKENDGAME);
@@ -835,6 +838,7 @@ public partial class TempSceneController
 		yield return new WaitForSeconds(2f);
 		countCombo = true;
 		usingSp = usingHp = usingBlock = usingBomb = false;
+		killDeadMonsters();
 		updateMonsterKill();
 		useItemEnd(type);
 	}
@@ -1352,6 +1356,20 @@ public partial class TempSceneController
 		mKilledMonsterList = new List<Monster>();
 		goAwayMonsterList = new List<Monster>();
 		int waveIndex = Mathf.Max(0, (int)mCurrentWave - 1);
+		// The kills of the waves already over are kept too (the match result lists every kill).
+		for (int w = 0; w < waveIndex && w < gd.waves.Count; w++)
+		{
+			for (int i = 0; i < gd.waves[w].enermyList.Count; i++)
+			{
+				BattleObjectData killed = FindData(data.mKilledMonsterList, gd.waves[w].enermyList[i].stageMonsterID);
+				if (killed == null)
+					continue;
+				Monster m = mPendingMonsterList.ContainsKey(w) && mPendingMonsterList[w].Count > i && mPendingMonsterList[w][i] != null ? mPendingMonsterList[w][i] : CreateMonster(i, w);
+				m.load(killed);
+				m.gameObject.SetActive(false);
+				mKilledMonsterList.Add(m);
+			}
+		}
 		if (waveIndex >= gd.waves.Count)
 			return;
 		for (int i = 0; i < gd.waves[waveIndex].enermyList.Count; i++)

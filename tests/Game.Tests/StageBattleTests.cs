@@ -1,0 +1,234 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// J12, scene side: a small stage parsed by StageDataLoader as the server reply would be, the battle
+// scene (TempSceneController) run through its states by the frame loop, a hero flick turn, the
+// monsters' turn, win, lose, save and resume.
+public class StageBattleTests : IDisposable
+{
+	const string EMPTY_SCENE = "StageBattleTests.Empty";
+	readonly string dataPath;
+
+	public StageBattleTests()
+	{
+		dataPath = Path.Combine(Path.GetTempPath(), "stagebattle_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dataPath);
+		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
+		SceneManager.Register(EMPTY_SCENE, () => { });
+		GlobalData.GetInstance().matchResultServerData = null;
+		GlobalData.GetInstance().finishedMatch = false;
+		// What the battle scene holds: its root with the scene controller; the services it drives
+		// come from their singletons (BattleUIController, BattleFieldCamera, FingerGestureForBattle ...).
+		SceneManager.Register(ScreenId.BATTLE_SCREEN, () => new GameObject("Battle").AddComponent<TempSceneController>());
+	}
+
+	public void Dispose()
+	{
+		SceneManager.LoadScene(EMPTY_SCENE);
+		StageDataLoader.DestroyMe();
+		UnityEngine.Object.Destroy(DB.GetInstance().gameObject);
+		EngineLoop.Step();
+		try { Directory.Delete(dataPath, true); } catch (IOException) { }
+	}
+
+	// What the device holds before a battle: the world row of the stage (from a sync reply) and
+	// the stage's map, stored by an earlier download (resource row, DLC index entry and file), so
+	// the scene loads it from there as the game does.
+	static void PrepareDevice()
+	{
+		SyncReturnData sync = JsonUtility.FromJson<SyncReturnData>("{\"world\":{\"action\":\"replace\",\"data\":[{\"worldID\":1,\"type\":" +
+			(int)World.WorldType.STORY + "}]},\"resource\":{\"action\":\"replace\",\"data\":[{\"resourceID\":1,\"file\":\"map_test\",\"size\":4}]}}");
+		IEnumerator e = DB.GetInstance().syncDB(sync, null);
+		while (e.MoveNext()) { }
+		string stored = DB.GetInstance().getMd5Sum("map_test");
+		File.WriteAllBytes(Path.Combine(Application.persistentDataPath, stored), new byte[] { 1, 2, 3, 4 });
+		DB.GetInstance().SaveDLC("map_test", 1, stored, AssetBundleController.AssetType.ASSET_BUNDLE);
+	}
+
+	static string Hero(int id, int hp, float x, float y)
+	{
+		return "{\"stageHeroID\":" + id + ",\"cardID\":" + (10 + id) + ",\"level\":1,\"hp\":" + hp + ",\"atk\":200,\"def\":10,\"rcv\":10," +
+			"\"aoeType\":0,\"aoeRange\":1.5,\"element\":1,\"size\":1,\"pos\":[{\"x\":" + x + ",\"y\":" + y + "}]}";
+	}
+
+	static string Monster(int id, int wave, int hp, int atk, float x, float y)
+	{
+		return "{\"waveNo\":" + wave + ",\"stageMonsterID\":" + id + ",\"monsterID\":5,\"monsterNo\":5,\"maxCD\":1,\"hp\":" + hp +
+			",\"atk\":" + atk + ",\"def\":0,\"rcv\":0,\"aoeType\":0,\"prefab\":\"slime\",\"element\":2,\"x\":" + x + ",\"y\":" + y +
+			",\"size\":1,\"monsterParam\":\"{\\\"aoeRange\\\":1.5}\"}";
+	}
+
+	// The stage as the server's stage-start reply carries it ("result"), parsed as LoadStageHandler does.
+	static GameData LoadStage(int waves, string heroes, string monsters)
+	{
+		string json = "{\"stage\":{\"stageID\":101,\"worldID\":1,\"worldType\":1,\"stageNo\":1,\"stageName\":\"t\",\"prefab\":\"map_test\"," +
+			"\"sizeX\":16,\"sizeY\":24,\"wave\":" + waves + ",\"money\":10,\"exp\":5}," +
+			"\"stageHero\":[" + heroes + "],\"stageMonster\":[" + monsters + "]}";
+		Dictionary<string, object> reply = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
+		return StageDataLoader.GetInstance().Parse(reply);
+	}
+
+	static TempSceneController StartBattle()
+	{
+		SceneManager.LoadScene(ScreenId.BATTLE_SCREEN);
+		TempSceneController scene = TempSceneController.GetInstance();
+		Assert.NotNull(scene);
+		RunUntil(() => scene.battleState == BattleProcess.BattleStates.ROUNDLOOP && scene.roundState == BattleProcess.RoundStates.HEROSTART, 3000);
+		return scene;
+	}
+
+	static void RunUntil(Func<bool> done, int maxFrames)
+	{
+		for (int i = 0; i < maxFrames && !done(); i++)
+		{
+			EngineLoop.Step();
+			StopAllBodies();
+		}
+		TempSceneController scene = TempSceneController.GetInstance();
+		Assert.True(done(), "state not reached: " + (scene == null ? "no scene" : scene.battleState + "/" + scene.roundState));
+	}
+
+	// The physics engine's friction, short: whatever was set moving has stopped by the next frame.
+	static void StopAllBodies()
+	{
+		TempSceneController scene = TempSceneController.GetInstance();
+		if (scene == null)
+			return;
+		foreach (BattleObject o in scene.getAllActiveCoins())
+		{
+			Rigidbody2D rb = o.GetComponent<Rigidbody2D>();
+			if (rb != null)
+				rb.velocity = Vector2.zero;
+		}
+	}
+
+	static void Collide(BattleObject a, BattleObject b, string message)
+	{
+		Collision2D coll = new Collision2D(b.GetComponent<Collider2D>(), a.GetComponent<Collider2D>(), Vector2.zero);
+		a.SendMessage(message, coll);
+	}
+
+	// The player's flick of the acting hero (what the finger gesture calls), then the physics
+	// engine's part: the hero slides to stopAt, touches the target on the way, friction stops it.
+	static void Flick(TempSceneController scene, Monster target, Vector2 stopAt)
+	{
+		Heros hero = scene.heroesList[(int)scene.currentHeroID];
+		scene.GetFlick((ObscuredVector2)(stopAt - (Vector2)hero.transform.position).normalized, (ObscuredFloat)1f, (ObscuredFloat)0.2f, (ObscuredBool)false);
+		Assert.Equal(BattleProcess.RoundStates.HEROINACTION, scene.roundState);
+		EngineLoop.Step();
+		hero.setPosition(stopAt.x, stopAt.y);
+		Collide(hero, target, "OnCollisionEnter2D");
+		Collide(target, hero, "OnCollisionEnter2D");
+		EngineLoop.Step();
+		Collide(hero, target, "OnCollisionExit2D");
+		Collide(target, hero, "OnCollisionExit2D");
+		StopAllBodies();
+	}
+
+	[Fact]
+	public void FlickTurnKillsLastMonsterAndWins()
+	{
+		PrepareDevice();
+		LoadStage(1, Hero(1, 500, 4f, 4f) + "," + Hero(2, 500, 8f, 4f),
+			Monster(201, 1, 50, 30, 4f, 12f) + "," + Monster(202, 1, 5000, 30, 12f, 18f));
+
+		TempSceneController scene = StartBattle();
+		Assert.Equal(1, (int)scene.wave);
+		Assert.Equal(2, scene.getActiveHeroList().Count);
+		Assert.Equal(2, scene.monstersList.Count);
+		Heros first = scene.heroesList[(int)scene.currentHeroID];
+		Monster weak = scene.monstersList.Find(m => (int)m.id == 201);
+
+		// Round 1: the first hero slides into the weak monster and kills it; the monsters move,
+		// then the next hero's round starts.
+		Flick(scene, weak, new Vector2(4f, 11.5f));
+		bool sawMonsterLoop = false;
+		RunUntil(() => {
+			sawMonsterLoop |= scene.roundState == BattleProcess.RoundStates.MONSTERLOOP;
+			return scene.roundState == BattleProcess.RoundStates.HEROSTART;
+		}, 3000);
+		Assert.True(sawMonsterLoop);
+		Assert.False(weak.surival);
+		Assert.True(first.actioned);
+		Assert.NotEqual(first, scene.heroesList[(int)scene.currentHeroID]);
+		Assert.Equal(1, StatisticController.GetInstance().GetIntStat(BattleStatName.Collide_With_Monster));
+
+		// Round 2: the last monster dies, the battle is won and the match result is prepared.
+		Monster last = scene.monstersList.Find(m => (int)m.id == 202);
+		last.mHP = 1f;
+		Flick(scene, last, new Vector2(12f, 17.5f));
+		RunUntil(() => scene.battleState == BattleProcess.BattleStates.ENDGAME, 3000);
+		MatchResultServerData result = GlobalData.GetInstance().matchResultServerData;
+		Assert.True(result.isWin);
+		Assert.Equal(101, result.stageID);
+		Assert.Equal(2, result.move);
+		Assert.Equal(new List<int> { 201, 202 }, result.killMonster);
+		// After the result banner the game leaves for the main screen with the match finished.
+		RunUntil(() => GlobalData.GetInstance().finishedMatch, 3000);
+	}
+
+	[Fact]
+	public void LastHeroKilledInMonsterTurnLosesAfterContinueDeclined()
+	{
+		PrepareDevice();
+		LoadStage(1, Hero(1, 40, 4f, 4f), Monster(201, 1, 99999, 500, 4f, 12f));
+		TempSceneController scene = StartBattle();
+
+		// The hero stops next to a monster it cannot kill; the monster's attack kills it.
+		Flick(scene, scene.monstersList[0], new Vector2(4f, 11.5f));
+		RunUntil(() => scene.battleState == BattleProcess.BattleStates.ENDGAME, 3000);
+		Assert.False(scene.heroesList[0].surival);
+		Assert.Null(GlobalData.GetInstance().matchResultServerData);
+		// Lost: the continue offer comes first; declining it ends the battle as lost.
+		RunUntil(() => scene.battleUIController.flow == BattleUIController.BattleUIFlow.CONTINUE, 3000);
+		scene.battleUIController.onClickGiveUpContinue();
+		MatchResultServerData result = GlobalData.GetInstance().matchResultServerData;
+		Assert.False(result.isWin);
+		Assert.False(result.isGiveUp);
+		Assert.Empty(result.killMonster);
+	}
+
+	[Fact]
+	public void SavedBattleResumesInItsWaveRoundAndUnits()
+	{
+		PrepareDevice();
+		LoadStage(2, Hero(1, 500, 4f, 4f) + "," + Hero(2, 500, 8f, 4f),
+			Monster(201, 1, 50, 30, 4f, 12f) + "," + Monster(301, 2, 5000, 30, 12f, 18f) + "," + Monster(302, 2, 5000, 30, 2f, 18f));
+		TempSceneController scene = StartBattle();
+
+		// Wave 1 ends with the first flick; in wave 2 the second hero moves and the round ends (saved).
+		Flick(scene, scene.monstersList[0], new Vector2(4f, 11.5f));
+		RunUntil(() => (int)scene.wave == 2 && scene.roundState == BattleProcess.RoundStates.HEROSTART, 3000);
+		Monster hit = scene.monstersList.Find(m => (int)m.id == 301);
+		Flick(scene, hit, new Vector2(12f, 17.5f));
+		RunUntil(() => scene.roundState == BattleProcess.RoundStates.HEROSTART, 3000);
+		float hitHp = (float)hit.hP;
+		Assert.True(hitHp < 5000f);
+		int next = (int)scene.currentHeroID;
+		Assert.Equal(0, next);
+		Vector3 moved = scene.heroesList[1].transform.position;
+
+		// The game is closed and started again: the stage and the battle come back from the saves.
+		SceneManager.LoadScene(EMPTY_SCENE);
+		StageDataLoader.DestroyMe();
+		StageDataLoader.GetInstance();
+		StageDataLoader.LoadStageData();
+		scene = StartBattle();
+
+		Assert.Equal(2, (int)scene.wave);
+		Assert.Equal(next, (int)scene.currentHeroID);
+		Assert.Equal(new[] { 301, 302 }, scene.monstersList.ConvertAll(m => (int)m.id).ToArray());
+		Assert.Equal(hitHp, (float)scene.monstersList[0].hP);
+		Assert.Equal(moved, scene.heroesList[1].transform.position);
+		Assert.True(scene.heroesList[1].actioned);
+		TempSceneControllerData resumed = scene.save();
+		Assert.Equal(2, resumed.mMoveCount);
+		Assert.Equal(new[] { 201 }, resumed.mKilledMonsterList.ConvertAll(d => d.id).ToArray());
+	}
+}
