@@ -90,7 +90,13 @@ public class UIController : MonoBehaviour
 		if (error == null)
 			return;
 		hideLoading();
-		UIAlertPopup.AlertPopupButtonCallback callback = closeCallback;
+		// Closing the message ends the failed request, so that the next one is sent.
+		UIAlertPopup.AlertPopupButtonCallback callback = () =>
+		{
+			ServerConnection.GetInstance().ResetRequest();
+			if (closeCallback != null)
+				closeCallback();
+		};
 		switch (error.errorHandleCode)
 		{
 		case ErrorHandler.ErrorHandle.RETRY:
