@@ -9,9 +9,9 @@ using UnityEngine;
 public class AudioController : MonoBehaviour
 {
 	// The music of battles, by kind; the config table may name others ("battleBGM", "bossBGM").
-	public static string BATTLE_BGM { get { return Game.GetConfigValue<string>("battleBGM", "Sounds/SFX Master/ogg/Music/Heroes Flick Battle Music"); } }
-	public static string BOSS_BGM { get { return Game.GetConfigValue<string>("bossBGM", "Sounds/SFX Master/ogg/Music/Heroes Flick Boss Battle Music"); } }
-	public const string HUNTING_BGM = "Sounds/SFX Master/ogg/Music/Heroes Flick_COOP Boss Battle Mastered_LOOP_V02";
+	public static string BATTLE_BGM { get { return Game.GetConfigValue<string>("battleBGM", "Sounds/SFX Master/ogg/Music/Battle Music"); } }
+	public static string BOSS_BGM { get { return Game.GetConfigValue<string>("bossBGM", "Sounds/SFX Master/ogg/Music/Boss Battle Music"); } }
+	public const string HUNTING_BGM = "Sounds/SFX Master/ogg/Music/COOP Boss Battle Music";
 
 	static AudioController instance;
 
