@@ -51,6 +51,12 @@ public class CoverPageController : UIController
 		if (uICreateAccount != null)
 			uICreateAccount.gameObject.SetActive(false);
 
+		// The files shipped with the game are put in place (once per client version) first.
+		PreDownload.CopyStreamingAssets(this, ShowCover);
+	}
+
+	void ShowCover()
+	{
 		if (opening != null && PlayerPrefs.GetInt(OPENING_SEEN_KEY, 0) == 0)
 			PlayOpening();
 		else

@@ -30,6 +30,8 @@ public class MainUIChapterUnlockPopup : MainUIPopUp
 		foreach (UIStageData stage in newStages)
 			names.Add(stage.stageName);
 		message_Label.text = Translate.T("CHAPTER_UNLOCKED", string.Join("\n", names.ToArray()));
+		// Announced once: the stage table keeps its new stages until their announcer clears them.
+		Game.runtimeData.db.stageTable.newStageIDs.Clear();
 
 		if (onComplete != null)
 			onAfterDismiss += onComplete;

@@ -76,8 +76,9 @@ public class TheFirstContent : MonoBehaviour
 	{
 		tutorialIndex = 0;
 		pageIndex = 0;
+		// Not the virtual Show: a page's Show (UIDownloadPopup) starts the lesson itself.
 		if (show)
-			Show();
+			gameObject.SetActive(true);
 		ShowPage();
 	}
 

@@ -11,7 +11,7 @@ public class UIBattleResult_Team_Popup : UIBattleResult_Popup
 	/// <summary>
 	/// One panel per team position (leader first); positions past the server's heroes show empty.
 	/// </summary>
-	public UIBattleResult_Team_Popup_HeroPanel[] heroPanels = new UIBattleResult_Team_Popup_HeroPanel[4];
+	public UIBattleResult_Team_Popup_HeroPanel[] heroPanels;
 
 	protected override void OnSetup()
 	{

@@ -308,6 +308,8 @@ public class UIStageData
 
 		public bool haveRestriction {
 				get {
+						if (!isInitedExtra)
+								InitExtra ();
 						return restrictions.Count > 0;
 				}
 		}

@@ -298,6 +298,18 @@ namespace GameServer
 			row["atk"] = P.Int(card, "atk") + up * P.Int(card, "atkUp") + P.Int(row, "boostAtk");
 			row["def"] = P.Int(card, "def") + up * P.Int(card, "defUp") + P.Int(row, "boostDef");
 			row["rcv"] = P.Int(card, "rcv") + up * P.Int(card, "rcvUp") + P.Int(row, "boostRcv");
+			// The hero's skills (super, leader, passives) at its skill level, as the client's BagHeroes.skills.
+			List<object> skills = new List<object>();
+			List<int> ids = new List<int> { P.Int(card, "superskillID"), P.Int(card, "leaderskillID") };
+			ids.AddRange(P.IntList(card, "passiveskillIDs"));
+			foreach (int id in ids)
+			{
+				List<Dictionary<string, object>> levels = DataSet.Table("skill").FindAll(x => P.Int(x, "skillID") == id);
+				Dictionary<string, object> skill = levels.Find(x => P.Int(x, "level") == P.Int(row, "skillLevel", 1)) ?? levels.Find(x => P.Int(x, "level") == 1);
+				if (skill != null)
+					skills.Add(DataSet.Copy(skill));
+			}
+			row["skills"] = skills;
 		}
 
 		/// <summary>The total exp a hero of rarity has at level (heroExp table).</summary>

@@ -20,6 +20,7 @@ namespace GameTests
 		{
 			public string path;
 			public string authorization;
+			public System.Collections.Specialized.NameValueCollection query;
 			public string rawParam;
 			public Dictionary<string, object> param;
 		}
@@ -63,6 +64,7 @@ namespace GameTests
 				Call call = new Call();
 				call.path = ctx.Request.Url.AbsolutePath.TrimStart('/');
 				call.authorization = ctx.Request.Headers["authorization"];
+				call.query = ctx.Request.QueryString;
 				call.rawParam = HttpUtility.ParseQueryString(body)["param"];
 				call.param = MiniJSON.Json.Deserialize(Crypto.Decrypt(call.rawParam ?? string.Empty, key)) as Dictionary<string, object>;
 				lock (calls) calls.Add(call);

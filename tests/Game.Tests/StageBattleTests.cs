@@ -33,6 +33,8 @@ public class StageBattleTests : IDisposable
 		SceneManager.LoadScene(EMPTY_SCENE);
 		StageDataLoader.DestroyMe();
 		UnityEngine.Object.Destroy(DB.GetInstance().gameObject);
+		GlobalData.GetInstance().matchResultServerData = null;
+		GlobalData.GetInstance().finishedMatch = false;
 		EngineLoop.Step();
 		try { Directory.Delete(dataPath, true); } catch (IOException) { }
 	}

@@ -50,10 +50,12 @@ namespace GameServer
 			Dictionary<string, object> row = r.UserRow();
 			Rewards.Stamina(user);
 			int cost = P.Int(stage, "requiredAp");
-			if (Limited(stage) && P.Int(stage, "times") <= 0)
-				return Reply.Error(ErrorCode.CLIENT, "no plays left");
 			if (P.Int(row, "ap") < cost)
 				return Reply.Error(ErrorCode.CLIENT, "not enough stamina");
+			// Out of plays, the client's recover popup (MainUIStageLimitRecoverPopup) goes straight to the
+			// start: a held ticket of the stage's currency pays for this play.
+			if (Limited(stage) && P.Int(stage, "times") <= 0 && !Rewards.Spend(r, P.Int(stage, "timesCurrency"), 1))
+				return Reply.Error(ErrorCode.CLIENT, "no plays left");
 			row["ap"] = P.Int(row, "ap") - cost;
 			r.Update("user", row);
 			TakeTimes(r, stage);
@@ -380,6 +382,13 @@ namespace GameServer
 			Progress(r, stageID, rating);
 		}
 
+		/// <summary>A stage opened: it goes to the sync as inserted, which is how the client learns of new stages (its stage table announces inserts).</summary>
+		static void Opened(Reply r, Dictionary<string, object> stage)
+		{
+			r.session.User.Table("stage").Remove(stage);
+			r.Insert("stage", stage);
+		}
+
 		/// <summary>Records the clear: best rating, play count; the first clear opens the next stage (or the next chapter).</summary>
 		static void Progress(Reply r, int stageID, int rating)
 		{
@@ -401,7 +410,7 @@ namespace GameServer
 				if (P.Int(next, "status") != 1)
 				{
 					next["status"] = 1;
-					r.Update("stage", next);
+					Opened(r, next);
 				}
 				return;
 			}
@@ -426,7 +435,7 @@ namespace GameServer
 			if (firstStage != null && P.Int(firstStage, "status") != 1)
 			{
 				firstStage["status"] = 1;
-				r.Update("stage", firstStage);
+				Opened(r, firstStage);
 			}
 		}
 

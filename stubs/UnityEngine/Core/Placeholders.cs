@@ -1,7 +1,8 @@
 // Part of the engine stand-in (no Unity counterpart): scenes and prefabs are not written, so when a
 // component is created each of its saved fields that is still null gets what a prefab would have
 // wired: a child object named after the field carrying the component (or the GameObject itself),
-// a blank asset, an empty array / list, a new [Serializable] object, "" for a string.
+// a blank asset, an empty array / list (one of blank art for art), a new [Serializable] object,
+// "" for a string.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -47,8 +48,20 @@ namespace UnityEngine
 		private static object Make(Type ft, string name, GameObject host, int plainDepth)
 		{
 			if (ft == typeof(string)) return "";
-			if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
-			if (Serialization.IsList(ft)) return Activator.CreateInstance(ft);
+			if (ft.IsArray)
+			{
+				Type et = ft.GetElementType();
+				Array a = Array.CreateInstance(et, IsArt(et) ? ArtListLength : 0);
+				for (int i = 0; i < a.Length; i++) a.SetValue(Serialization.Blank(et, name + i), i);
+				return a;
+			}
+			if (Serialization.IsList(ft))
+			{
+				System.Collections.IList l = (System.Collections.IList)Activator.CreateInstance(ft);
+				Type et = ft.GetGenericArguments()[0];
+				for (int i = 0; IsArt(et) && i < ArtListLength; i++) l.Add(Serialization.Blank(et, name + i));
+				return l;
+			}
 			if (typeof(Component).IsAssignableFrom(ft))
 			{
 				// A field of a type being filled further up the chain points back at that component,
@@ -69,6 +82,15 @@ namespace UnityEngine
 				return o;
 			}
 			return null;
+		}
+
+		// A list of art (sprites, textures, sounds, materials ...) a prefab would have held: its
+		// entries are looked up by index, so it gets this many blank pieces of art.
+		private const int ArtListLength = 16;
+
+		private static bool IsArt(Type t)
+		{
+			return typeof(Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject) && !t.IsAbstract;
 		}
 
 		internal static GameObject NewChild(GameObject host, string name)

@@ -1,0 +1,393 @@
+extern alias GameServerStandIn;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using GS = GameServerStandIn::GameServer;
+
+// J10 and J15 through the game-server stand-in (in process, on a free port): a player logged in
+// with stored credentials (full sync into the local DB), the main scene as the host builds it, the
+// stage info popup opened as the world map would, its battle-start checks, the stage start; then
+// the main scene after a match showing the battle result (submit, popups, then home or story).
+public class StageInfoAndResultTests : IDisposable
+{
+	public class EventProbe : MonoBehaviour
+	{
+		public List<ServerEvent> events = new List<ServerEvent>();
+
+		void OnServerEvent(ServerEvent e)
+		{
+			events.Add(e);
+		}
+	}
+
+	const string EMPTY_SCENE = "StageInfoAndResultTests.Empty";
+	static string serverUrl;
+	readonly string dataPath = Path.Combine(Path.GetTempPath(), "j10-" + Guid.NewGuid().ToString("N"));
+	readonly GS.UserState user;
+	// What the loading scene was asked to go on to (the battle or the story scene).
+	string nextScene;
+	SwitchSceneParam nextSceneParam;
+
+	public StageInfoAndResultTests()
+	{
+		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
+		if (serverUrl == null)
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			serverUrl = "http://127.0.0.1:" + port + "/";
+			GS.DataSet.Load();
+			GS.Server.Start(serverUrl);
+		}
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
+		DestroySingletons();
+		lock (GS.Store.Lock)
+			user = GS.NewUser.Create("Tester", "test");
+		PlayerPrefs.DeleteAll();
+		PlayerPrefs.SetInt("UserId", user.userID);
+		PlayerPrefs.SetString("Secret", user.secret);
+		PlayerPrefs.Save();
+		GlobalData.GetInstance().finishedMatch = false;
+		GlobalData.GetInstance().hunterMatchResultData = null;
+		SceneManager.Register(EMPTY_SCENE, () => { });
+		SceneManager.Register(ScreenId.MAIN_SCREEN, () => new GameObject("Main", typeof(EventSystem), typeof(MainUIConfig), typeof(MainUIController)));
+		SceneManager.Register(ScreenId.LOADING_SCREEN, () =>
+		{
+			nextSceneParam = (SwitchSceneParam)GlobalData.GetInstance().paramToNextScene;
+			nextScene = nextSceneParam.nextScene;
+		});
+	}
+
+	public void Dispose()
+	{
+		SceneManager.LoadScene(EMPTY_SCENE);
+		StageDataLoader.DestroyMe();
+		GlobalData.GetInstance().matchResultServerData = null;
+		DestroySingletons();
+		PlayerPrefs.DeleteAll();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+		try { Directory.Delete(dataPath, true); } catch (Exception) { }
+	}
+
+	static void DestroySingletons()
+	{
+		List<MonoBehaviour> singletons = new List<MonoBehaviour>();
+		singletons.AddRange(UnityEngine.Object.FindObjectsOfType<ServerConnection>());
+		singletons.AddRange(UnityEngine.Object.FindObjectsOfType<DB>());
+		singletons.AddRange(UnityEngine.Object.FindObjectsOfType<RuntimeDBListener>());
+		singletons.AddRange(UnityEngine.Object.FindObjectsOfType<ServerRequest>());
+		singletons.AddRange(UnityEngine.Object.FindObjectsOfType<AutoFade>());
+		foreach (MonoBehaviour m in singletons)
+			UnityEngine.Object.Destroy(m.gameObject);
+		RuntimeData.Reset();
+		EngineLoop.Step();
+	}
+
+	static void Pump(Func<bool> done, string what)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!done())
+		{
+			Assert.True(clock.Elapsed.TotalSeconds < 15, "timed out waiting for " + what);
+			EngineLoop.Step();
+			Thread.Sleep(1);
+		}
+	}
+
+	// The server's state changed (as by play elsewhere); a login with the stored credentials brings
+	// it to the device as the full sync.
+	void Login(Action<GS.UserState> change = null)
+	{
+		if (change != null)
+			lock (GS.Store.Lock)
+				change(user);
+		GameObject probe = new GameObject("loginProbe");
+		List<ServerEvent> events = probe.AddComponent<EventProbe>().events;
+		EventManager.GetInstance().addEventListener(ServerEvent.LOGIN, probe, "OnServerEvent");
+		ServerConnection.GetInstance().MemberLogin();
+		Pump(() => events.Count > 0, "login");
+		EventManager.GetInstance().removeEventListener(ServerEvent.LOGIN, probe);
+		UnityEngine.Object.Destroy(probe);
+		Assert.Equal(ServerEvent.ServerResultCode.SUCCESS, events[0].result);
+	}
+
+	static void OpenMainScene()
+	{
+		SceneManager.LoadScene(ScreenId.MAIN_SCREEN);
+		Pump(() => Game.mainUIController.currentCanvas != null && !Game.mainUIController.fading, "main page");
+	}
+
+	static MainUIPopUp Shown<T>() where T : MainUIPopUp
+	{
+		Pump(() => MainUIPopUpController.currentPopup is T && !MainUIPopUpController.currentPopup.isBusy, typeof(T).Name);
+		return MainUIPopUpController.currentPopup;
+	}
+
+	static string Message()
+	{
+		return ((MainUIGeneralPopup)Shown<MainUIGeneralPopup>()).message_Label.text;
+	}
+
+	// Taps the button of the shown popup that carries this text key.
+	static void Press(string key)
+	{
+		MainUIGeneralPopup_ButtonControl control = MainUIPopUpController.currentPopup.GetComponentInChildren<MainUIGeneralPopup_ButtonControl>();
+		Button button = control.button01_Label.text == Translate.T(key) ? control.button01 : control.button02;
+		Assert.True(button.gameObject.activeSelf && (button == control.button01 || control.button02_Label.text == Translate.T(key)), "no button " + key);
+		button.onClick.Invoke();
+	}
+
+	// The world map opens the stage info popup of stage 1 with the chosen team.
+	static UIStageInfo_PopUp OpenStageInfo(UITeamData team)
+	{
+		UIStageInfo_PopUp info = MainUIConfig.GetInstance().GetStageInfoPopup();
+		info.SetupAndShow(UIStageData.Get(1), null, team);
+		Assert.Same(info, Shown<UIStageInfo_PopUp>());
+		return info;
+	}
+
+	void StartStageOne()
+	{
+		OpenMainScene();
+		OpenStageInfo(new UITeamData(ServerConnection.GetInstance().GetTeamList()[0]));
+		Press("BATTLE_START");
+		Pump(() => nextScene != null, "the stage start");
+	}
+
+	// The battle won with three stars, as TempSceneController.submitToServer leaves it, and the main
+	// scene loaded after it. Each result popup: the first tap skips its animation, the second closes
+	// it; each popup after them is closed with its back button. Gives the popups seen.
+	List<string> WinAndSkipThroughTheResult(Func<bool> done)
+	{
+		GameData gd = StageDataLoader.GetInstance().GetGameData();
+		MatchResultServerData result = new MatchResultServerData();
+		result.stageID = gd.stageInfo.stageID;
+		result.worldID = gd.stageInfo.worldID;
+		result.userStageID = gd.stageInfo.userStageID;
+		result.teamID = (int)GlobalData.GetInstance().currentTeamId;
+		result.isWin = true;
+		result.rating = 3;
+		GlobalData.GetInstance().matchResultServerData = result;
+		GlobalData.GetInstance().finishedMatch = true;
+		nextScene = null;
+		SceneManager.LoadScene(ScreenId.MAIN_SCREEN);
+
+		List<string> shown = new List<string>();
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!done())
+		{
+			Assert.True(clock.Elapsed.TotalSeconds < 15, "the result flow stopped after " + string.Join(", ", shown));
+			EngineLoop.Step();
+			UIBattleResult_Popup resultPopup = UnityEngine.Object.FindObjectOfType<UIBattleResult_Popup>();
+			MainUIPopUp popup = MainUIPopUpController.currentPopup;
+			if (resultPopup != null && !resultPopup.isClosing)
+			{
+				if (resultPopup.isPlaying)
+					shown.Add(resultPopup.GetType().Name);
+				resultPopup.skip_Button.onClick.Invoke();
+			}
+			else if (popup != null && !popup.isBusy)
+			{
+				shown.Add(popup.GetType().Name);
+				popup.OnClicked_BackButton();
+			}
+		}
+		return shown;
+	}
+
+	static Dictionary<string, object> Row(GS.UserState u, string table, string key, int value)
+	{
+		return u.Find(table, key, value);
+	}
+
+	[Fact]
+	public void BattleStart_RefusesInOrder_FullHeroBag_Stamina_TimesLimit_ThenStartsTheStage()
+	{
+		// Hero bag over its slots, no stamina, and stage 1 limited to plays it has used up.
+		Login(u =>
+		{
+			u.Row["heroSlot"] = 1;
+			u.Row["ap"] = 0;
+			Dictionary<string, object> stage = Row(u, "stage", "stageID", 1);
+			stage["times"] = 0;
+			stage["timesCurrency"] = (int)UserDefine.CurrencyType.STAGETIMES_TICKET;
+		});
+		OpenMainScene();
+		UITeamData team = new UITeamData(ServerConnection.GetInstance().GetTeamList()[0]);
+		UIStageInfo_PopUp info = OpenStageInfo(team);
+		Assert.True(info.timesTicket_RT.gameObject.activeSelf);
+
+		Press("BATTLE_START");
+		Assert.Equal(Translate.T("HERO_SLOT_FULL"), Message());
+		// Back closes both popups; the player opens the stage again from the map.
+		Press("BACK");
+		Pump(() => MainUIPopUpController.currentPopup == null, "popups closed");
+
+		Login(u => u.Row["heroSlot"] = 50);
+		OpenStageInfo(team);
+		Press("BATTLE_START");
+		Assert.Equal(Translate.T("NOT_ENOUGH_AP"), Message());
+		// Back reopens the stage info popup.
+		Press("BACK");
+		info = (UIStageInfo_PopUp)Shown<UIStageInfo_PopUp>();
+
+		Login(u => u.Row["ap"] = 20);
+		Press("BATTLE_START");
+		// No times ticket held: the recover popup offers only OK, which goes back to the stage info.
+		Shown<MainUIStageLimitRecoverPopup>();
+		Press("OK");
+		info = (UIStageInfo_PopUp)Shown<UIStageInfo_PopUp>();
+
+		Press("BACK");
+		Pump(() => MainUIPopUpController.currentPopup == null, "popups closed");
+
+		Login(u => Row(u, "stage", "stageID", 1)["times"] = 3);
+		OpenStageInfo(team);
+		Press("BATTLE_START");
+		Pump(() => nextScene != null, "the battle scene");
+		Assert.Equal(ScreenId.BATTLE_SCREEN, nextScene);
+		GameData gd = StageDataLoader.GetInstance().GetGameData();
+		Assert.Equal(1, gd.stageInfo.stageID);
+		Assert.Equal(team.teamID, (int)GlobalData.GetInstance().currentTeamId);
+		lock (GS.Store.Lock)
+		{
+			Assert.Equal(16, Convert.ToInt32(user.Row["ap"]));
+			Assert.Equal(2, Convert.ToInt32(Row(user, "stage", "stageID", 1)["times"]));
+		}
+	}
+
+	[Fact]
+	public void BattleResult_SubmitsTheMatch_PlaysAndSkipsThePopups_ThenGoesHome()
+	{
+		// 40 exp from stage 1 takes the player from 20 to level 2; the win opens stage 2.
+		Login(u => u.Row["exp"] = 20);
+		StartStageOne();
+		Assert.Equal(ScreenId.BATTLE_SCREEN, nextScene);
+		List<string> shown = WinAndSkipThroughTheResult(() => Game.mainUIController.currentPage == MainUIController.MainUIPage.MAIN && !Game.mainUIController.fading);
+		Assert.Equal(new[] { "UIBattleResult_Loot_Popup", "UIBattleResult_Team_Popup", "UserLevelUpPopup", "MainUIChapterUnlockPopup" }, shown);
+		lock (GS.Store.Lock)
+		{
+			Assert.False(user.memo.ContainsKey(GS.StageHandlers.PLAY));
+			Assert.Equal(2, Convert.ToInt32(user.Row["level"]));
+			Assert.Equal(3, Convert.ToInt32(Row(user, "stage", "stageID", 1)["rating"]));
+		}
+		Assert.Equal(2, GlobalData.GetInstance().playerProfile.currentLevel);
+		Assert.True(UIStageData.Get(2).isAvailable);
+
+		// A second win of the same stage: no level up, and stage 2 is not announced again.
+		StartStageOne();
+		shown = WinAndSkipThroughTheResult(() => Game.mainUIController.currentPage == MainUIController.MainUIPage.MAIN && !Game.mainUIController.fading);
+		Assert.Equal(new[] { "UIBattleResult_Loot_Popup", "UIBattleResult_Team_Popup" }, shown);
+	}
+
+	[Fact]
+	public void BattleStart_StageRestrictionsAndUserLevel_AreCheckedBeforeStamina()
+	{
+		// No stamina; a sync reply brings the stages' restrictions: stage 1 wants an element no
+		// team hero has, stage 2 a user level of 5 at least, stage 3 of 0 at most (the player is 1).
+		Login(u => u.Row["ap"] = 0);
+		SyncReturnData sync = JsonUtility.FromJson<SyncReturnData>("{\"stageRestrict\":{\"insertData\":[" +
+			"{\"stageRestrictID\":1,\"stageID\":1,\"type\":" + (int)Stage.StageRestrictionType.ELEMENT + ",\"value\":99}," +
+			"{\"stageRestrictID\":2,\"stageID\":2,\"type\":" + (int)Stage.StageRestrictionType.MIN_USER_LEVEL + ",\"value\":5}," +
+			"{\"stageRestrictID\":3,\"stageID\":3,\"type\":" + (int)Stage.StageRestrictionType.MAX_USER_LEVEL + ",\"value\":0}]}}");
+		System.Collections.IEnumerator apply = DB.GetInstance().syncDB(sync, null);
+		while (apply.MoveNext()) { }
+		OpenMainScene();
+		UITeamData team = new UITeamData(ServerConnection.GetInstance().GetTeamList()[0]);
+		string[] expected =
+		{
+			Translate.T("STAGE_RESTRICTED_MY_TEAM"),
+			Translate.T("STAGE_RESTRICTION_MIN_USER_LEVEL", 5),
+			Translate.T("STAGE_RESTRICTION_MAX_USER_LEVEL", 0),
+		};
+		for (int stageID = 1; stageID <= 3; stageID++)
+		{
+			UIStageInfo_PopUp info = MainUIConfig.GetInstance().GetStageInfoPopup();
+			info.SetupAndShow(UIStageData.Get(stageID), null, team);
+			Shown<UIStageInfo_PopUp>();
+			Press("BATTLE_START");
+			Assert.Equal(expected[stageID - 1], Message());
+			Press("OK");
+			MainUIPopUpController.Unregister(null);
+			Pump(() => MainUIPopUpController.currentPopup == null, "popups closed");
+		}
+	}
+
+	[Fact]
+	public void TimesLimit_WithATicketHeld_TheTicketShowsInTheItemPopup_AndTheRecoverPopupsOkStartsTheStage()
+	{
+		Login(u =>
+		{
+			GS.Rewards.AddAmount(u.Row, "timesTicket", 1);
+			Dictionary<string, object> stage = Row(u, "stage", "stageID", 1);
+			stage["times"] = 0;
+			stage["timesCurrency"] = (int)UserDefine.CurrencyType.STAGETIMES_TICKET;
+		});
+		OpenMainScene();
+		UIStageInfo_PopUp info = OpenStageInfo(new UITeamData(ServerConnection.GetInstance().GetTeamList()[0]));
+		Assert.Equal("1", info.timesTicketCount_Label.text);
+		// What the MainSceneResource prefab holds: the rank backgrounds of the slot icons.
+		UIResource.GetInstance().rankBgList = new List<Sprite>(new Sprite[6]);
+
+		// The ticket icon opens the item popup with the count held; its back returns to the stage.
+		info.OnClicked_Ticket();
+		UIItemPopup item = (UIItemPopup)Shown<UIItemPopup>();
+		Assert.Equal("1", item.holdingCount_Label.text);
+		Assert.True(item.userHoldingCount_RT.gameObject.activeSelf);
+		Press("BACK");
+		Assert.Same(info, Shown<UIStageInfo_PopUp>());
+
+		Press("BATTLE_START");
+		MainUIStageLimitRecoverPopup recover = (MainUIStageLimitRecoverPopup)Shown<MainUIStageLimitRecoverPopup>();
+		Assert.True(recover.recoverTicket_GO.activeSelf);
+		Press("OK");
+		Pump(() => nextScene != null, "the battle scene");
+		Assert.Equal(ScreenId.BATTLE_SCREEN, nextScene);
+		lock (GS.Store.Lock)
+			Assert.Equal(0, GS.Rewards.Amount(user.Row, "timesTicket"));
+		Assert.Equal(0, new UserAsset(UserAsset.Type.STAGETIMES_TICKET).userHoldingCount);
+	}
+
+	[Fact]
+	public void StoryStage_StartsWithItsStory_AndTheResultGoesOnToItsSecondPart()
+	{
+		Login();
+		// The stage's story (two parts), as a download stored it on the device.
+		File.WriteAllText(Path.Combine(Application.persistentDataPath, DB.GetInstance().getMd5Sum("story_j10")), "{\"scripts\":[{},{}]}");
+		Dictionary<string, object> data = GS.DataSet.Find("stage", "stageID", 1);
+		lock (GS.Store.Lock)
+			data["story"] = "story_j10";
+		try
+		{
+			StartStageOne();
+			StorySceneParam before = (StorySceneParam)nextSceneParam.paramsToNextScene;
+			Assert.Equal(ScreenId.STORY_SCENE, nextScene);
+			Assert.Equal(ScreenId.BATTLE_SCREEN, before.nextScene);
+			Assert.Equal("story_j10", before.scriptName);
+			Assert.Equal(0, before.scriptId);
+
+			WinAndSkipThroughTheResult(() => nextScene != null);
+			StorySceneParam after = (StorySceneParam)nextSceneParam.paramsToNextScene;
+			Assert.Equal(ScreenId.STORY_SCENE, nextScene);
+			Assert.Equal(ScreenId.MAIN_SCREEN, after.nextScene);
+			Assert.Equal("story_j10", after.scriptName);
+			Assert.Equal(1, after.scriptId);
+		}
+		finally
+		{
+			lock (GS.Store.Lock)
+				data["story"] = string.Empty;
+		}
+	}
+}
