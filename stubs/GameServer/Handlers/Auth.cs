@@ -87,7 +87,12 @@ namespace GameServer
 			user.memo["lastLoginDate"] = Reply.Time(DateTime.Now);
 			Rewards.Stamina(user);
 			FullSync.Fill(r);
-			r["dlc"] = new List<object>();
+			// The download packs of the data set; the client fetches the files it does not hold yet.
+			List<object> packs = new List<object>();
+			foreach (Dictionary<string, object> resource in DataSet.Table("resource"))
+				if (!packs.Contains(P.Int(resource, "packID")))
+					packs.Add(P.Int(resource, "packID"));
+			r["dlc"] = packs;
 			object play;
 			if (user.memo.TryGetValue(StageHandlers.PLAY, out play))
 				r["lastResult"] = ((StageHandlers.Play)play).stage;

@@ -1,0 +1,460 @@
+extern alias GameServerStandIn;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using SmartCity.Socket.Data;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using GS = GameServerStandIn::GameServer;
+
+namespace GameTests
+{
+	/// <summary>
+	/// J16: the hunting lobby of two players against the server stand-in's hunting socket, driven
+	/// through UIHuntingController, TempSocket and HuntingAPI as the hunting pages call them.
+	/// J17: the shared random seeds of TempSceneController_Hunter. J18: a story script played by
+	/// StoryDialogueHandler on the registered story scene.
+	/// </summary>
+	public class HuntingAndStoryTests : IDisposable
+	{
+		const int BOSS_STAGE = 901;
+		const string LOADING_MARK = "HuntingAndStoryLoading";
+
+		readonly string dataPath = Path.Combine(Path.GetTempPath(), "j16-" + Guid.NewGuid().ToString("N"));
+		readonly List<Device> devices = new List<Device>();
+		Device current;
+		int loadingScenes;
+		static string socketUrl;
+		static string serverUrl;
+
+		public HuntingAndStoryTests()
+		{
+			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
+			Directory.CreateDirectory(dataPath);
+			// The loading scene only records that it was reached (the scene after it is another job).
+			SceneManager.Register(ScreenId.LOADING_SCREEN, () => { loadingScenes++; new GameObject(LOADING_MARK); });
+			SceneManager.Register(ScreenId.STORY_SCENE, () => new GameObject("Story").AddComponent<StoryDialogueHandler>());
+			SceneManager.Register("HuntingAndStoryEmpty", () => { });
+		}
+
+		public void Dispose()
+		{
+			Use(null);
+			SceneManager.LoadScene("HuntingAndStoryEmpty");
+			runtimeField.SetValue(null, new UIHuntingController.Runtime());
+			foreach (SocketController socket in UnityEngine.Object.FindObjectsOfType<SocketController>())
+				socket.disconnect();
+			List<MonoBehaviour> singletons = new List<MonoBehaviour>();
+			foreach (Device d in devices)
+				singletons.AddRange(new MonoBehaviour[] { d.socket, d.temp, d.controller }.Where(m => m != null));
+			foreach (Device d in devices)
+				if (d.socket != null)
+					d.socket.disconnect();
+			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<SocketController>());
+			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<TempSocket>());
+			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<UIHuntingController>());
+			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<ServerConnection>());
+			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<DB>());
+			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<RuntimeDBListener>());
+			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<ServerRequest>());
+			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<TimerController>());
+			foreach (MonoBehaviour m in singletons)
+				UnityEngine.Object.Destroy(m.gameObject);
+			EngineLoop.Step();
+			RuntimeData.Reset();
+			PlayerPrefs.DeleteAll();
+			GlobalData.GetInstance().paramToNextScene = null;
+			Environment.SetEnvironmentVariable("GAME_SOCKET_URL", null);
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+			try { Directory.Delete(dataPath, true); } catch (Exception) { }
+		}
+
+		static void Pump(Func<bool> done, string what)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!done())
+			{
+				Assert.True(clock.Elapsed.TotalSeconds < 10, what + " did not happen within 10 s");
+				EngineLoop.Step();
+				Thread.Sleep(2);
+			}
+		}
+
+		#region hunting lobby (J16)
+
+		/// <summary>
+		/// One player's device. The hunting client is singletons (SocketController, TempSocket,
+		/// UIHuntingController and its runtime, the signed-in user and token); two devices in one
+		/// process take turns: Use swaps those in, and the other device's socket is disabled so its
+		/// messages wait (in order) until it runs again. Its objects survive the other's scene loads.
+		/// </summary>
+		class Device
+		{
+			public int userId;
+			public string token;
+			public int teamId;
+			public SocketController socket;
+			public TempSocket temp;
+			public UIHuntingController controller;
+			public UIHuntingController.Runtime runtime = new UIHuntingController.Runtime();
+		}
+
+		static readonly FieldInfo socketInstance = typeof(SocketController).GetField("mInstance", BindingFlags.Static | BindingFlags.NonPublic);
+		static readonly FieldInfo tempInstance = typeof(TempSocket).GetField("__instance", BindingFlags.Static | BindingFlags.NonPublic);
+		static readonly FieldInfo controllerInstance = typeof(UIHuntingController).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic);
+		static readonly FieldInfo runtimeField = typeof(UIHuntingController).GetField("runtime", BindingFlags.Static | BindingFlags.NonPublic);
+		static readonly FieldInfo tokenField = typeof(ServerConnection).GetField("mToken", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		void Use(Device next)
+		{
+			if (current != null)
+			{
+				current.socket = (SocketController)socketInstance.GetValue(null);
+				current.temp = (TempSocket)tempInstance.GetValue(null);
+				current.controller = (UIHuntingController)controllerInstance.GetValue(null);
+				current.runtime = UIHuntingController.GetRuntime();
+				foreach (Component c in new Component[] { current.temp, current.controller })
+					if (c != null)
+						UnityEngine.Object.DontDestroyOnLoad(c.gameObject);
+				if (current.socket != null)
+					current.socket.enabled = false;
+			}
+			current = next;
+			if (next == null)
+				return;
+			socketInstance.SetValue(null, next.socket);
+			tempInstance.SetValue(null, next.temp);
+			controllerInstance.SetValue(null, next.controller);
+			runtimeField.SetValue(null, next.runtime);
+			GlobalData.GetInstance().playerProfile.userId = next.userId;
+			tokenField.SetValue(ServerConnection.GetInstance(), next.token);
+			if (next.socket != null)
+				next.socket.enabled = true;
+		}
+
+		static int FreePort()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		/// <summary>
+		/// A new player on the stand-in server (its HTTP API and hunting socket start once per run).
+		/// The first player logs in on this device (the login's sync fills the local data the battle
+		/// start reads); the others get a session token as their own devices' logins would.
+		/// </summary>
+		Device NewPlayer(string name)
+		{
+			if (socketUrl == null)
+			{
+				GS.DataSet.Load();
+				serverUrl = "http://127.0.0.1:" + FreePort() + "/";
+				GS.Server.Start(serverUrl);
+				socketUrl = "ws://127.0.0.1:" + FreePort() + "/hunting";
+				GS.HuntingServer.Start(socketUrl);
+			}
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
+			Environment.SetEnvironmentVariable("GAME_SOCKET_URL", socketUrl);
+			Device d = new Device();
+			GS.UserState user;
+			lock (GS.Store.Lock)
+			{
+				user = GS.NewUser.Create(name, "test");
+				d.userId = user.userID;
+				d.teamId = GS.HuntingData.FirstTeam(user);
+			}
+			if (devices.Count == 0)
+			{
+				PlayerPrefs.SetInt("UserId", user.userID);
+				PlayerPrefs.SetString("Secret", user.secret);
+				PlayerPrefs.Save();
+				ServerConnection.GetInstance().MemberLogin();
+				Pump(() => ServerConnection.GetInstance().PassedLogin() && DB.GetInstance().getUser() != null, "login");
+				d.token = ServerConnection.GetInstance().token;
+			}
+			else
+			{
+				DateTime expire;
+				lock (GS.Store.Lock)
+					d.token = GS.Sessions.NewToken(user.userID, out expire);
+			}
+			devices.Add(d);
+			return d;
+		}
+
+		/// <summary>Signs the current device in (as the hunting pages open) and opens the boss's lobby.</summary>
+		LobbyInfo SignInAndOpenLobby()
+		{
+			bool ready = false;
+			UIHuntingController.GetInstance().Connect(() => ready = true);
+			Pump(() => ready, "sign in and district");
+			// The boss chosen on the chapter page, the lobby the home page asks for, the team picked there.
+			UIHuntingController.Runtime runtime = UIHuntingController.GetRuntime();
+			runtime.currentHuntingData = runtime.huntingDatas.Single(x => x.stageId == BOSS_STAGE);
+			LobbyInfo lobby = null;
+			new HuntingAPI.GetLobby(runtime.currentHuntingData.stageData, info => lobby = info);
+			Pump(() => lobby != null, "lobby info");
+			runtime.currentLobbyInfo = lobby;
+			runtime.currentTeamID = current.teamId;
+			return lobby;
+		}
+
+		static RoomUser Member(int userId)
+		{
+			RoomInfo info = UIHuntingController.GetRuntime().currentRoomInfo;
+			return info == null || info.room == null ? null : info.room.users.FirstOrDefault(u => u != null && u.userID == userId);
+		}
+
+		[Fact]
+		public void Lobby_ACreatesAndInvites_BJoinsFromTheInvitation_BothReady_AStarts_BothGetTheBattleWithOneSeed()
+		{
+			Device a = NewPlayer("Ann");
+			Device b = NewPlayer("Bob");
+
+			Use(a);
+			LobbyInfo lobbyA = SignInAndOpenLobby();
+			Assert.Equal(BOSS_STAGE, lobbyA.stageID);
+			Assert.Equal(3, lobbyA.districtInfo.remainTimes);
+			RoomInfo created = null;
+			new HuntingAPI.CreateRoom(false, true, false, a.teamId, roomInfo => { UIHuntingController.GetRuntime().SetupRoomInfo(roomInfo); created = roomInfo; });
+			Pump(() => created != null, "room created");
+			string roomID = created.room.roomID;
+			Assert.True(UIHuntingController.GetRuntime().isInRoom);
+			Assert.Equal(a.userId, created.room.leader);
+			RoomUser invited = null;
+			new HuntingAPI.InviteFriend(new UIFriendData(new FriendData { userID = b.userId, card = new BagHeroes() }), user =>
+			{
+				UIHuntingController.GetRuntime().InvitedFriend(user.userID);
+				invited = user;
+			});
+			Pump(() => invited != null, "friend invited");
+			Assert.Equal(new[] { b.userId }, UIHuntingController.GetRuntime().GetInvitedFriendIDs());
+
+			Use(b);
+			LobbyInfo lobbyB = SignInAndOpenLobby();
+			Assert.Equal(1, lobbyB.districtInfo.inviteCount);
+			List<UIHuntingFriendInvitationData> invitations = null;
+			new HuntingAPI.GetInvitation(list => invitations = list);
+			Pump(() => invitations != null, "invitations");
+			UIHuntingFriendInvitationData invitation = Assert.Single(invitations);
+			Assert.Equal(roomID, invitation.invitationRoomID);
+			Assert.Equal(a.userId, invitation.friendUserID);
+			RoomInfo joined = null;
+			new HuntingAPI.JoinRoom(b.teamId, invitation.invitationRoomID, roomInfo => { UIHuntingController.GetRuntime().SetupRoomInfo(roomInfo); joined = roomInfo; });
+			Pump(() => joined != null, "room joined");
+			Assert.False(Member(b.userId).ready);
+			UIHuntingController.GetInstance().Ready();
+			Pump(() => Member(b.userId).ready, "B ready in B's room info");
+
+			Use(a);
+			// A's room info follows the pushes: B came in, then B got ready.
+			Pump(() => Member(b.userId) != null && Member(b.userId).ready, "B ready in A's room info");
+			UIHuntingController.GetInstance().StartBattle();
+			Pump(() => loadingScenes == 1 && !AutoFade.Fading, "A's battle start");
+			HunterGameData battleA = StageDataLoader.GetInstance().GetGameData() as HunterGameData;
+			Assert.Equal(ScreenId.HUNTER, ((SwitchSceneParam)GlobalData.GetInstance().paramToNextScene).nextScene);
+
+			Use(b);
+			Pump(() => loadingScenes == 2 && !AutoFade.Fading, "B's battle start");
+			HunterGameData battleB = StageDataLoader.GetInstance().GetGameData() as HunterGameData;
+			Assert.Equal(ScreenId.HUNTER, ((SwitchSceneParam)GlobalData.GetInstance().paramToNextScene).nextScene);
+
+			Assert.NotSame(battleA, battleB);
+			foreach (HunterGameData battle in new[] { battleA, battleB })
+			{
+				Assert.Equal(new[] { a.userId, b.userId }, battle.users.Where(u => u != null).Select(u => u.userID));
+				Assert.Equal(0, battle.userMove);
+				Assert.Equal(100, battle.seed.Count);
+			}
+			Assert.Equal(battleA.seed, battleB.seed);
+		}
+
+		#endregion
+
+		#region hunting battle seeds (J17)
+
+		/// <summary>The server's battle state of a turn as a battle message brings it (through JSON, as the socket does).</summary>
+		static Dictionary<string, object> TurnState(GS.HuntingRoom room)
+		{
+			room.NewSeed();
+			string json;
+			lock (GS.Store.Lock)
+				json = MiniJSON.Json.Serialize(room.BattleRoom(false));
+			return (Dictionary<string, object>)MiniJSON.Json.Deserialize(json);
+		}
+
+		static readonly MethodInfo updateSeed = typeof(TempSceneController_Hunter).GetMethod("updateSeed", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		/// <summary>What a device does with a turn's readyOK: takes the room's state, then starts reading its new seeds.</summary>
+		static void NewTurn(TempSceneController_Hunter hunter, Dictionary<string, object> room)
+		{
+			hunter.updateHunterGameData(room);
+			updateSeed.Invoke(hunter, null);
+		}
+
+		[Fact]
+		public void HunterSeeds_EveryDeviceDrawsTheSameRollsFromTheTurnsSeeds_AndTheNextTurnRestartsTheDrawOnItsNewSeeds()
+		{
+			GS.HuntingRoom room = new GS.HuntingRoom("seeds", BOSS_STAGE);
+			Dictionary<string, object> turn1 = TurnState(room);
+			List<int> seeds1 = ((List<object>)turn1["newSeed"]).Select(Convert.ToInt32).ToList();
+			TempSceneController_Hunter[] devices = { new GameObject("HunterA").AddComponent<TempSceneController_Hunter>(), new GameObject("HunterB").AddComponent<TempSceneController_Hunter>() };
+			foreach (TempSceneController_Hunter hunter in devices)
+			{
+				hunter.hunterGameData = new HunterGameData();
+				NewTurn(hunter, turn1);
+			}
+
+			// The same calls on both devices give the same rolls: seed / 100, and ranges scaled from it.
+			float[] rollsA = { devices[0].getRandomValue(), devices[0].getRandomRange(2, 6), devices[0].getRandomValue() };
+			float[] rollsB = { devices[1].getRandomValue(), devices[1].getRandomRange(2, 6), devices[1].getRandomValue() };
+			Assert.Equal(rollsA, rollsB);
+			Assert.Equal(new float[] { seeds1[0] / 100f, (int)(4 * (seeds1[1] / 100f) + 2), seeds1[2] / 100f }, rollsA);
+			// The list wraps: after the last seed the first comes again.
+			for (int i = 3; i < seeds1.Count; i++)
+				devices[0].getRandomValue();
+			Assert.Equal(seeds1[0] / 100f, devices[0].getRandomValue());
+
+			// A new turn: both devices read its new seeds from the first, however many rolls each made before.
+			Dictionary<string, object> turn2 = TurnState(room);
+			List<int> seeds2 = ((List<object>)turn2["newSeed"]).Select(Convert.ToInt32).ToList();
+			Assert.NotEqual(seeds1, seeds2);
+			foreach (TempSceneController_Hunter hunter in devices)
+				NewTurn(hunter, turn2);
+			Assert.Equal(seeds2, devices[0].hunterGameData.seed);
+			Assert.Equal(seeds2[0] / 100f, devices[0].getRandomValue());
+			Assert.Equal(seeds2[0] / 100f, devices[1].getRandomValue());
+		}
+
+		#endregion
+
+		#region story (J18)
+
+		static void Download(string assetName, string text)
+		{
+			// Where a downloaded asset lies on the device: its md5 name under persistentDataPath.
+			string file;
+			using (MD5 md5 = MD5.Create())
+				file = string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes(assetName)).Select(x => x.ToString("x2")));
+			File.WriteAllText(Path.Combine(Application.persistentDataPath, file), text);
+		}
+
+		static string Line(int charID, string charName, params string[] rows)
+		{
+			return "{\"type\":\"SCRIPT\",\"charID\":" + charID + ",\"charName\":\"" + charName + "\",\"content\":["
+				+ string.Join(",", rows.Select(r => "{\"script\":\"" + r + "\",\"delay\":0}")) + "]}";
+		}
+
+		/// <summary>Two shows: the first of three lines (narration, Ann in two rows, Ann), the second of one line.</summary>
+		static StoryDialogueHandler PlayStory(bool autoNextScript)
+		{
+			Download("CharacterCasualData.json", "[]");
+			Download("story_j18.json", "{\"preload\":{\"characters\":[],\"prefabs\":[]},\"scripts\":["
+				+ "{\"background\":\"\",\"canSkip\":true,\"story\":[" + Line(0, "", "Long ago.") + "," + Line(7, "Ann", "Hello, ", "friend.") + "," + Line(7, "Ann", "Let us go.") + "]},"
+				+ "{\"background\":\"\",\"canSkip\":true,\"story\":[" + Line(8, "Bob", "Later that day.") + "]}]}");
+			GlobalData.GetInstance().paramToNextScene = new StorySceneParam { scriptName = "story_j18", scriptId = 0, autoNextScript = autoNextScript, nextScene = "j18-next" };
+			SceneManager.LoadScene(ScreenId.STORY_SCENE);
+			StoryDialogueHandler story = UnityEngine.Object.FindObjectOfType<StoryDialogueHandler>();
+			Pump(() => story.dialogueUIScript.isPlayedLine || story.dialogueUIScript.dialogueText.text.Length > 0, "the first line");
+			return story;
+		}
+
+		static List<string> History(StoryDialogueHandler story)
+		{
+			List<string> lines = new List<string>();
+			foreach (Transform child in story.historyReview.t_content)
+			{
+				Text text = child.GetComponent<Text>();
+				if (text != null && text.text != string.Empty)
+					lines.Add(text.text);
+			}
+			return lines;
+		}
+
+		/// <summary>Keeps the history as it was on the story's last frame (the next scene's load ends the story).</summary>
+		public class HistoryProbe : MonoBehaviour
+		{
+			// Not a saved field (the stand-in would give a saved one a blank handler of its own).
+			StoryDialogueHandler story;
+			public List<string> lines = new List<string>();
+
+			public void Watch(StoryDialogueHandler story)
+			{
+				this.story = story;
+			}
+
+			void LateUpdate()
+			{
+				if (story != null)
+					lines = History(story);
+			}
+		}
+
+		List<string> PumpToNextScene(StoryDialogueHandler story)
+		{
+			GameObject go = new GameObject("HistoryProbe");
+			UnityEngine.Object.DontDestroyOnLoad(go);
+			HistoryProbe probe = go.AddComponent<HistoryProbe>();
+			probe.Watch(story);
+			Pump(() => loadingScenes == 1 && !AutoFade.Fading, "the scene after the story");
+			UnityEngine.Object.Destroy(go);
+			Assert.Equal("j18-next", ((SwitchSceneParam)GlobalData.GetInstance().paramToNextScene).nextScene);
+			return probe.lines;
+		}
+
+		[Fact]
+		public void Story_TapsWriteAndMoveOnLineByLine_FastForwardRunsToTheEnd_HistoryListsTheLinesShown_ThenTheNextScene()
+		{
+			StoryDialogueHandler story = PlayStory(true);
+			DialogueUI ui = story.dialogueUIScript;
+			Assert.Equal(new[] { "Long ago." }, History(story));
+			// A tap while the line is written completes it; the next tap moves to the next line.
+			ui.nextButtonComponent.onClick.Invoke();
+			Assert.True(ui.isPlayedLine);
+			Assert.Equal("Long ago.", ui.dialogueText.text);
+			ui.nextButtonComponent.onClick.Invoke();
+			Pump(() => ui.characterNameText.text == "Ann", "Ann's line");
+			Pump(() => ui.isPlayedLine, "Ann's line written");
+			Assert.Equal("Hello, friend.", ui.dialogueText.text);
+			Assert.Equal(new[] { "Long ago.", "Ann", "Hello, friend." }, History(story));
+			Assert.Equal(0, loadingScenes);
+
+			story.fastForwardStart();
+			Assert.Equal(new[] { "Long ago.", "Ann", "Hello, friend.", "Ann", "Let us go.", "Bob", "Later that day." }, PumpToNextScene(story));
+		}
+
+		[Fact]
+		public void Story_SkipEndsTheShow_WithAutoNextTheNextShowPlays_WithoutItTheNextSceneComes()
+		{
+			StoryDialogueHandler story = PlayStory(true);
+			story.SkipDialogue();
+			Pump(() => story.dialogueUIScript.characterNameText.text == "Bob", "the second show");
+			Assert.Equal(1, story.currentShow);
+			// The skipped lines never show and are not in the history.
+			Assert.Equal(new[] { "Long ago.", "Bob", "Later that day." }, History(story));
+			story.SkipDialogue();
+			Assert.Equal(new[] { "Long ago.", "Bob", "Later that day." }, PumpToNextScene(story));
+
+			SceneManager.LoadScene("HuntingAndStoryEmpty");
+			loadingScenes = 0;
+			story = PlayStory(false);
+			story.SkipDialogue();
+			Assert.Equal(new[] { "Long ago." }, PumpToNextScene(story));
+		}
+
+		#endregion
+	}
+}

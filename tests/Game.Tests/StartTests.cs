@@ -1,0 +1,240 @@
+extern alias GameServerStandIn;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Stub = GameServerStandIn::GameServer;
+
+namespace GameTests
+{
+	/// <summary>
+	/// J1: the start, from the cover page to the main screen, against the game-server stand-in
+	/// running in this process (its addresses given to the game through GAME_SERVER_URL and
+	/// GAME_SOCKET_URL). The scenes are registered as host/Program.cs does.
+	/// </summary>
+	public class StartTests : IDisposable
+	{
+		static readonly string serverUrl = "http://127.0.0.1:" + FreePort() + "/";
+		static readonly string socketUrl = "ws://127.0.0.1:" + FreePort() + "/hunting";
+		static bool serverStarted;
+
+		readonly string dataPath = Path.Combine(Path.GetTempPath(), "j1-" + Guid.NewGuid().ToString("N"));
+
+		public StartTests()
+		{
+			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
+			Environment.SetEnvironmentVariable("GAME_SOCKET_URL", socketUrl);
+			if (!serverStarted)
+			{
+				Stub.DataSet.Load();
+				Stub.Server.Start(serverUrl);
+				Stub.HuntingServer.Start(socketUrl);
+				serverStarted = true;
+			}
+			ClearScene();
+			PlayerPrefs.DeleteAll();
+			PlayerPrefs.Save();
+			SceneManager.Register(ScreenId.COVER_PAGE, () => new GameObject("CoverPage").AddComponent<CoverPageController>());
+			SceneManager.Register(ScreenId.LOADING_SCREEN, () => new GameObject("Loading").AddComponent<UILoadingController>());
+			SceneManager.Register(ScreenId.MAIN_SCREEN, () => new GameObject("Main", typeof(EventSystem), typeof(MainUIConfig), typeof(MainUIController)));
+		}
+
+		public void Dispose()
+		{
+			RunUntil(() => !AutoFade.Fading, 5, false);
+			ClearScene();
+			PlayerPrefs.DeleteAll();
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+			Environment.SetEnvironmentVariable("GAME_SOCKET_URL", null);
+			try { Directory.Delete(dataPath, true); } catch (Exception) { }
+		}
+
+		static int FreePort()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		/// <summary>Ends every object of the scene and the kept singletons, as a quit would.</summary>
+		static void ClearScene()
+		{
+			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+				if (go.transform.parent == null)
+					UnityEngine.Object.Destroy(go);
+			EngineLoop.Step();
+			RuntimeData.Reset();
+			// GlobalData lives in memory only: a battle result or download left by another test is not part of a start.
+			typeof(GlobalData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		}
+
+		/// <summary>Plays frames (the server answers on its own threads) until done holds.</summary>
+		static void RunUntil(Func<bool> done, int seconds = 30, bool mustHold = true, Action eachFrame = null)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!done())
+			{
+				if (clock.Elapsed.TotalSeconds > seconds)
+				{
+					if (mustHold)
+					{
+						MainUIController main = UnityEngine.Object.FindObjectOfType<MainUIController>();
+						Assert.Fail("timed out at frame " + EngineLoop.FrameCount + (main == null ? ", no main screen" : ", main page " + main.currentPage));
+					}
+					return;
+				}
+				EngineLoop.Step();
+				if (eachFrame != null)
+					eachFrame();
+				Thread.Sleep(1);
+			}
+		}
+
+		static bool MainPageShown()
+		{
+			MainUIController main = UnityEngine.Object.FindObjectOfType<MainUIController>();
+			return main != null && main.currentPage == MainUIController.MainUIPage.MAIN && main.currentCanvas != null
+				&& main.currentCanvas.isShown && !main.fading && !AutoFade.Fading;
+		}
+
+		static Stub.UserState ServerUser(string name)
+		{
+			lock (Stub.Store.Lock)
+			{
+				foreach (Stub.UserState user in Stub.Store.Users.Values)
+					if (Stub.P.Str(user.Row, "name") == name)
+						return user;
+			}
+			return null;
+		}
+
+		static int ServerUserCount()
+		{
+			lock (Stub.Store.Lock)
+				return Stub.Store.Users.Count;
+		}
+
+		/// <summary>Loads the cover page and skips the opening with its skip button; the create-account popup is up then.</summary>
+		static CoverPageController OpenCoverAndSkip()
+		{
+			SceneManager.LoadScene(ScreenId.COVER_PAGE);
+			CoverPageController cover = CoverPageController.getInstance();
+			// The opening plays at the first start (over the cover picture, hidden meanwhile).
+			RunUntil(() => cover.opening.gameObject.activeSelf && !cover.cover.activeSelf, 10);
+			Assert.False(cover.uICreateAccount.gameObject.activeSelf);
+			cover.onClickSkipOpening();
+			Assert.False(cover.opening.gameObject.activeSelf);
+			Assert.True(cover.uICreateAccount.gameObject.activeSelf, "no account: the create-account popup opens");
+			return cover;
+		}
+
+		static void TypeNameAndOk(CoverPageController cover, string name)
+		{
+			cover.uICreateAccount.nameField.text = name;
+			cover.uICreateAccount.onClickOk();
+		}
+
+		[Fact]
+		public void FirstStart_CreatesAccountAndReachesMainScreen()
+		{
+			string name = "J1_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			CoverPageController cover = OpenCoverAndSkip();
+			TypeNameAndOk(cover, name);
+			Assert.False(cover.uICreateAccount.gameObject.activeSelf);
+
+			// The login announces the data set's download packs: the main screen's first page downloads them, then shows MAIN.
+			List<MainUIController.MainUIPage> pages = new List<MainUIController.MainUIPage>();
+			RunUntil(MainPageShown, 30, true, () =>
+			{
+				MainUIController main = UnityEngine.Object.FindObjectOfType<MainUIController>();
+				if (main != null && main.currentPage != MainUIController.MainUIPage.NONE && (pages.Count == 0 || pages[pages.Count - 1] != main.currentPage))
+					pages.Add(main.currentPage);
+			});
+			Assert.Equal(new[] { MainUIController.MainUIPage.DOWNLOAD_MANAGER_TUTORIAL, MainUIController.MainUIPage.MAIN }, pages);
+			Assert.NotEmpty(Stub.DataSet.Table("resource"));
+			foreach (Dictionary<string, object> resource in Stub.DataSet.Table("resource"))
+			{
+				string file = Stub.P.Str(resource, "file");
+				DlcSyncData saved = DB.GetInstance().GetDLC(file, Stub.P.Int(resource, "resourceID"));
+				Assert.True(saved != null && File.Exists(Path.Combine(dataPath, saved.filePath)), file + " downloaded after login");
+			}
+
+			Stub.UserState user = ServerUser(name);
+			Assert.NotNull(user);
+			Assert.Equal(user.userID, PlayerPrefs.GetInt("UserId", 0));
+			Assert.Equal(user.secret, PlayerPrefs.GetString("Secret", string.Empty));
+			Assert.Equal(name, PlayerPrefs.GetString("UserName", string.Empty));
+			Assert.Equal(1, PlayerPrefs.GetInt("OpeningSeen", 0));
+			UserSyncData dbUser = DB.GetInstance().getUser();
+			Assert.Equal(user.userID, dbUser.userID);
+			Assert.Equal(name, dbUser.name);
+			Assert.Equal(name, GlobalData.GetInstance().playerProfile.username);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<CoverPageController>());
+		}
+
+		[Fact]
+		public void CreateAccount_NameOver20Utf8BytesIsRefusedWithoutRequest_20BytesAccepted()
+		{
+			CoverPageController cover = OpenCoverAndSkip();
+			int usersBefore = ServerUserCount();
+
+			// 7 Chinese characters: 7 characters but 21 UTF-8 bytes.
+			TypeNameAndOk(cover, "中文名字太长了");
+			RunUntil(() => false, 1, false);
+			Assert.True(cover.uICreateAccount.gameObject.activeSelf);
+			UIAlertPopup alert = UIController.getInstance().uIAlertPopup;
+			Assert.True(alert != null && alert.isShowing, "the wrong-name alert is shown");
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<ServerRequest>());
+			Assert.Equal(usersBefore, ServerUserCount());
+			Assert.False(ServerConnection.GetInstance().isRegister());
+
+			// 6 Chinese characters and 2 letters: exactly 20 bytes, accepted (spaces around are not counted).
+			string name = "中文名字太长" + Guid.NewGuid().ToString("N").Substring(0, 2);
+			TypeNameAndOk(cover, " " + name + " ");
+			RunUntil(() => ServerConnection.GetInstance().isRegister());
+			Assert.NotNull(ServerUser(name));
+			Assert.False(cover.uICreateAccount.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void SecondStart_LogsInWithStoredCredentialsWithoutCreateAccount()
+		{
+			string name = "J1_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			TypeNameAndOk(OpenCoverAndSkip(), name);
+			RunUntil(MainPageShown);
+			int usersBefore = ServerUserCount();
+
+			// Quit and start again: only what was saved on the device is read back.
+			ClearScene();
+			typeof(PlayerPrefs).GetField("sValues", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			SceneManager.LoadScene(ScreenId.COVER_PAGE);
+			CoverPageController cover = CoverPageController.getInstance();
+			bool popupSeen = false, openingSeen = false;
+			RunUntil(MainPageShown, 30, true, () =>
+			{
+				if (cover != null && cover.uICreateAccount != null)
+				{
+					popupSeen |= cover.uICreateAccount.gameObject.activeSelf;
+					openingSeen |= cover.opening.gameObject.activeSelf && !cover.cover.activeSelf;
+				}
+			});
+
+			Assert.False(popupSeen, "the create-account popup opened on a device with an account");
+			Assert.False(openingSeen, "the opening played again after it was skipped");
+			Assert.Equal(usersBefore, ServerUserCount());
+			Assert.Equal(name, DB.GetInstance().getUser().name);
+			Assert.True(ServerConnection.GetInstance().isLogin());
+		}
+	}
+}
