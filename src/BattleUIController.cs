@@ -458,6 +458,42 @@ public class BattleUIController : MonoBehaviour
 	/// <summary>
 	/// The menu's give up: the battle ends as lost.
 	/// </summary>
+	#region super skill (the HUD's hero icons and skill buttons)
+
+	SuperSkillsController superSkills
+	{
+		get
+		{
+			TempSceneController scene = TempSceneController.GetInstance();
+			return scene != null ? scene.GetComponent<SuperSkillsController>() : null;
+		}
+	}
+
+	/// <summary>
+	/// A tap on a hero's icon: with its gauge full, on the player's turn, the hero's super skill is
+	/// armed and its range shown for aiming. Returns whether it was armed.
+	/// </summary>
+	public bool onClickHeroIcon(Heros hero)
+	{
+		int heroID = TempSceneController.GetInstance().heroesList.IndexOf(hero);
+		return superSkills != null && heroID >= 0 && hero.mSuperSkillControl != null && superSkills.UseSkill(heroID, hero.mSuperSkillControl);
+	}
+
+	/// <summary>Fires the armed skill at what its range holds. Returns whether it fired.</summary>
+	public bool onClickConfirmSkill()
+	{
+		return superSkills != null && superSkills.ConfirmUseSkill();
+	}
+
+	/// <summary>Puts the armed skill away before it fires.</summary>
+	public void onClickCancelSkill()
+	{
+		if (superSkills != null)
+			superSkills.CancelUseSkill();
+	}
+
+	#endregion
+
 	public void onClickMenuGiveUp()
 	{
 		closePopup();

@@ -194,7 +194,7 @@ namespace GameTests
 		#region super skill
 
 		TempSceneController scene;
-		SuperSkillsController skills;
+		BattleUIController ui;
 		Heros hero;
 		Monster near, far;
 
@@ -250,7 +250,7 @@ namespace GameTests
 			for (int i = 0; i < 600 && scene.roundState != BattleProcess.RoundStates.HEROSTART; i++)
 				EngineLoop.Step();
 			Assert.True(scene.roundState == BattleProcess.RoundStates.HEROSTART, scene.battleState + " " + scene.roundState);
-			skills = go.GetComponent<SuperSkillsController>();
+			ui = BattleUIController.getInstance();
 			hero = scene.heroesList[0];
 			near = scene.monstersList[0];
 			far = scene.monstersList[1];
@@ -271,13 +271,13 @@ namespace GameTests
 			Assert.Equal(120, skill.maxSP);
 			skill.GainSP(skill.maxSP);
 
-			Assert.True(skills.UseSkill(0, skill));
+			Assert.True(ui.onClickHeroIcon(hero));
 			Assert.Equal(BattleProcess.RoundStates.SHOWOUTSKILLRANGE, scene.roundState);
 			Assert.True(skill.rotateObject.gameObject.activeSelf);
 			Assert.Contains(hero, near.lockMe);
 			Assert.DoesNotContain(hero, far.lockMe);
 
-			Assert.True(skills.ConfirmUseSkill());
+			Assert.True(ui.onClickConfirmSkill());
 			Assert.Equal(BattleProcess.RoundStates.HEROSKILLUSE, scene.roundState);
 			Assert.False(skill.rotateObject.gameObject.activeSelf);
 			RunUntilHeroStart();
@@ -298,12 +298,12 @@ namespace GameTests
 			StartBattle();
 			SuperSkills skill = hero.mSuperSkillControl;
 			Assert.Equal(0, skill.currentSP);
-			Assert.False(skills.UseSkill(0, skill));
+			Assert.False(ui.onClickHeroIcon(hero));
 			Assert.Equal(BattleProcess.RoundStates.HEROSTART, scene.roundState);
 			skill.GainSP(skill.maxSP);
 
-			Assert.True(skills.UseSkill(0, skill));
-			skills.CancelUseSkill();
+			Assert.True(ui.onClickHeroIcon(hero));
+			ui.onClickCancelSkill();
 			Assert.Equal(BattleProcess.RoundStates.HEROSTART, scene.roundState);
 			Assert.False(skill.rotateObject.gameObject.activeSelf);
 			Assert.Empty(near.lockMe);
@@ -312,9 +312,9 @@ namespace GameTests
 				EngineLoop.Step();
 			Assert.Equal(5000f, (float)near.hP);
 
-			Assert.True(skills.UseSkill(0, skill));
-			skills.ConfirmUseSkill();
-			skills.CancelUseSkill();
+			Assert.True(ui.onClickHeroIcon(hero));
+			ui.onClickConfirmSkill();
+			ui.onClickCancelSkill();
 			Assert.Equal(BattleProcess.RoundStates.HEROSKILLUSE, scene.roundState);
 			RunUntilHeroStart();
 			Assert.Equal(4300f, (float)near.hP);
