@@ -31,6 +31,16 @@ public class AutoFade : MonoBehaviour
 		}
 	}
 
+	// A fader destroyed in the middle of a fade ends it, so later scene changes are not held back.
+	void OnDestroy()
+	{
+		if (instance == this)
+		{
+			instance = null;
+			fading = false;
+		}
+	}
+
 	/// <summary>Loads levelName directly; paramToNextScene (when showLoading is false and it is given) goes to GlobalData.</summary>
 	public static void LoadLevel(string levelName, float fadeOutTime, float fadeInTime, Color color, bool showLoading = false, object paramToNextScene = null)
 	{

@@ -60,6 +60,7 @@ public class UIEquipmentBag_MainUICanvas : MainUICanvas
 				// listed.
 				this.selectedBagID = -1;
 				UpdateList ();
+				RefreshActionPanel ();
 				RefreshUI (isRefreshSorting: true);
 			},
 			sellCallback: (int bagID) => OnClicked_SellSingle (bagID),

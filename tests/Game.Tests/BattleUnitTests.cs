@@ -16,6 +16,7 @@ public class BattleUnitTests : IDisposable
 
 	public BattleUnitTests()
 	{
+		TestWorld.Reset();
 		dataPath = Path.Combine(Path.GetTempPath(), "battleunit_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataPath);
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);

@@ -39,6 +39,7 @@ namespace GameTests
 
 		public HuntingAndStoryTests()
 		{
+			TestWorld.Reset();
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 			Directory.CreateDirectory(dataPath);
 			// The loading scene only records that it was reached (the scene after it is another job).

@@ -42,6 +42,7 @@ namespace GameTests
 
 		public LoadingGachaAndSmallPartsTests()
 		{
+			TestWorld.Reset();
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 			Environment.SetEnvironmentVariable("GAME_CIPHER_KEY", key);
 			SceneManager.Register(EMPTY_SCENE, () => { });

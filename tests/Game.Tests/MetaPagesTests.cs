@@ -32,6 +32,7 @@ namespace GameTests
 
 		public MetaPagesTests()
 		{
+			TestWorld.Reset();
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 			Environment.SetEnvironmentVariable("GAME_CIPHER_KEY", Key);
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", StartServer());

@@ -37,6 +37,7 @@ namespace GameTests
 
 		public ServerSyncTests()
 		{
+			TestWorld.Reset();
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 			Environment.SetEnvironmentVariable("GAME_CIPHER_KEY", key);
 			DestroySingletons();

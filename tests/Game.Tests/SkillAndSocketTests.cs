@@ -22,6 +22,7 @@ namespace GameTests
 
 		public SkillAndSocketTests()
 		{
+			TestWorld.Reset();
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 		}
 

@@ -17,6 +17,7 @@ public class StageBattleTests : IDisposable
 
 	public StageBattleTests()
 	{
+		TestWorld.Reset();
 		dataPath = Path.Combine(Path.GetTempPath(), "stagebattle_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataPath);
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);

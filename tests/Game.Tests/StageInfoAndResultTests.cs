@@ -39,6 +39,7 @@ public class StageInfoAndResultTests : IDisposable
 
 	public StageInfoAndResultTests()
 	{
+		TestWorld.Reset();
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 		if (serverUrl == null)
 		{

@@ -30,6 +30,7 @@ namespace GameTests
 
 		public StartTests()
 		{
+			TestWorld.Reset();
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
 			Environment.SetEnvironmentVariable("GAME_SOCKET_URL", socketUrl);

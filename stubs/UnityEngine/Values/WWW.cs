@@ -36,7 +36,11 @@ namespace UnityEngine
 			mUrl = url;
 			Dictionary<string, string> h = headers == null ? new Dictionary<string, string>() : new Dictionary<string, string>(headers);
 			if (postData != null && !ContainsKey(h, "Content-Type")) h["Content-Type"] = "application/x-www-form-urlencoded";
-			Task.Run(() => Fetch(url, postData, h));
+			Uri uri;
+			if (Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
+				Task.Run(() => Fetch(url, postData, h));
+			else
+				Fetch(url, postData, h).Wait(); // a local file is read at once
 		}
 
 		public string url { get { return mUrl; } }
