@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>The tables of the local DB, as saved to its file (one list per table, named as in sync data).</summary>
 [Serializable]
-public class DBStore
+public partial class DBStore
 {
 	public List<GiftData> gift = new List<GiftData>();
 	public List<BagHeroes> bag = new List<BagHeroes>();
@@ -73,77 +73,4 @@ public class DBStore
 	public List<FacebookInviteData> facebookInvite = new List<FacebookInviteData>();
 	public List<UserAccountData> userAccount = new List<UserAccountData>();
 	public List<FriendBuffSyncData> friendBuff = new List<FriendBuffSyncData>();
-
-	/// <summary>The key fields of each table's rows (empty: the row itself is its key).</summary>
-	public static readonly Dictionary<string, string[]> keys = new Dictionary<string, string[]>
-	{
-		{ "gift", new string[] { "giftID" } },
-		{ "bag", new string[] { "bagID" } },
-		{ "equipBag", new string[] { "equipBagID" } },
-		{ "card", new string[] { "cardID", "level" } },
-		{ "userCardHistory", new string[] {  } },
-		{ "equipment", new string[] { "equipmentID", "level" } },
-		{ "userEquipmentHistory", new string[] {  } },
-		{ "world", new string[] { "worldID" } },
-		{ "chapter", new string[] { "chapterID" } },
-		{ "stage", new string[] { "stageID" } },
-		{ "base", new string[] { "baseID" } },
-		{ "userBase", new string[] { "baseID" } },
-		{ "shop", new string[] { "shopID" } },
-		{ "shopItem", new string[] { "shopItemID" } },
-		{ "userExplorer", new string[] { "chapterID" } },
-		{ "explorerItem", new string[] { "explorerItemID" } },
-		{ "userLoginReward", new string[] { "day" } },
-		{ "reward", new string[] { "rewardID" } },
-		{ "stageRank", new string[] { "stageRankID" } },
-		{ "stageRankScore", new string[] { "stageRankScoreID" } },
-		{ "stageRankReward", new string[] { "stageRankRewardID" } },
-		{ "userStageRank", new string[] { "stageRankID" } },
-		{ "userStageRankReward", new string[] { "stageRankRewardID" } },
-		{ "message", new string[] { "messageID" } },
-		{ "iap", new string[] { "iapPackageID" } },
-		{ "stageMission", new string[] { "stageMissionID" } },
-		{ "user", new string[] { "userID" } },
-		{ "team", new string[] { "teamId" } },
-		{ "friend", new string[] { "userID" } },
-		{ "friendRequest", new string[] { "friendRequestID" } },
-		{ "foreigner", new string[] { "userID" } },
-		{ "partner", new string[] { "userID", "teamID" } },
-		{ "gachaCategory", new string[] { "drawCatID" } },
-		{ "gachaCard", new string[] { "drawCatID", "cardID" } },
-		{ "mission", new string[] { "userMissionID" } },
-		{ "missionHelp", new string[] { "userMissionID" } },
-		{ "achievement", new string[] { "achievementID" } },
-		{ "announcement", new string[] { "announcementID" } },
-		{ "title", new string[] { "titleID" } },
-		{ "userTitle", new string[] { "titleID" } },
-		{ "exchange", new string[] { "exchangeID" } },
-		{ "mysteryBag", new string[] { "mysteryBagID" } },
-		{ "mysteryBagItem", new string[] { "mysteryBagItemID" } },
-		{ "skill", new string[] { "skillID", "level" } },
-		{ "evolution", new string[] { "cardID" } },
-		{ "heroExp", new string[] { "rarity", "level" } },
-		{ "userLevel", new string[] { "level" } },
-		{ "heroSkillUp", new string[] { "bagID" } },
-		{ "heroSkillUpRate", new string[] { "rarity", "levels" } },
-		{ "equipmentUpgrade", new string[] { "equipmentID", "level" } },
-		{ "equipmentFavourite", new string[] { "cardID", "equipmentID" } },
-		{ "equipmentFuse", new string[] { "equipmentFuseID" } },
-		{ "equipmentFuseItems", new string[] { "equipmentFuseItemsID" } },
-		{ "stageObjective", new string[] { "stageObjectiveID" } },
-		{ "stageMonsterDisplay", new string[] { "stageID", "monsterID" } },
-		{ "stageDrop", new string[] { "stageDropID" } },
-		{ "stageRestrict", new string[] { "stageRestrictID" } },
-		{ "resource", new string[] { "resourceID" } },
-		{ "iapReward", new string[] { "iapRewardID" } },
-		{ "iapBonus", new string[] { "iapBonusID" } },
-		{ "iapRecord", new string[] { "iapRecordID" } },
-		{ "itemUsed", new string[] { "type" } },
-		{ "config", new string[] { "key" } },
-		{ "tutorial", new string[] { "id" } },
-		{ "tutorialGroup", new string[] { "gid" } },
-		{ "facebookInvite", new string[] { "fbID" } },
-		{ "userAccount", new string[] { "userID" } },
-		{ "friendBuff", new string[] { "fromUserID", "userID" } },
-	};
 }
