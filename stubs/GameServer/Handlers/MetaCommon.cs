@@ -197,6 +197,33 @@ namespace GameServer
 			return row;
 		}
 
+		/// <summary>
+		/// The list (of key ids) is the whole favourite set of a table (bag, equipBag): those listed become
+		/// favourite, the others not.
+		/// </summary>
+		public static Reply SetFavourites(Session s, Dictionary<string, object> param, string table, string key, string what)
+		{
+			UserState u = s.User;
+			List<int> ids = P.IntList(param, "list", key);
+			foreach (int id in ids)
+			{
+				if (id == 0 || u.Find(table, key, id) == null)
+					return Reply.Error(ErrorCode.CLIENT, "unknown " + what + " " + id);
+			}
+			Reply r = new Reply(s);
+			foreach (Dictionary<string, object> row in u.Table(table).ToArray())
+			{
+				bool favourite = ids.Contains(P.Int(row, key));
+				if (P.Bool(row, "favourite") != favourite)
+				{
+					row["favourite"] = favourite;
+					r.Update(table, row);
+				}
+			}
+			r.result["code"] = 0;
+			return r;
+		}
+
 		public static Dictionary<string, object> Hero(UserState u, int bagID)
 		{
 			return bagID == 0 ? null : u.Find("bag", "bagID", bagID);

@@ -12,7 +12,7 @@ namespace GameServer
 		{
 			Handlers.Register("equip", "upgrade", Upgrade);
 			Handlers.Register("equip", "fuse", Fuse);
-			Handlers.Register("equip", "favourite", Favourite);
+			Handlers.Register("equip", "favourite", (s, param) => Meta.SetFavourites(s, param, "equipBag", "equipBagID", "equipment"));
 			Handlers.Register("equip", "sell", Sell);
 		}
 
@@ -160,30 +160,6 @@ namespace GameServer
 			r.result["equipBagID"] = mainID;
 			r.result["fromLevel"] = P.Int(main, "level", 1);
 			r.result["toLevel"] = P.Int(result, "level", 1);
-			return r;
-		}
-
-		/// <summary>The list is the whole set of favourite equipment: those listed become favourite, the others not.</summary>
-		static Reply Favourite(Session s, Dictionary<string, object> param)
-		{
-			UserState u = s.User;
-			List<int> ids = P.IntList(param, "list", "equipBagID");
-			foreach (int id in ids)
-			{
-				if (Meta.Equip(u, id) == null)
-					return Reply.Error(ErrorCode.CLIENT, "unknown equipment " + id);
-			}
-			Reply r = new Reply(s);
-			foreach (Dictionary<string, object> equip in u.Table("equipBag").ToArray())
-			{
-				bool favourite = ids.Contains(P.Int(equip, "equipBagID"));
-				if (P.Bool(equip, "favourite") != favourite)
-				{
-					equip["favourite"] = favourite;
-					r.Update("equipBag", equip);
-				}
-			}
-			r.result["code"] = 0;
 			return r;
 		}
 

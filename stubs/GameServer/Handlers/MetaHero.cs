@@ -14,7 +14,7 @@ namespace GameServer
 			Handlers.Register("hero", "progression", Progression);
 			Handlers.Register("hero", "skillUp", SkillUp);
 			Handlers.Register("hero", "sell", Sell);
-			Handlers.Register("hero", "favourite", Favourite);
+			Handlers.Register("hero", "favourite", (s, param) => Meta.SetFavourites(s, param, "bag", "bagID", "hero"));
 			Handlers.Register("hero", "break", Break);
 		}
 
@@ -260,30 +260,6 @@ namespace GameServer
 			Meta.Add(user, "coin", gain);
 			r.Update("user", user);
 			r.result["moneyGain"] = gain;
-			return r;
-		}
-
-		/// <summary>The list is the whole set of favourite heroes: those listed become favourite, the others not.</summary>
-		static Reply Favourite(Session s, Dictionary<string, object> param)
-		{
-			UserState u = s.User;
-			List<int> ids = P.IntList(param, "list", "bagID");
-			foreach (int id in ids)
-			{
-				if (Meta.Hero(u, id) == null)
-					return Reply.Error(ErrorCode.CLIENT, "unknown hero " + id);
-			}
-			Reply r = new Reply(s);
-			foreach (Dictionary<string, object> hero in u.Table("bag").ToArray())
-			{
-				bool favourite = ids.Contains(P.Int(hero, "bagID"));
-				if (P.Bool(hero, "favourite") != favourite)
-				{
-					hero["favourite"] = favourite;
-					r.Update("bag", hero);
-				}
-			}
-			r.result["code"] = 0;
 			return r;
 		}
 

@@ -28,6 +28,21 @@ namespace GameServer
 			Handlers.Register("rank", "collectAll", AllRankRewards);
 		}
 
+		/// <summary>
+		/// Gives the rewards when they fit in the bags (else the bag-full error), lets collected mark on
+		/// the reply what they were collected for, and answers with what was gained.
+		/// </summary>
+		static Reply Give(Session s, List<Dictionary<string, object>> rewards, Action<Reply> collected)
+		{
+			if (!Meta.Fits(s.User, rewards))
+				return Reply.Error(ErrorCode.CLIENT, "the bag is full");
+			Reply r = new Reply(s);
+			Rewards.Gains gains = new Rewards.Gains();
+			Meta.GiveAll(r, rewards, gains);
+			collected(r);
+			return Done(r, gains);
+		}
+
 		static Reply Done(Reply r, Rewards.Gains gains)
 		{
 			gains.Into(r);
@@ -54,13 +69,10 @@ namespace GameServer
 			if (Expired(gift, "expireDate"))
 				return Reply.Error(ErrorCode.CLIENT, "the gift has expired");
 			List<Dictionary<string, object>> rewards = new List<Dictionary<string, object>> { gift };
-			if (!Meta.Fits(u, rewards))
-				return Reply.Error(ErrorCode.CLIENT, "the bag is full");
-			Reply r = new Reply(s);
-			Rewards.Gains gains = new Rewards.Gains();
-			Meta.GiveAll(r, rewards, gains);
-			r.Delete("gift", gift);
-			return Done(r, gains);
+			return Give(s, rewards, r =>
+			{
+				r.Delete("gift", gift);
+			});
 		}
 
 		/// <summary>Opens every gift that has not expired and fits in the bags; expired ones go away.</summary>
@@ -102,15 +114,12 @@ namespace GameServer
 			if (reward == null)
 				return Reply.Error(ErrorCode.PROCESSING, "no daily gift");
 			List<Dictionary<string, object>> rewards = new List<Dictionary<string, object>> { reward };
-			if (!Meta.Fits(u, rewards))
-				return Reply.Error(ErrorCode.CLIENT, "the bag is full");
-			Reply r = new Reply(s);
-			Rewards.Gains gains = new Rewards.Gains();
-			Meta.GiveAll(r, rewards, gains);
-			user = r.UserRow();
-			user["dailyGiftDate"] = Meta.Time(Meta.Now.Date.AddDays(1));
-			r.Update("user", user);
-			return Done(r, gains);
+			return Give(s, rewards, r =>
+			{
+				user = r.UserRow();
+				user["dailyGiftDate"] = Meta.Time(Meta.Now.Date.AddDays(1));
+				r.Update("user", user);
+			});
 		}
 
 		/// <summary>The login reward of a day: days are taken in order, one a day.</summary>
@@ -132,15 +141,12 @@ namespace GameServer
 					return Reply.Error(ErrorCode.CLIENT, "day " + P.Int(other, "day") + " comes first");
 			}
 			List<Dictionary<string, object>> rewards = new List<Dictionary<string, object>> { row };
-			if (!Meta.Fits(u, rewards))
-				return Reply.Error(ErrorCode.CLIENT, "the bag is full");
-			Reply r = new Reply(s);
-			Rewards.Gains gains = new Rewards.Gains();
-			Meta.GiveAll(r, rewards, gains);
-			row["collected"] = true;
-			r.Update("userLoginReward", row);
-			u.memo["loginRewardDate"] = Meta.Now.Date;
-			return Done(r, gains);
+			return Give(s, rewards, r =>
+			{
+				row["collected"] = true;
+				r.Update("userLoginReward", row);
+				u.memo["loginRewardDate"] = Meta.Now.Date;
+			});
 		}
 
 		#endregion
@@ -221,13 +227,10 @@ namespace GameServer
 			if (!SetComplete(u, set))
 				return Reply.Error(ErrorCode.CLIENT, "the card set is not complete");
 			List<Dictionary<string, object>> rewards = Meta.RewardsOf(set);
-			if (!Meta.Fits(u, rewards))
-				return Reply.Error(ErrorCode.CLIENT, "the bag is full");
-			Reply r = new Reply(s);
-			Rewards.Gains gains = new Rewards.Gains();
-			Meta.GiveAll(r, rewards, gains);
-			done.Add(id);
-			return Done(r, gains);
+			return Give(s, rewards, r =>
+			{
+				done.Add(id);
+			});
 		}
 
 		/// <summary>A redeem code's rewards, once per player, while redeeming is on (config redeemActive).</summary>
@@ -245,13 +248,10 @@ namespace GameServer
 			if (done.Contains(id))
 				return Reply.Error(ErrorCode.CLIENT, "this code was already used");
 			List<Dictionary<string, object>> rewards = Meta.RewardsOf(row);
-			if (!Meta.Fits(u, rewards))
-				return Reply.Error(ErrorCode.CLIENT, "the bag is full");
-			Reply r = new Reply(s);
-			Rewards.Gains gains = new Rewards.Gains();
-			Meta.GiveAll(r, rewards, gains);
-			done.Add(id);
-			return Done(r, gains);
+			return Give(s, rewards, r =>
+			{
+				done.Add(id);
+			});
 		}
 
 		/// <summary>
@@ -272,21 +272,18 @@ namespace GameServer
 			if (referrerID == u.userID)
 				return Reply.Error(ErrorCode.CLIENT, "you cannot refer yourself");
 			List<Dictionary<string, object>> rewards = DataSet.Table("referReward");
-			if (!Meta.Fits(u, rewards))
-				return Reply.Error(ErrorCode.CLIENT, "the bag is full");
-			Reply r = new Reply(s);
-			Rewards.Gains gains = new Rewards.Gains();
-			Meta.GiveAll(r, rewards, gains);
-			foreach (Dictionary<string, object> reward in rewards)
+			return Give(s, rewards, r =>
 			{
-				int type, value, amount, level;
-				Meta.ReadReward(reward, out type, out value, out amount, out level);
-				referrer.Table("gift").Add(new Dictionary<string, object> {
-					{ "giftID", Store.NextId("gift") }, { "userID", referrerID }, { "type", type }, { "value", value }, { "amount", amount }, { "level", level },
-					{ "message", "GIFT_REFER" }, { "createDate", Meta.Time(Meta.Now) }, { "expireDate", Meta.Time(Meta.Now.AddDays(30)) } });
-			}
-			u.memo["referredBy"] = referrerID;
-			return Done(r, gains);
+				foreach (Dictionary<string, object> reward in rewards)
+				{
+					int type, value, amount, level;
+					Meta.ReadReward(reward, out type, out value, out amount, out level);
+					referrer.Table("gift").Add(new Dictionary<string, object> {
+						{ "giftID", Store.NextId("gift") }, { "userID", referrerID }, { "type", type }, { "value", value }, { "amount", amount }, { "level", level },
+						{ "message", "GIFT_REFER" }, { "createDate", Meta.Time(Meta.Now) }, { "expireDate", Meta.Time(Meta.Now.AddDays(30)) } });
+				}
+				u.memo["referredBy"] = referrerID;
+			});
 		}
 
 		/// <summary>
@@ -387,15 +384,12 @@ namespace GameServer
 			if (!P.Bool(row, "completed") || P.Bool(row, "collected"))
 				return Reply.Error(ErrorCode.CLIENT, "the achievement cannot be collected");
 			List<Dictionary<string, object>> rewards = Meta.RewardsOf(row);
-			if (!Meta.Fits(u, rewards))
-				return Reply.Error(ErrorCode.CLIENT, "the bag is full");
-			Reply r = new Reply(s);
-			Rewards.Gains gains = new Rewards.Gains();
-			Meta.GiveAll(r, rewards, gains);
-			row["collected"] = true;
-			r.Update("achievement", row);
-			AfterCollect(r, u);
-			return Done(r, gains);
+			return Give(s, rewards, r =>
+			{
+				row["collected"] = true;
+				r.Update("achievement", row);
+				AfterCollect(r, u);
+			});
 		}
 
 		static Reply AllAchievements(Session s, Dictionary<string, object> param)
