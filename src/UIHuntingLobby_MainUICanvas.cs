@@ -14,9 +14,9 @@ public class UIHuntingLobby_MainUICanvas : HuntingUICanvas
 	public GameObject bannerPrefab;
 	public RectTransform bannerContainer_RT;
 	/// <summary>One per member slot (a room holds up to four players).</summary>
-	public Text[] memberName_Labels = new Text[4];
-	public GameObject[] memberReady_GOs = new GameObject[4];
-	public GameObject[] memberLeader_GOs = new GameObject[4];
+	public Text[] memberName_Labels;
+	public GameObject[] memberReady_GOs;
+	public GameObject[] memberLeader_GOs;
 	public GameObject readyButton_GO;
 	public GameObject startButton_GO;
 
@@ -80,12 +80,9 @@ public class UIHuntingLobby_MainUICanvas : HuntingUICanvas
 		for (int i = 0; i < memberName_Labels.Length; i++)
 		{
 			RoomUser user = i < users.Count ? users[i] : null;
-			if (memberName_Labels[i] != null)
-				memberName_Labels[i].text = user != null ? user.name : string.Empty;
-			if (i < memberReady_GOs.Length && memberReady_GOs[i] != null)
-				memberReady_GOs[i].SetActive(user != null && user.ready);
-			if (i < memberLeader_GOs.Length && memberLeader_GOs[i] != null)
-				memberLeader_GOs[i].SetActive(user != null && (user.isLeader || user.userID == huntingRuntime.currentRoomInfo.room.leader));
+			memberName_Labels[i].text = user != null ? user.name : string.Empty;
+			memberReady_GOs[i].SetActive(user != null && user.ready);
+			memberLeader_GOs[i].SetActive(user != null && (user.isLeader || user.userID == huntingRuntime.currentRoomInfo.room.leader));
 		}
 
 		RoomUser me = users.Find(user => user != null && user.userID == myUserID);

@@ -46,7 +46,6 @@ namespace GameTests
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
 			DestroySingletons();
 			PlayerPrefs.DeleteAll();
-			SceneManager.Register(ScreenId.MAIN_SCREEN, () => new GameObject("Main", typeof(EventSystem), typeof(MainUIConfig), typeof(MainUIController)));
 			SceneManager.Register("J345Empty", () => { });
 		}
 
@@ -112,51 +111,7 @@ namespace GameTests
 			Pump(() => ServerConnection.GetInstance().PassedLogin() && DB.GetInstance().getUser() != null, "login");
 			SceneManager.LoadScene(ScreenId.MAIN_SCREEN);
 			main = MainUIController.GetInstance();
-			main.titleBar.extraButtonSprites = new Sprite[3];
-			WireResourcePrefab();
-			// The page prefabs the main scene holds, with what their inspectors carry: list frames of a
-			// size (the grids make cells only for what is in view), arrays of slots.
-			PagePrefab<UIEquipmentBag_MainUICanvas>(p => p.equipmentListContainer_RT.gameObject.AddComponent<EquipmentListContainer>().container.sizeDelta = new Vector2(640f, 1000f));
-			PagePrefab<UIEquipFuse_MainUICanvas>(p => p.gridViewParent_RT.sizeDelta = new Vector2(640f, 1000f));
-			PagePrefab<UIHeroUpgrade_MainUICanvas>(p =>
-			{
-				p.heroListContainer_RT.gameObject.AddComponent<HeroListContainer>().container.sizeDelta = new Vector2(640f, 1000f);
-				p.selectHeroesContainer_RTs = Children<RectTransform>(p, "selectHero", 5);
-				p.valueControls = Children<UIHeroUpgrade_ValueControl>(p, "value", 4);
-			});
 			Pump(() => main.currentPage == MainUIController.MainUIPage.MAIN && !main.fading, "home page");
-		}
-
-		/// <summary>The sprite lists the MainSceneResource prefab holds (UIResource's inspector lists), blank sprites.</summary>
-		static void WireResourcePrefab()
-		{
-			UIResource resource = UIResource.GetInstance();
-			foreach (System.Reflection.FieldInfo field in typeof(UIResource).GetFields())
-			{
-				List<Sprite> sprites = Enumerable.Range(0, 20).Select(i => Sprite.Create(null, new Rect(0f, 0f, 2f, 2f), Vector2.zero)).ToList();
-				if (field.FieldType == typeof(List<Sprite>))
-					field.SetValue(resource, sprites);
-				else if (field.FieldType == typeof(Sprite[]))
-					field.SetValue(resource, sprites.ToArray());
-			}
-		}
-
-		void PagePrefab<T>(Action<T> wire) where T : MainUICanvas
-		{
-			GameObject prefab = new GameObject(typeof(T).Name);
-			prefab.SetActive(false);
-			wire(prefab.AddComponent<T>());
-			main.canvasPrefabs.Add(prefab);
-		}
-
-		static T[] Children<T>(Component owner, string name, int count) where T : Component
-		{
-			return Enumerable.Range(0, count).Select(i =>
-			{
-				GameObject go = new GameObject(name + i);
-				go.transform.SetParent(owner.transform, false);
-				return go.AddComponent<T>();
-			}).ToArray();
 		}
 
 		T Open<T>(MainUIController.MainUIPage page, params object[] parameters) where T : MainUICanvas

@@ -44,7 +44,6 @@ namespace GameTests
 			Directory.CreateDirectory(dataPath);
 			// The loading scene only records that it was reached (the scene after it is another job).
 			SceneManager.Register(ScreenId.LOADING_SCREEN, () => { loadingScenes++; new GameObject(LOADING_MARK); });
-			SceneManager.Register(ScreenId.STORY_SCENE, () => new GameObject("Story").AddComponent<StoryDialogueHandler>());
 			SceneManager.Register("HuntingAndStoryEmpty", () => { });
 		}
 

@@ -134,7 +134,6 @@ namespace GameTests
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 			// The login listed one resource to fetch before the main screen.
 			GlobalData.GetInstance().loginDLC = new ResourceData(new List<ResourceContentData> { DB.GetInstance().getDLContentByFile("hero_7_profile.lz4") });
-			SceneManager.Register(ScreenId.LOADING_SCREEN, () => new GameObject("Loading").AddComponent<UILoadingController>());
 			SceneManager.Register(ScreenId.MAIN_SCREEN, () => new GameObject("MainScreen").AddComponent<NextSceneMarker>());
 
 			AutoFade.LoadLevelAsync(ScreenId.MAIN_SCREEN, 0f, 0f, Color.black, true, null, true);
@@ -246,33 +245,6 @@ namespace GameTests
 			return "{\"bagID\":" + bagID + ",\"userID\":7,\"cardID\":" + cardNo + ",\"cardNo\":" + cardNo + ",\"rarity\":" + rarity + ",\"element\":1,\"name\":\"Hero" + cardNo + "\"}";
 		}
 
-		// What a prefab holds besides its single references (those the engine stand-in fills): its
-		// lists of parts and artwork (eight of each, the parts as pictures under the owner).
-		static void FillLists(Component owner)
-		{
-			foreach (System.Reflection.FieldInfo field in owner.GetType().GetFields())
-			{
-				System.Collections.IList list = field.GetValue(owner) as System.Collections.IList;
-				if (!field.FieldType.IsGenericType || list == null || list.Count > 0 || field.Name == "nutList")
-					continue;
-				Type item = field.FieldType.GetGenericArguments()[0];
-				for (int i = 0; i < 8; i++)
-				{
-					GameObject part = new GameObject(field.Name + i);
-					part.transform.SetParent(owner.transform, false);
-					SpriteRenderer picture = part.AddComponent<SpriteRenderer>();
-					if (item == typeof(GameObject))
-						list.Add(part);
-					else if (typeof(Component).IsAssignableFrom(item))
-						list.Add(item == typeof(Transform) ? part.transform : item == typeof(SpriteRenderer) ? picture : part.AddComponent(item));
-					else if (item == typeof(Sprite))
-						list.Add(Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero));
-					else
-						list.Add(new Texture2D(2, 2));
-				}
-			}
-		}
-
 		[Fact]
 		public void Gacha_ADrawFromThePage_SkipsTheAnimation_AndTheResultPageShowsTheDrawnHeroes()
 		{
@@ -284,7 +256,6 @@ namespace GameTests
 					+ "\"sync\":{\"bag\":{\"insertData\":[" + Hero(21, 4, 3) + "," + Hero(22, 9, 5) + "]}}}"
 				: null));
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-			SceneManager.Register(ScreenId.MAIN_SCREEN, () => new GameObject("Main", typeof(EventSystem), typeof(MainUIConfig), typeof(MainUIController)));
 			SceneManager.LoadScene(ScreenId.MAIN_SCREEN);
 			MainUIController main = MainUIController.GetInstance();
 			RunUntil(() => main.currentPage == MainUIController.MainUIPage.MAIN && !main.fading, 5, "the home page");
@@ -292,8 +263,6 @@ namespace GameTests
 			main.PageShow(MainUIController.MainUIPage.GACHA);
 			RunUntil(() => !main.fading, 5, "the gacha page");
 			UIGacha_MainUICanvas page = (UIGacha_MainUICanvas)main.currentCanvas;
-			FillLists(page.gachaController_Prefab.GetComponent<GachaController>());
-			FillLists(UIResource.GetInstance());
 			GachaController prefabController = GachaController.getInstance();
 			Button drawButton = page.categoryContainer_RT.GetComponentsInChildren<Button>().Single();
 			drawButton.onClick.Invoke();

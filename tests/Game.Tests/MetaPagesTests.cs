@@ -38,7 +38,6 @@ namespace GameTests
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", StartServer());
 			DestroySingletons();
 			PlayerPrefs.DeleteAll();
-			SceneManager.Register(ScreenId.MAIN_SCREEN, () => new GameObject("Main", typeof(EventSystem), typeof(MainUIConfig), typeof(MainUIController)));
 			SceneManager.Register("MetaPagesEmpty", () => { });
 		}
 
@@ -111,42 +110,8 @@ namespace GameTests
 			Pump(() => ServerConnection.GetInstance().PassedLogin() && DB.GetInstance().getUser() != null, "login");
 			SceneManager.LoadScene(ScreenId.MAIN_SCREEN);
 			MainUIController main = MainUIController.GetInstance();
-			// The scene's title bar holds its three extra-button sprites (COLLECT, HELP, REFRESH).
-			main.titleBar.extraButtonSprites = new Sprite[3];
-			WireResourcePrefab();
 			Pump(() => main.currentPage == MainUIController.MainUIPage.MAIN && !main.fading, "home page");
 			return main;
-		}
-
-		/// <summary>The page prefab the scene holds for T, wired by wire (sizes and arrays a prefab carries).</summary>
-		static void PagePrefab<T>(MainUIController main, Action<T> wire) where T : MainUICanvas
-		{
-			GameObject prefab = new GameObject(typeof(T).Name);
-			prefab.SetActive(false);
-			wire(prefab.AddComponent<T>());
-			main.canvasPrefabs.Add(prefab);
-		}
-
-		/// <summary>
-		/// The sprite lists the MainSceneResource prefab holds (UIResource's inspector lists): each filled
-		/// with blank sprites named field[index].
-		/// </summary>
-		static void WireResourcePrefab()
-		{
-			UIResource resource = UIResource.GetInstance();
-			foreach (System.Reflection.FieldInfo field in typeof(UIResource).GetFields())
-			{
-				Sprite[] sprites = Enumerable.Range(0, 16).Select(i =>
-				{
-					Sprite sprite = Sprite.Create(null, new Rect(0f, 0f, 2f, 2f), Vector2.zero);
-					sprite.name = field.Name + "[" + i + "]";
-					return sprite;
-				}).ToArray();
-				if (field.FieldType == typeof(List<Sprite>))
-					field.SetValue(resource, sprites.ToList());
-				else if (field.FieldType == typeof(Sprite[]))
-					field.SetValue(resource, sprites);
-			}
 		}
 
 		static T Open<T>(MainUIController main, MainUIController.MainUIPage page) where T : MainUICanvas
@@ -173,7 +138,6 @@ namespace GameTests
 		public void Achievements_OpenOnTheClaimableTab_CollectSendsTheIdAndTheRowTurnsCollected()
 		{
 			MainUIController main = LoginToMain();
-			PagePrefab<UIAchievementList_MainUICanvas>(main, p => p.listViewParent_RT.sizeDelta = new Vector2(640f, 1000f));
 			UIAchievementList_MainUICanvas page = Open<UIAchievementList_MainUICanvas>(main, MainUIController.MainUIPage.ACHIEVEMENT);
 
 			List<UIAchievementList_ListViewObject> rows = Rows(page);
@@ -204,7 +168,6 @@ namespace GameTests
 		public void Achievements_CollectWithTheHeroBagFull_ShowsTheSlotFullPopupAndSendsNothing()
 		{
 			MainUIController main = LoginToMain(u => u.Row["heroSlot"] = u.Table("bag").Count);
-			PagePrefab<UIAchievementList_MainUICanvas>(main, p => p.listViewParent_RT.sizeDelta = new Vector2(640f, 1000f));
 			UIAchievementList_MainUICanvas page = Open<UIAchievementList_MainUICanvas>(main, MainUIController.MainUIPage.ACHIEVEMENT);
 
 			Rows(page)[0].OnClickGet();
@@ -219,7 +182,6 @@ namespace GameTests
 		public void Achievements_CollectAllFromTheTitleBar_CollectsEveryCompletedOne_AndHidesTheButton()
 		{
 			MainUIController main = LoginToMain();
-			PagePrefab<UIAchievementList_MainUICanvas>(main, p => p.listViewParent_RT.sizeDelta = new Vector2(640f, 1000f));
 			Open<UIAchievementList_MainUICanvas>(main, MainUIController.MainUIPage.ACHIEVEMENT);
 			List<int> completed = DB.GetInstance().getAchievement(true).Select(a => a.achievementID).ToList();
 			Assert.True(completed.Count >= 2);
@@ -393,32 +355,12 @@ namespace GameTests
 
 		#region J6 hero profile popup
 
-		static T[] Children<T>(Component owner, string name, int count) where T : Component
-		{
-			return Enumerable.Range(0, count).Select(i =>
-			{
-				GameObject go = new GameObject(name + i);
-				go.transform.SetParent(owner.transform, false);
-				return go.AddComponent<T>();
-			}).ToArray();
-		}
-
 		[Fact]
 		public void HeroProfile_ShowsTheBagHero_AndBackLeavesZoomThenStoryThenTheSkillThenThePopup()
 		{
 			// Card 2 of the starting team, given a passive skill (the data set's cards have none).
 			LoginToMain(u => ((List<object>)u.Find("bag", "cardID", 2)["skills"]).Add(new Dictionary<string, object>
 				{ { "skillID", 90 }, { "level", 1 }, { "type", (int)SkillDefine.SkillTypeForPlayerInBattle.PASSIVE }, { "name", "SKILL_90_NAME" }, { "description", "SKILL_90_DESC" }, { "param", "{}" } }));
-			// The popup prefab's arrays: five stars, break-through marks, four skill and two equipment slots.
-			UIHeroProfilePopup_Attribute wiring = MainUIConfig.GetInstance().mainUIHeroProfilePopup_GO.GetComponent<UIHeroProfilePopup>().attribute;
-			wiring.starImages = Children<Image>(wiring, "star", 5);
-			wiring.breakThroughImages = Children<Image>(wiring, "break", 3);
-			wiring.skillIconContainer_RTs = Children<RectTransform>(wiring, "skill", 4);
-			wiring.equipmentContainer_RTs = Children<RectTransform>(wiring, "equip", 2);
-			UIHeroProfilePopup_MoreInfo moreInfo = wiring.GetComponentInParent<UIHeroProfilePopup>().moreInfoController.moreInfoPrefab.GetComponent<UIHeroProfilePopup_MoreInfo>();
-			moreInfo.boost_Labels = Children<Text>(moreInfo, "boost", 4);
-			moreInfo.owned_Labels = Children<Text>(moreInfo, "owned", 4);
-			moreInfo.equipmentContainer_RTs = Children<RectTransform>(moreInfo, "equip", 4);
 			BagHeroes bag = DB.GetInstance().getBag(player.userID, true).Single(x => x.cardID == 2);
 			UIHeroData hero = UIHeroData.GetFromBag(bag.bagID);
 

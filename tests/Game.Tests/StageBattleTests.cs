@@ -24,9 +24,6 @@ public class StageBattleTests : IDisposable
 		SceneManager.Register(EMPTY_SCENE, () => { });
 		GlobalData.GetInstance().matchResultServerData = null;
 		GlobalData.GetInstance().finishedMatch = false;
-		// What the battle scene holds: its root with the scene controller; the services it drives
-		// come from their singletons (BattleUIController, BattleFieldCamera, FingerGestureForBattle ...).
-		SceneManager.Register(ScreenId.BATTLE_SCREEN, () => new GameObject("Battle").AddComponent<TempSceneController>());
 	}
 
 	public void Dispose()

@@ -62,7 +62,6 @@ public class StageInfoAndResultTests : IDisposable
 		GlobalData.GetInstance().finishedMatch = false;
 		GlobalData.GetInstance().hunterMatchResultData = null;
 		SceneManager.Register(EMPTY_SCENE, () => { });
-		SceneManager.Register(ScreenId.MAIN_SCREEN, () => new GameObject("Main", typeof(EventSystem), typeof(MainUIConfig), typeof(MainUIController)));
 		SceneManager.Register(ScreenId.LOADING_SCREEN, () =>
 		{
 			nextSceneParam = (SwitchSceneParam)GlobalData.GetInstance().paramToNextScene;

@@ -44,9 +44,6 @@ namespace GameTests
 			ClearScene();
 			PlayerPrefs.DeleteAll();
 			PlayerPrefs.Save();
-			SceneManager.Register(ScreenId.COVER_PAGE, () => new GameObject("CoverPage").AddComponent<CoverPageController>());
-			SceneManager.Register(ScreenId.LOADING_SCREEN, () => new GameObject("Loading").AddComponent<UILoadingController>());
-			SceneManager.Register(ScreenId.MAIN_SCREEN, () => new GameObject("Main", typeof(EventSystem), typeof(MainUIConfig), typeof(MainUIController)));
 		}
 
 		public void Dispose()

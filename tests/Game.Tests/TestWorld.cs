@@ -5,7 +5,8 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// Each test starts from an empty world: no object an earlier test left (kept across scene loads
 /// or not), no player settings, no game-wide data (the view models cache what they read of the
-/// card and equipment tables, which differ between tests).
+/// card and equipment tables, which differ between tests). The scenes and prefab layouts are the
+/// host's (Scenes).
 /// </summary>
 static class TestWorld
 {
@@ -13,6 +14,7 @@ static class TestWorld
 
 	public static void Reset()
 	{
+		Scenes.Register();
 		SceneManager.Register(EMPTY, () => { });
 		SceneManager.LoadScene(EMPTY);
 		foreach (Transform t in Object.FindObjectsOfType<Transform>())

@@ -125,6 +125,7 @@ namespace UnityEngine
 			Component c = Lifecycle.CreateComponent(componentType, this);
 			m_Components.Add(c);
 			Placeholders.Fill(c);
+			PrefabLayout.AddChildren(componentType, this);
 			Lifecycle.OnComponentAdded(c);
 			return c;
 		}

@@ -2,7 +2,8 @@
 // component is created each of its saved fields that is still null gets what a prefab would have
 // wired: a child object named after the field carrying the component (or the GameObject itself),
 // a blank asset, an empty array / list (one of blank art for art), a new [Serializable] object,
-// "" for a string.
+// "" for a string; the project's layout table (PrefabLayout) gives lists their parts, areas their
+// size and prefabs their children.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -40,28 +41,29 @@ namespace UnityEngine
 			foreach (FieldInfo f in Serialization.SerializedFields(target.GetType()))
 			{
 				if (Serialization.IsEngineField(f) || f.GetValue(target) != null) continue;
-				object v = Make(f.FieldType, f.Name, host, plainDepth);
+				object v = Make(f, f.FieldType, f.Name, host, plainDepth);
 				if (v != null) f.SetValue(target, v);
 			}
 		}
 
-		private static object Make(Type ft, string name, GameObject host, int plainDepth)
+		private static object Make(FieldInfo f, Type ft, string name, GameObject host, int plainDepth)
 		{
 			if (ft == typeof(string)) return "";
-			if (ft.IsArray)
+			if (ft.IsArray || Serialization.IsList(ft))
 			{
-				Type et = ft.GetElementType();
-				Array a = Array.CreateInstance(et, IsArt(et) ? ArtListLength : 0);
-				for (int i = 0; i < a.Length; i++) a.SetValue(Serialization.Blank(et, name + i), i);
-				return a;
-			}
-			if (Serialization.IsList(ft))
-			{
-				System.Collections.IList l = (System.Collections.IList)Activator.CreateInstance(ft);
-				Type et = ft.GetGenericArguments()[0];
-				for (int i = 0; IsArt(et) && i < ArtListLength; i++) l.Add(Serialization.Blank(et, name + i));
+				Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+				int parts;
+				int n = PrefabLayout.s_Counts.TryGetValue(f, out parts) ? parts : IsArt(et) ? ArtListLength : 0;
+				System.Collections.IList l = ft.IsArray ? Array.CreateInstance(et, n) : (System.Collections.IList)Activator.CreateInstance(ft);
+				for (int i = 0; i < n; i++)
+				{
+					object v = IsArt(et) ? Serialization.Blank(et, name + i) : Make(null, et, name + i, host, plainDepth);
+					if (ft.IsArray) l[i] = v;
+					else l.Add(v);
+				}
 				return l;
 			}
+			if (f != null && PrefabLayout.s_Roots.Contains(f)) return host.transform.root.gameObject;
 			if (typeof(Component).IsAssignableFrom(ft))
 			{
 				// A field of a type being filled further up the chain points back at that component,
@@ -71,7 +73,10 @@ namespace UnityEngine
 				if (ft.IsAbstract) return null;
 				GameObject child = NewChild(host, name);
 				if (ft == typeof(Transform)) return child.transform;
-				return child.AddComponent(ft);
+				Component part = child.AddComponent(ft);
+				Vector2 size;
+				if (f != null && PrefabLayout.s_Sizes.TryGetValue(f, out size)) ((RectTransform)part).sizeDelta = size;
+				return part;
 			}
 			if (ft == typeof(GameObject)) return NewChild(host, name);
 			if (typeof(Object).IsAssignableFrom(ft)) return Serialization.Blank(ft, name);

@@ -49,7 +49,7 @@ namespace UnityEngine
 			}
 			else if (file != null && systemTypeInstance == typeof(Object))
 				o = Serialization.Blank(typeof(Object).Assembly.GetType("UnityEngine.Texture2D"), name);
-			if (o == null) o = Placeholder(systemTypeInstance, name);
+			if (o == null) o = Placeholder(systemTypeInstance, path);
 			if (o != null) s_Loaded[key] = o;
 			return o;
 		}
@@ -67,15 +67,19 @@ namespace UnityEngine
 			return null;
 		}
 
-		private static Object Placeholder(Type type, string name)
+		// A prefab the project's layout holds (PrefabLayout), else a blank one.
+		private static Object Placeholder(Type type, string path)
 		{
+			string name = Path.GetFileName(path);
+			GameObject prefab = type == typeof(Object) || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)
+				? PrefabLayout.LoadPrefab(path) : null;
 			if (type == typeof(Object) || type == typeof(GameObject))
-				return Placeholders.NewAsset(name);
+				return prefab ?? Placeholders.NewAsset(name);
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract) return null;
-				GameObject go = Placeholders.NewAsset(name);
-				return go.AddComponent(type);
+				GameObject go = prefab ?? Placeholders.NewAsset(name);
+				return go.GetComponent(type) ?? go.AddComponent(type);
 			}
 			return Serialization.Blank(type, name);
 		}
