@@ -88,6 +88,9 @@ public class DB_Test_Controller : UIController
 
         EventManager.GetInstance().addEventListener(ServerEvent.LOGIN.ToString(), this.gameObject, "LoginEventHandler");
         EventManager.GetInstance().addEventListener(ServerEvent.LINKAGE.ToString(), this.gameObject, "SellEquipEventHandler");
+        EventManager.GetInstance().addEventListener(ServerEvent.FB_LINKAGE.ToString(), this.gameObject, "SellEquipEventHandler");
+        EventManager.GetInstance().addEventListener(ServerEvent.GOOGLE_LINKAGE.ToString(), this.gameObject, "SellEquipEventHandler");
+        EventManager.GetInstance().addEventListener(ServerEvent.SINA_LINKAGE.ToString(), this.gameObject, "SellEquipEventHandler");
 
         // Buttons are only forced off when no session exists; otherwise they keep the state set up
         // in the scene.

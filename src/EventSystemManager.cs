@@ -47,10 +47,16 @@ public static class EventSystemManager
 		Refresh();
 	}
 
+	// The event system a hold turned off: a disabled one is no longer EventSystem.current.
+	static EventSystem heldEventSystem;
+
 	static void Refresh()
 	{
 		EventSystem eventSystem = EventSystem.current;
+		if (eventSystem == null)
+			eventSystem = heldEventSystem;
 		if (eventSystem != null)
 			eventSystem.enabled = !isHolding;
+		heldEventSystem = isHolding ? eventSystem : null;
 	}
 }

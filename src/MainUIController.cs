@@ -153,7 +153,6 @@ public class MainUIController : UIController
 		if (mainInstance == this)
 			mainInstance = null;
 		MainUIPopUpController.Clear();
-		EventSystemManager.Clear();
 		base.OnDestroy();
 	}
 

@@ -547,7 +547,7 @@ public partial class ServerConnection : MonoBehaviour
         content["action"] = "googleLink";
         content["accessToken"] = token;
 
-        ServerRequest request = ServerRequest.Create(new ServerRequest.ServerResponseHandler(FBAccountLinkageHandler));
+        ServerRequest request = ServerRequest.Create(new ServerRequest.ServerResponseHandler(GoogleAccountLinkageHandler));
         SendRequest("acc", content, request, false, false);
     }
 
@@ -580,7 +580,7 @@ public partial class ServerConnection : MonoBehaviour
             return;
         }
 
-        ServerEvent e2 = new ServerEvent(ServerEvent.FB_LINKAGE, ServerEvent.ServerResultCode.ERROR);
+        ServerEvent e2 = new ServerEvent(ServerEvent.GOOGLE_LINKAGE, ServerEvent.ServerResultCode.ERROR);
         e2.error = ErrorHandler.ErrorHandling(1002);
         EventManager.GetInstance().dispatchEvent(e2);
     }
@@ -630,7 +630,7 @@ public partial class ServerConnection : MonoBehaviour
             return;
         }
 
-        ServerEvent e2 = new ServerEvent(ServerEvent.FB_LINKAGE, ServerEvent.ServerResultCode.ERROR);
+        ServerEvent e2 = new ServerEvent(ServerEvent.SINA_LINKAGE, ServerEvent.ServerResultCode.ERROR);
         e2.error = ErrorHandler.ErrorHandling(1002);
         EventManager.GetInstance().dispatchEvent(e2);
     }

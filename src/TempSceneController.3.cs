@@ -747,6 +747,8 @@ public partial class TempSceneController
 		if (se == null || se.result != ServerEvent.ServerResultCode.SUCCESS)
 		{
 			battleUIController.setBattleUIFlow(BattleUIController.BattleUIFlow.NORMAL, true);
+			// The refusal's message; closing it ends the failed request.
+			UIController.getInstance().showErrorPopup(se == null ? null : se.error);
 			return;
 		}
 		battleUIController.battleItemPopup._useItemCallback(pendingItem, ItemTypeOf(pendingItem));

@@ -40,10 +40,12 @@ public class UIController : MonoBehaviour
 	{
 	}
 
+	// A scene's controller ends with its scene, and a scene change ends whatever held the input.
 	protected virtual void OnDestroy()
 	{
 		if (instance == this)
 			instance = null;
+		EventSystemManager.Clear();
 	}
 
 	#region Loading

@@ -57,6 +57,7 @@ public class UIPlayerInfo : MonoBehaviour {
 
 	public void SetUp() {
 		EventManager.GetInstance().addEventListener (SyncEvent.SYNC_USER_INFO, gameObject, "UpdateData");
+		EventManager.GetInstance().addEventListener (ServerEvent.SHOP_BUY, gameObject, "BuyReply");
 
 		UpdateData ();
 	}
@@ -374,6 +375,13 @@ public class UIPlayerInfo : MonoBehaviour {
 	
 	public void onClickBuy() {
 		ServerConnection.GetInstance().BuyShopItem(7,7, 0);
+	}
+
+	// A refused purchase (such as too few diamonds) shows the error; closing it ends the request.
+	void BuyReply(ServerEvent e) {
+		if(e.result != ServerEvent.ServerResultCode.SUCCESS) {
+			UIController.getInstance().showErrorPopup(e.error);
+		}
 	}
 	
 	public void updateApTimeLabel() {

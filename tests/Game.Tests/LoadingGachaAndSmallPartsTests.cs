@@ -80,8 +80,6 @@ namespace GameTests
 			GlobalData.GetInstance().loginDLC = null;
 			GlobalData.GetInstance().finishedMatch = false;
 			EngineLoop.Step();
-			// Loading indicators shown on objects the scene change removed hold input no more.
-			EventSystemManager.Clear();
 		}
 
 		static string Md5(string text)

@@ -1,11 +1,16 @@
+extern alias GameServerStandIn;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using GS = GameServerStandIn::GameServer;
 
 // J12, scene side: a small stage parsed by StageDataLoader as the server reply would be, the battle
 // scene (TempSceneController) run through its states by the frame loop, a hero flick turn, the
@@ -37,6 +42,7 @@ public class StageBattleTests : IDisposable
 		GlobalData.GetInstance().matchResultServerData = null;
 		GlobalData.GetInstance().finishedMatch = false;
 		EngineLoop.Step();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 		try { Directory.Delete(dataPath, true); } catch (IOException) { }
 	}
 
@@ -233,5 +239,42 @@ public class StageBattleTests : IDisposable
 		TempSceneControllerData resumed = scene.save();
 		Assert.Equal(2, resumed.mMoveCount);
 		Assert.Equal(new[] { 201 }, resumed.mKilledMonsterList.ConvertAll(d => d.id).ToArray());
+	}
+
+	// A new player on the game-server stand-in uses a battle item he does not hold: the refusal's
+	// message shows, and once it is closed the next item request goes out (and is refused again).
+	[Fact]
+	public void RefusedItemUse_ShowsTheError_ClosingItLetsTheNextRequestOut()
+	{
+		TcpListener port = new TcpListener(IPAddress.Loopback, 0);
+		port.Start();
+		string url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
+		port.Stop();
+		GS.DataSet.Load();
+		GS.Server.Start(url);
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+		lock (GS.Store.Lock)
+		{
+			GS.UserState user = GS.NewUser.Create("Tester", "test");
+			PlayerPrefs.SetInt("UserId", user.userID);
+			PlayerPrefs.SetString("Secret", user.secret);
+		}
+		PrepareDevice();
+		LoadStage(1, Hero(1, 500, 4f, 4f), Monster(201, 1, 5000, 30, 4f, 12f));
+		TempSceneController scene = StartBattle();
+		for (int i = 0; i < 2; i++)
+		{
+			scene.battleUIController.battleItemPopup.onClickItem(Stage.RewardType.HP, UserAsset.Type.BATTLE_HP100);
+			UIAlertPopup alert = null;
+			for (DateTime end = DateTime.Now.AddSeconds(15); (alert == null || !alert.isShowing) && DateTime.Now < end; Thread.Sleep(2))
+			{
+				EngineLoop.Step();
+				alert = UIController.getInstance().uIAlertPopup;
+			}
+			Assert.True(alert != null && alert.isShowing, "no message for the refused item");
+			Assert.Equal("no ticket", alert.messageText.text);
+			alert.onClickButton();
+		}
+		Assert.True(scene.canUseItem());
 	}
 }

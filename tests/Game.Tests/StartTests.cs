@@ -146,6 +146,19 @@ namespace GameTests
 			cover.uICreateAccount.onClickOk();
 		}
 
+		/// <summary>A new user's first start, up to the main screen's home page.</summary>
+		static MainUIController StartToMain()
+		{
+			TypeNameAndOk(OpenCoverAndSkip(), "J1_" + Guid.NewGuid().ToString("N").Substring(0, 8));
+			RunUntil(MainPageShown);
+			return UnityEngine.Object.FindObjectOfType<MainUIController>();
+		}
+
+		static bool RequestDone()
+		{
+			return !EventSystemManager.isHolding && UnityEngine.Object.FindObjectOfType<ServerRequest>() == null;
+		}
+
 		[Fact]
 		public void FirstStart_CreatesAccountAndReachesMainScreen()
 		{
@@ -236,6 +249,63 @@ namespace GameTests
 			Assert.Equal(usersBefore, ServerUserCount());
 			Assert.Equal(name, DB.GetInstance().getUser().name);
 			Assert.True(ServerConnection.GetInstance().isLogin());
+		}
+
+		[Fact]
+		public void AfterTheCoverPage_BackWorksOnTheMainScreensPages()
+		{
+			MainUIController main = StartToMain();
+			Assert.False(EventSystemManager.isHolding, "the cover page's loading indicator still holds the input");
+			main.PageShow(MainUIController.MainUIPage.CAMP, true);
+			RunUntil(() => main.currentPage == MainUIController.MainUIPage.CAMP && !main.fading);
+			main.onClickBack(false);
+			RunUntil(MainPageShown, 5);
+		}
+
+		[Fact]
+		public void ARequestHoldsTheInput_TheEventSystemIsEnabledAgainAfterIt()
+		{
+			MainUIController main = StartToMain();
+			EventSystem eventSystem = main.GetComponent<EventSystem>();
+			ServerConnection.GetInstance().GetShops();
+			Assert.False(eventSystem.enabled);
+			RunUntil(RequestDone);
+			Assert.True(eventSystem.enabled);
+			Assert.Same(eventSystem, EventSystem.current);
+		}
+
+		[Fact]
+		public void RefusedStaminaPurchase_ShowsTheError_ClosingItLetsTheNextRequestOut()
+		{
+			UIPlayerInfo playerInfo = StartToMain().uIPlayerInfo;
+			// A new user's diamonds pay for ten refills; the eleventh is refused.
+			for (int i = 0; i < 10; i++)
+			{
+				playerInfo.onClickBuy();
+				RunUntil(RequestDone);
+			}
+			Assert.Equal(0, DB.GetInstance().getUser().diamond);
+			UIController ui = UIController.getInstance();
+			playerInfo.onClickBuy();
+			RunUntil(() => ui.uIAlertPopup != null && ui.uIAlertPopup.isShowing);
+			Assert.Equal("not enough currency", ui.uIAlertPopup.messageText.text);
+			ui.uIAlertPopup.onClickButton();
+			playerInfo.onClickBuy();
+			RunUntil(() => ui.uIAlertPopup.isShowing);
+		}
+
+		[Fact]
+		public void RefusedGoogleLinkage_ReachesItsOwnEvent()
+		{
+			StartToMain();
+			GameObject probeObject = new GameObject("probe");
+			ServerSyncTests.EventProbe probe = probeObject.AddComponent<ServerSyncTests.EventProbe>();
+			EventManager.GetInstance().addEventListener(ServerEvent.GOOGLE_LINKAGE, probeObject, "OnServerEvent");
+			EventManager.GetInstance().addEventListener(ServerEvent.FB_LINKAGE, probeObject, "OnServerEvent");
+			ServerConnection.GetInstance().GoogleAccountLinkage("google-token");
+			RunUntil(() => probe.events.Count > 0);
+			Assert.Equal(ServerEvent.GOOGLE_LINKAGE, probe.events[0].type);
+			Assert.Equal(ServerEvent.ServerResultCode.ERROR, probe.events[0].result);
 		}
 	}
 }
