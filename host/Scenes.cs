@@ -85,6 +85,17 @@ public static class Scenes
 		PrefabLayout.Child(typeof(UIBattleResult_Hunting_Popup), "loot", typeof(UIBattleResult_Loot));
 		PrefabLayout.Parts(typeof(UIBattleResult_HuntingTranscript), "value_Labels", 6);
 
+		// Battle units: a round body carrying its unit script and no other.
+		PrefabLayout.Prefab("Prefabs/Hero", typeof(Heros), typeof(CircleCollider2D), typeof(Rigidbody2D));
+		PrefabLayout.Prefab("Prefabs/Monster", typeof(Monster), typeof(CircleCollider2D), typeof(Rigidbody2D));
+		PrefabLayout.Prefab("Prefabs/Summon", typeof(Summon), typeof(CircleCollider2D), typeof(Rigidbody2D));
+		PrefabLayout.Prefab("Prefabs/HeroNpc", typeof(HeroNpc), typeof(CircleCollider2D), typeof(Rigidbody2D));
+		PrefabLayout.Prefab("Prefabs/Bomb", typeof(Bomb), typeof(CircleCollider2D), typeof(Rigidbody2D));
+
+		// A super skill's range shows the base its caster (or summon) would land on.
+		foreach (SuperSkillRangeType range in Enum.GetValues(typeof(SuperSkillRangeType)))
+			PrefabLayout.Child("Prefabs/Range/SkillRange_" + range, "base", typeof(SpriteRenderer));
+
 		// The version label is the root it keeps across loads.
 		PrefabLayout.Root(typeof(Version2), "myRoot");
 	}

@@ -236,16 +236,6 @@ namespace GameTests
 			}
 			gd.waves.Add(w);
 			StageDataLoader.GetInstance().mGameData = gd;
-			// The hero and monster prefabs as the scene wires them: a coin with its collider and body.
-			foreach (string n in new[] { "hero", "monster" })
-			{
-				GameObject prefab = new GameObject(n + "Prefab");
-				prefab.AddComponent<CircleCollider2D>();
-				prefab.AddComponent<Rigidbody2D>();
-				if (n == "hero") BattleResources.instance.hero = prefab.transform;
-				else BattleResources.instance.monster = prefab.transform;
-			}
-
 			GameObject go = new GameObject("battle");
 			scene = go.AddComponent<TempSceneController>();
 			for (int i = 0; i < 600 && scene.roundState != BattleProcess.RoundStates.HEROSTART; i++)
