@@ -419,7 +419,8 @@ public class BattleUIController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The answer to buying a continue: the team comes back, or the popup stays up.
+	/// The answer to buying a continue: the team comes back, or the refusal shows (closing it ends
+	/// the request) and the popup stays up.
 	/// </summary>
 	public void buyCallback(ServerEvent e)
 	{
@@ -430,6 +431,7 @@ public class BattleUIController : MonoBehaviour
 		}
 		else
 		{
+			UIController.getInstance().showErrorPopup(e == null ? null : e.error);
 			showContinue();
 		}
 	}

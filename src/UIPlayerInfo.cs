@@ -58,6 +58,7 @@ public class UIPlayerInfo : MonoBehaviour {
 	public void SetUp() {
 		EventManager.GetInstance().addEventListener (SyncEvent.SYNC_USER_INFO, gameObject, "UpdateData");
 		EventManager.GetInstance().addEventListener (ServerEvent.SHOP_BUY, gameObject, "BuyReply");
+		EventManager.GetInstance().addEventListener (ServerEvent.USE_ENERGY_TICKET, gameObject, "BuyReply");
 
 		UpdateData ();
 	}
@@ -377,7 +378,7 @@ public class UIPlayerInfo : MonoBehaviour {
 		ServerConnection.GetInstance().BuyShopItem(7,7, 0);
 	}
 
-	// A refused purchase (such as too few diamonds) shows the error; closing it ends the request.
+	// A refused purchase (such as too few diamonds) or stamina ticket shows the error; closing it ends the request.
 	void BuyReply(ServerEvent e) {
 		if(e.result != ServerEvent.ServerResultCode.SUCCESS) {
 			UIController.getInstance().showErrorPopup(e.error);
