@@ -168,11 +168,22 @@ public class CoverPageController : UIController
 
 	/// <summary>
 	/// Goes through the loading scene to the main screen. The login's DLC is left to the main
-	/// screen, which opens its download page first when the login brought any.
+	/// screen, which opens its download page first when the login brought any. A battle saved on
+	/// the device is resumed instead: its stage and GlobalData come back from the save.
 	/// </summary>
 	void GotoMain()
 	{
 		ServerConnection.GetInstance().LoadPlayerInfo();
+		if (ServerConnection.GetInstance().HasSavedStage())
+		{
+			StageDataLoader.GetInstance().LoadFromServer();
+			StageDataLoader.LoadStageData();
+			if (StageDataLoader.GetInstance().GetGameData() != null)
+			{
+				AutoFade.LoadLevelAsync(ScreenId.BATTLE_SCREEN, 0.5f, 0.5f, Color.black, true, null, true);
+				return;
+			}
+		}
 		AutoFade.LoadLevelAsync(ScreenId.MAIN_SCREEN, 0.5f, 0.5f, Color.black, true, null, false);
 	}
 

@@ -35,6 +35,7 @@ public class FingerGestureForBattle : MonoBehaviour
 	bool dragging;
 	Vector2 startPos;
 	float startTime;
+	Vector2 aimPos;
 
 	public bool isEnabled {
 		get { return inputEnabled; }
@@ -92,10 +93,31 @@ public class FingerGestureForBattle : MonoBehaviour
 
 	void Update()
 	{
+		TempSceneController scene = TempSceneController.GetInstance();
+		if (scene != null && scene.roundState == BattleProcess.RoundStates.SHOWOUTSKILLRANGE && scene.canAction())
+		{
+			// While a super skill's range shows, the finger aims it.
+			if (Input.GetMouseButtonDown(0))
+				aimPos = WorldPoint(Input.mousePosition);
+			if (Input.GetMouseButton(0) || Input.GetMouseButtonUp(0))
+				Aim(Input.mousePosition);
+			return;
+		}
 		if (Input.GetMouseButtonDown(0))
 			TouchDown(WorldPoint(Input.mousePosition));
 		else if (Input.GetMouseButtonUp(0))
 			TouchUp(WorldPoint(Input.mousePosition));
+	}
+
+	/// <summary>
+	/// The finger at a screen point aims the super skill whose range shows: it turns the range, or
+	/// moves it by as much as the finger moved on the field.
+	/// </summary>
+	public void Aim(Vector2 screenPos)
+	{
+		Vector2 worldPos = WorldPoint(screenPos);
+		TempSceneController.GetInstance().GetComponent<SuperSkillsController>().onTouch(screenPos, worldPos - aimPos);
+		aimPos = worldPos;
 	}
 
 	/// <summary>

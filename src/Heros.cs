@@ -258,11 +258,15 @@ public class Heros : Coins
 	}
 
 	/// <summary>
-	/// Touching a teammate links it (link passives), touching a monster applies the enemy links.
+	/// Touching a teammate links it (link passives), touching a monster applies the enemy links,
+	/// touching a prop holding a reward collects it.
 	/// </summary>
 	protected override void OnColiEffect(Collision2D coll)
 	{
 		base.OnColiEffect(coll);
+		Props props = coll.gameObject.GetComponent<Props>();
+		if (props != null && mBattleScene != null)
+			mBattleScene.collectProps(props);
 		Coins other = coll.gameObject.GetComponent<Coins>();
 		if (other == null || other.isDie())
 			return;

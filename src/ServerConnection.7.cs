@@ -439,6 +439,8 @@ public partial class ServerConnection : MonoBehaviour
 			EventManager.GetInstance().dispatchEvent(s1);
 			return;
 		}
+		// A new stage starts: a battle saved of another one is not resumed into it.
+		LevelSerializer.RemoveBattleData();
 		StageDataLoader.GetInstance().Parse(stageData);
 		DestroyRequest(request);
 		EventManager.GetInstance().dispatchEvent(new ServerEvent(ServerEvent.START_GAME, ServerEvent.ServerResultCode.SUCCESS));

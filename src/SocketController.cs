@@ -22,6 +22,8 @@ public class SocketController : MonoBehaviour
 	private Action<string> connectCallback;
 	private Dictionary<string, Action<string>> callbacks = new Dictionary<string, Action<string>>();
 	private Dictionary<string, Queue<Action<string>>> resultCallbacks = new Dictionary<string, Queue<Action<string>>>();
+	// The result types of the waiting one-time callbacks, in the order their requests went out.
+	private List<string> waitingResults = new List<string>();
 	private Queue<KeyValuePair<string, string>> received = new Queue<KeyValuePair<string, string>>();
 	private readonly object receivedLock = new object();
 
@@ -141,6 +143,7 @@ public class SocketController : MonoBehaviour
 		WebSocket ws = socket;
 		socket = null;
 		resultCallbacks.Clear();
+		waitingResults.Clear();
 		if (ws != null)
 		{
 			if (ws.ReadyState == WebSocketState.Open || ws.ReadyState == WebSocketState.Connecting)
@@ -174,7 +177,8 @@ public class SocketController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Sends a request; callback gets the next message of type resultType.
+	/// Sends a request; callback gets the next message of type resultType, unless an error answers
+	/// the request first.
 	/// </summary>
 	public void emit(string request, string resultType, Dictionary<string, object> data, Action<string> callback)
 	{
@@ -187,6 +191,7 @@ public class SocketController : MonoBehaviour
 				resultCallbacks.Add(resultType, new Queue<Action<string>>());
 			}
 			resultCallbacks[resultType].Enqueue(callback);
+			waitingResults.Add(resultType);
 		}
 	}
 
@@ -243,11 +248,18 @@ public class SocketController : MonoBehaviour
 			}
 			return;
 		}
+		if (type == SocketResultType.error && waitingResults.Count > 0)
+		{
+			// The server refused the oldest waiting request: its one-time callback is dropped.
+			resultCallbacks[waitingResults[0]].Dequeue();
+			waitingResults.RemoveAt(0);
+		}
 		Action<string> callback = null;
 		Queue<Action<string>> waiting;
 		if (resultCallbacks.TryGetValue(type, out waiting) && waiting.Count > 0)
 		{
 			callback = waiting.Dequeue();
+			waitingResults.Remove(type);
 		}
 		else if (!callbacks.TryGetValue(type, out callback))
 		{

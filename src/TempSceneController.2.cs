@@ -396,11 +396,11 @@ public partial class TempSceneController
 			mTileMapEdge = prefab.AddComponent<EdgeCollider2D>();
 		if (mTileMapEdge.points == null || mTileMapEdge.points.Length < 3)
 		{
-			// A map without a drawn edge is bounded by the stage size (in world units).
-			float w = gd.stageInfo.size.x > 0 ? gd.stageInfo.size.x : 16f;
-			float h = gd.stageInfo.size.y > 0 ? gd.stageInfo.size.y : 24f;
+			// A map without a drawn edge is bounded by the stage size (in world units), centred on 0.
+			float w = (gd.stageInfo.size.x > 0 ? gd.stageInfo.size.x : 16f) / 2f;
+			float h = (gd.stageInfo.size.y > 0 ? gd.stageInfo.size.y : 24f) / 2f;
 			mTileMapEdge.points = new Vector2[] {
-				new Vector2(0f, 0f), new Vector2(w, 0f), new Vector2(w, h), new Vector2(0f, h), new Vector2(0f, 0f)
+				new Vector2(-w, -h), new Vector2(w, -h), new Vector2(w, h), new Vector2(-w, h), new Vector2(-w, -h)
 			};
 		}
 		Vector2[] points = mTileMapEdge.points;
@@ -905,9 +905,33 @@ public partial class TempSceneController
 			if (m != null && !m.surival && !mKilledMonsterList.Contains(m))
 			{
 				mKilledMonsterList.Add(m);
+				mMoney += RewardCoins(m.rewardList);
 				StatisticController.GetInstance().AddToBattleStat(BattleStatName.Number_Of_Killed, 1);
 			}
 		}
+	}
+
+	/// <summary>
+	/// A hero touched a prop holding a reward (a chest): it opens, its coins go to the result.
+	/// </summary>
+	public void collectProps(Props props)
+	{
+		if (props.reward == null || props.reward.Count == 0 || !props.gameObject.activeSelf)
+			return;
+		mChest += 1;
+		mMoney += RewardCoins(props.reward);
+		props.gameObject.SetActive(false);
+	}
+
+	static int RewardCoins(List<RewardServerData> rewards)
+	{
+		int coins = 0;
+		foreach (RewardServerData r in rewards ?? new List<RewardServerData>())
+		{
+			if (r.reward == Stage.RewardType.COINS)
+				coins += (int)r.value;
+		}
+		return coins;
 	}
 
 	protected virtual void beforeHeroAttack()

@@ -779,7 +779,7 @@ public class TempSceneController_Hunter : TempSceneController
 			dict.Add("hero", getHeroSyncData());
 			dict.Add("monster", getMonsterSyncData());
 			dict.Add("props", getPropsSyncData());
-			dict.Add("bombs", getBombSyncData());
+			dict.Add("bomb", getBombSyncData());
 			syncData.Add(key, dict);
 			if (key == "sync_beforeUseSkillEnd")
 			{

@@ -128,9 +128,9 @@ public class UIDownloadPopup : TheFirstContent {
 	private void updateTutorial(bool start = true) {
 		ResetTutorial ();
 
-		// The int overload of Random.Range excludes its upper bound, so the last tutorial entry is
-		// never picked.
-		int index = UnityEngine.Random.Range (0, tutorialDatas.Count - 1);
+		// The int overload of Random.Range excludes its upper bound, so Count as the bound lets
+		// every tutorial entry be picked.
+		int index = UnityEngine.Random.Range (0, tutorialDatas.Count);
 
 		AddTutorial (tutorialDatas [index]);
 

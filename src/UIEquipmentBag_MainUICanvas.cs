@@ -210,11 +210,11 @@ public class UIEquipmentBag_MainUICanvas : MainUICanvas
 	{
 		// Leaving waits while favourites changed: all favourited items are sent, and the page
 		// change is made again in the callback.
-		var favoriteEquipments = equipments.FindAll(x => x.isModifiedFavourited);
+		var favoriteEquipments = Game.runtimeData.db.equipmentBagTable.dataList.FindAll(x => x.isModifiedFavourited);
 		if(favoriteEquipments != null && favoriteEquipments.Count > 0)
 		{
 			new API.Equipment.Favourite(
-				equipments.FindAll(x => {
+				Game.runtimeData.db.equipmentBagTable.dataList.FindAll(x => {
 					return x.isFavourited;
 				}),
 				() => {

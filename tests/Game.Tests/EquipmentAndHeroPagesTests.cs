@@ -304,6 +304,26 @@ namespace GameTests
 			Assert.True(GS.P.Bool(ServerRow("equipBag", "equipBagID", shield), "favourite"));
 		}
 
+		[Fact]
+		public void EquipmentBag_LeavingAFilteredMode_SendsTheFavouritesOfEveryMode()
+		{
+			// A favourite shield (no fuse partner: not listed in the fuse mode) and two swords.
+			Login(1000, new[] { new[] { 2, 1, 1 }, new[] { 1, 1 }, new[] { 1, 1 } }, new int[0]);
+			int shield = BagOf(2).Single();
+			int sword = BagOf(1)[0];
+			Game.runtimeData.equipmentBagMode = EquipmentBagMode.CAN_FUSE;
+			UIEquipmentBag_MainUICanvas page = Open<UIEquipmentBag_MainUICanvas>(MainUIController.MainUIPage.EQUIPMENT_BAG);
+			Assert.DoesNotContain(shield, Cells(page).Select(x => BagID(x.data)));
+
+			Tap(page, sword);
+			page.GetComponentInChildren<EquipmentListContainer>().favourite_Button.onClick.Invoke();
+			main.onClickBack(false);
+			main.onClickBack(false);
+			Pump(() => main.currentPage == MainUIController.MainUIPage.MAIN && !main.fading, "home page");
+			Assert.True(GS.P.Bool(ServerRow("equipBag", "equipBagID", sword), "favourite"));
+			Assert.True(GS.P.Bool(ServerRow("equipBag", "equipBagID", shield), "favourite"));
+		}
+
 		#endregion
 
 		#region J4 equipment fuse plan

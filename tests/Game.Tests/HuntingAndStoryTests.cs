@@ -340,6 +340,25 @@ namespace GameTests
 			Assert.Equal(seeds2[0] / 100f, devices[1].getRandomValue());
 		}
 
+		[Fact]
+		public void HunterSync_TheActingDevicesBombPositionsReachTheWatchingDevice()
+		{
+			TempSceneController_Hunter acting = new GameObject("HunterA").AddComponent<TempSceneController_Hunter>();
+			TempSceneController_Hunter watching = new GameObject("HunterB").AddComponent<TempSceneController_Hunter>();
+			acting.isSelfRound = true;
+			// The battle's unit prefabs, as its setup loads them.
+			Assert.NotNull(BattleResources.instance.bomb);
+			acting.genBomb(100, 3).transform.position = new Vector3(1.5f, -2f, -9f);
+			Bomb bomb = watching.genBomb(100, 3);
+
+			// The acting device records the turn's snapshot; the server relays it as the room's lastAction.
+			acting._syncData("afterHeroMove");
+			watching.lastSyncData = (Dictionary<string, object>)MiniJSON.Json.Deserialize(MiniJSON.Json.Serialize(acting.syncData));
+			watching._syncData("afterHeroMove");
+			Assert.Equal(1.5f, bomb.transform.position.x);
+			Assert.Equal(-2f, bomb.transform.position.y);
+		}
+
 		#endregion
 
 		#region story (J18)

@@ -125,7 +125,7 @@ namespace GameTests
 		UILoadingController StartLoadingToMain(Func<string, string> serve)
 		{
 			SeedDB("\"resource\":[" + string.Join(",", files.Select((f, i) => Resource(i + 1, f.Key, f.Value))) + "],"
-				+ "\"tutorial\":[{\"id\":5,\"gid\":1,\"title\":\"Flick\",\"texts\":[\"TIP_FLICK\"]}]");
+				+ "\"tutorial\":[{\"id\":5,\"gid\":1,\"title\":\"Flick\",\"texts\":[\"TIP_FLICK\"]},{\"id\":6,\"gid\":1,\"title\":\"Aim\",\"texts\":[\"TIP_AIM\"]}]");
 			server = new FakeGameServer(key, call =>
 			{
 				Thread.Sleep(100);
@@ -153,14 +153,16 @@ namespace GameTests
 			UILoadingController loading = StartLoadingToMain(file => files.ContainsKey(file) ? files[file] : null);
 			List<string> fileCounts = new List<string>();
 			List<int> percents = new List<int>();
-			string tip = null;
+			HashSet<string> tips = new HashSet<string>();
 			RunUntil(() =>
 			{
 				if (loading != null && loading.uIDownloading.isShowing && loading.uIDownloading.fileText.text != string.Empty)
 				{
 					fileCounts.Add(loading.uIDownloading.fileText.text);
 					percents.Add(int.Parse(loading.uIDownloading.loadingText.text.TrimEnd('%')));
-					tip = loading.uIDownloading.pageText.text;
+					// A tap on the tip shows another one, drawn from all of them.
+					tips.Add(loading.uIDownloading.pageText.text);
+					loading.uIDownloading.onClickButton();
 				}
 				return UnityEngine.Object.FindObjectOfType<NextSceneMarker>() != null;
 			}, 20, "the switch to the main screen");
@@ -170,7 +172,7 @@ namespace GameTests
 			// The popup counted the files through and its percentage only went up.
 			Assert.Equal(new[] { "( 1/3)", "( 2/3)", "( 3/3)" }, fileCounts.Distinct());
 			Assert.True(percents.Zip(percents.Skip(1), (a, b) => a <= b).All(x => x) && percents[0] < 34 && percents.Last() >= 66, "progress: " + string.Join(",", percents));
-			Assert.Equal("TIP_FLICK", tip);
+			Assert.Equal(new[] { "TIP_AIM", "TIP_FLICK" }, tips.OrderBy(t => t));
 			// The downloads are stored and readable by name; the login resource list is used up.
 			Assert.Equal(files["text.json"], AssetBundleController.GetInstance().GetJSText("text"));
 			Assert.Equal(files["hero_7_profile.lz4"], Encoding.UTF8.GetString(DLC.Loader.GetBytes("hero_7_profile.lz4")));

@@ -143,6 +143,27 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void RefusedRequest_DropsItsResultCallback_TheNextPushGoesToTheSetCallback()
+		{
+			// joinRoom is refused; then another player's join pushes the room.
+			StartHunting(r => r.request == "joinRoom"
+				? new List<KeyValuePair<string, object>> {
+					new KeyValuePair<string, object>("error", new Dictionary<string, object> { { "code", 1 }, { "message", "room is full" } }),
+					new KeyValuePair<string, object>("roomInfo", new Dictionary<string, object> { { "roomID", 2 } }) }
+				: null);
+			Connect();
+			string error = null;
+			List<string> pushed = new List<string>(), replied = new List<string>();
+			SocketController.instance.setCallback(SocketResultType.error, d => error = d);
+			SocketController.instance.setCallback(SocketResultType.roomInfo, pushed.Add);
+			SocketController.instance.emit(SocketRequest.joinRoom, SocketResultType.roomInfo, new Dictionary<string, object> { { "roomID", 1 } }, replied.Add);
+			PumpUntil(() => pushed.Count == 1, "roomInfo push");
+
+			Assert.Empty(replied);
+			Assert.Contains("room is full", error);
+		}
+
+		[Fact]
 		public void ServerClose_IsReportedToTheDisconnectedCallback_WithItsCode()
 		{
 			StartHunting(r => null);
@@ -205,7 +226,7 @@ namespace GameTests
 		/// local DB) is a middle circle (diameter 3.75) around the hero: fixed damage 700, no
 		/// element, on enemies, giving Posion for 3 rounds. One monster stands 1 away, one 6 away.
 		/// </summary>
-		void StartBattle()
+		void StartBattle(string skillParam = "[2,1,1,700,2,0,\"\",\"\",[[1,3,0.1]]]")
 		{
 			SyncReturnData data = JsonUtility.FromJson<SyncReturnData>(
 				"{\"skill\":{\"action\":\"replace\",\"data\":[{\"skillID\":9,\"level\":1,\"cd\":4}]}}");
@@ -222,7 +243,7 @@ namespace GameTests
 			h.cardID = 1; h.level = 1; h.hp = 1000; h.atk = 100; h.def = 10; h.element = Nature.Element.FIRE;
 			h.superskill = new SkillServerData();
 			h.superskill.skillID = 9;
-			h.superskill.param = "[2,1,1,700,2,0,\"\",\"\",[[1,3,0.1]]]";
+			h.superskill.param = skillParam;
 			h.pos.Add(new HeroPositionServerData(8, 6));
 			gd.heroesList.Add(h);
 			WaveServerData w = new WaveServerData();
@@ -291,6 +312,27 @@ namespace GameTests
 			Assert.Empty(far.statusList);
 			Assert.Empty(near.lockMe);
 			Assert.Equal(0, skill.currentSP);
+		}
+
+		[Fact]
+		public void SuperSkill_AFanRangeTurnsWithTheFingerDraggedAroundTheHero()
+		{
+			StartBattle("[0,1,1,700,2,0,\"\",\"\",[[1,3,0.1]]]");
+			SuperSkills skill = hero.mSuperSkillControl;
+			skill.GainSP(skill.maxSP);
+			Assert.True(ui.onClickHeroIcon(hero));
+
+			// The finger goes down right of the hero and is dragged round to above it, then lifted.
+			Vector3 at = BattleFieldCamera.getInstance().battleFieldCamera.WorldToScreenPoint(hero.transform.position);
+			Input.mousePosition = at + new Vector3(100f, 0f, 0f);
+			Input.SetMouseButton(0, true);
+			EngineLoop.Step();
+			Input.mousePosition = at + new Vector3(0f, 100f, 0f);
+			EngineLoop.Step();
+			Input.SetMouseButton(0, false);
+			EngineLoop.Step();
+			Assert.Equal(90f, skill.rotateObject.rotation.eulerAngles.z, 1);
+			Assert.Equal(BattleProcess.RoundStates.SHOWOUTSKILLRANGE, scene.roundState);
 		}
 
 		[Fact]

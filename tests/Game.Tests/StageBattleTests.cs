@@ -60,19 +60,19 @@ public class StageBattleTests : IDisposable
 			"\"aoeType\":0,\"aoeRange\":1.5,\"element\":1,\"size\":1,\"pos\":[{\"x\":" + x + ",\"y\":" + y + "}]}";
 	}
 
-	static string Monster(int id, int wave, int hp, int atk, float x, float y)
+	static string Monster(int id, int wave, int hp, int atk, float x, float y, int coins = 0)
 	{
 		return "{\"waveNo\":" + wave + ",\"stageMonsterID\":" + id + ",\"monsterID\":5,\"monsterNo\":5,\"maxCD\":1,\"hp\":" + hp +
 			",\"atk\":" + atk + ",\"def\":0,\"rcv\":0,\"aoeType\":0,\"prefab\":\"slime\",\"element\":2,\"x\":" + x + ",\"y\":" + y +
-			",\"size\":1,\"monsterParam\":\"{\\\"aoeRange\\\":1.5}\"}";
+			",\"size\":1,\"monsterParam\":\"{\\\"aoeRange\\\":1.5}\",\"reward\":[{\"type\":1,\"value\":" + coins + "}]}";
 	}
 
 	// The stage as the server's stage-start reply carries it ("result"), parsed as LoadStageHandler does.
-	static GameData LoadStage(int waves, string heroes, string monsters)
+	static GameData LoadStage(int waves, string heroes, string monsters, string props = "")
 	{
 		string json = "{\"stage\":{\"stageID\":101,\"worldID\":1,\"worldType\":1,\"stageNo\":1,\"stageName\":\"t\",\"prefab\":\"map_test\"," +
 			"\"sizeX\":16,\"sizeY\":24,\"wave\":" + waves + ",\"money\":10,\"exp\":5}," +
-			"\"stageHero\":[" + heroes + "],\"stageMonster\":[" + monsters + "]}";
+			"\"stageHero\":[" + heroes + "],\"stageMonster\":[" + monsters + "],\"stageProps\":[" + props + "]}";
 		Dictionary<string, object> reply = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
 		return StageDataLoader.GetInstance().Parse(reply);
 	}
@@ -111,7 +111,7 @@ public class StageBattleTests : IDisposable
 		}
 	}
 
-	static void Collide(BattleObject a, BattleObject b, string message)
+	static void Collide(Component a, Component b, string message)
 	{
 		Collision2D coll = new Collision2D(b.GetComponent<Collider2D>(), a.GetComponent<Collider2D>(), Vector2.zero);
 		a.SendMessage(message, coll);
@@ -138,8 +138,9 @@ public class StageBattleTests : IDisposable
 	public void FlickTurnKillsLastMonsterAndWins()
 	{
 		PrepareDevice();
-		LoadStage(1, Hero(1, 500, 4f, 4f) + "," + Hero(2, 500, 8f, 4f),
-			Monster(201, 1, 50, 30, 4f, 12f) + "," + Monster(202, 1, 5000, 30, 12f, 18f));
+		LoadStage(1, Hero(1, 500, -4f, -8f) + "," + Hero(2, 500, 0f, -8f),
+			Monster(201, 1, 50, 30, -4f, 0f, 20) + "," + Monster(202, 1, 5000, 30, 4f, 6f, 40),
+			"{\"stagePropsID\":1,\"type\":1,\"prefab\":\"props_chest\",\"x\":4,\"y\":2,\"reward\":[{\"type\":1,\"value\":300}]}");
 
 		TempSceneController scene = StartBattle();
 		Assert.Equal(1, (int)scene.wave);
@@ -150,7 +151,7 @@ public class StageBattleTests : IDisposable
 
 		// Round 1: the first hero slides into the weak monster and kills it; the monsters move,
 		// then the next hero's round starts.
-		Flick(scene, weak, new Vector2(4f, 11.5f));
+		Flick(scene, weak, new Vector2(-4f, -0.5f));
 		bool sawMonsterLoop = false;
 		RunUntil(() => {
 			sawMonsterLoop |= scene.roundState == BattleProcess.RoundStates.MONSTERLOOP;
@@ -162,29 +163,51 @@ public class StageBattleTests : IDisposable
 		Assert.NotEqual(first, scene.heroesList[(int)scene.currentHeroID]);
 		Assert.Equal(1, StatisticController.GetInstance().GetIntStat(BattleStatName.Collide_With_Monster));
 
-		// Round 2: the last monster dies, the battle is won and the match result is prepared.
+		// Round 2: the hero opens the chest on its way, the last monster dies, the battle is won and
+		// the match result is prepared with the coins of the kills and the chest.
 		Monster last = scene.monstersList.Find(m => (int)m.id == 202);
 		last.mHP = 1f;
-		Flick(scene, last, new Vector2(12f, 17.5f));
+		Props chest = scene.propsController.propsList[0];
+		Collide(scene.heroesList[(int)scene.currentHeroID], chest, "OnCollisionEnter2D");
+		Assert.False(chest.gameObject.activeSelf);
+		Flick(scene, last, new Vector2(4f, 5.5f));
 		RunUntil(() => scene.battleState == BattleProcess.BattleStates.ENDGAME, 3000);
 		MatchResultServerData result = GlobalData.GetInstance().matchResultServerData;
 		Assert.True(result.isWin);
 		Assert.Equal(101, result.stageID);
 		Assert.Equal(2, result.move);
 		Assert.Equal(new List<int> { 201, 202 }, result.killMonster);
+		Assert.Equal(20 + 40 + 300, result.money);
+		Assert.Equal(1, result.chest);
 		// After the result banner the game leaves for the main screen with the match finished.
 		RunUntil(() => GlobalData.GetInstance().finishedMatch, 3000);
+	}
+
+	[Fact]
+	public void BombItemFallsOnTheFieldOfTheUnits()
+	{
+		PrepareDevice();
+		LoadStage(1, Hero(1, 500, -4f, -8f), Monster(201, 1, 5000, 30, 4f, 6f));
+		TempSceneController scene = StartBattle();
+
+		// The map has no drawn edge: the bomb falls inside the 16 x 24 field centred on 0.
+		UnityEngine.Random.InitState(3);
+		scene.useBombItem();
+		RunUntil(() => scene.bombList.Count > 0 && scene.bombList[0].gameObject.activeSelf, 300);
+		Vector3 pos = scene.bombList[0].transform.position;
+		Assert.InRange(pos.x, -8f, 8f);
+		Assert.InRange(pos.y, -12f, 12f);
 	}
 
 	[Fact]
 	public void LastHeroKilledInMonsterTurnLosesAfterContinueDeclined()
 	{
 		PrepareDevice();
-		LoadStage(1, Hero(1, 40, 4f, 4f), Monster(201, 1, 99999, 500, 4f, 12f));
+		LoadStage(1, Hero(1, 40, -4f, -8f), Monster(201, 1, 99999, 500, -4f, 0f));
 		TempSceneController scene = StartBattle();
 
 		// The hero stops next to a monster it cannot kill; the monster's attack kills it.
-		Flick(scene, scene.monstersList[0], new Vector2(4f, 11.5f));
+		Flick(scene, scene.monstersList[0], new Vector2(-4f, -0.5f));
 		RunUntil(() => scene.battleState == BattleProcess.BattleStates.ENDGAME, 3000);
 		Assert.False(scene.heroesList[0].surival);
 		Assert.Null(GlobalData.GetInstance().matchResultServerData);
@@ -201,15 +224,15 @@ public class StageBattleTests : IDisposable
 	public void SavedBattleResumesInItsWaveRoundAndUnits()
 	{
 		PrepareDevice();
-		LoadStage(2, Hero(1, 500, 4f, 4f) + "," + Hero(2, 500, 8f, 4f),
-			Monster(201, 1, 50, 30, 4f, 12f) + "," + Monster(301, 2, 5000, 30, 12f, 18f) + "," + Monster(302, 2, 5000, 30, 2f, 18f));
+		LoadStage(2, Hero(1, 500, -4f, -8f) + "," + Hero(2, 500, 0f, -8f),
+			Monster(201, 1, 50, 30, -4f, 0f) + "," + Monster(301, 2, 5000, 30, 4f, 6f) + "," + Monster(302, 2, 5000, 30, -6f, 6f));
 		TempSceneController scene = StartBattle();
 
 		// Wave 1 ends with the first flick; in wave 2 the second hero moves and the round ends (saved).
-		Flick(scene, scene.monstersList[0], new Vector2(4f, 11.5f));
+		Flick(scene, scene.monstersList[0], new Vector2(-4f, -0.5f));
 		RunUntil(() => (int)scene.wave == 2 && scene.roundState == BattleProcess.RoundStates.HEROSTART, 3000);
 		Monster hit = scene.monstersList.Find(m => (int)m.id == 301);
-		Flick(scene, hit, new Vector2(12f, 17.5f));
+		Flick(scene, hit, new Vector2(4f, 5.5f));
 		RunUntil(() => scene.roundState == BattleProcess.RoundStates.HEROSTART, 3000);
 		float hitHp = (float)hit.hP;
 		Assert.True(hitHp < 5000f);

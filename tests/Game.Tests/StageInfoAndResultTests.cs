@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -358,6 +359,31 @@ public class StageInfoAndResultTests : IDisposable
 		lock (GS.Store.Lock)
 			Assert.Equal(0, GS.Rewards.Amount(user.Row, "timesTicket"));
 		Assert.Equal(0, new UserAsset(UserAsset.Type.STAGETIMES_TICKET).userHoldingCount);
+	}
+
+	[Fact]
+	public void SavedBattle_TheNextStartResumesIt_ANewStageStartDropsIt()
+	{
+		Login();
+		StartStageOne();
+		// The battle saved its round (TempSceneController.SaveData); the game is quit and started again.
+		LevelSerializer.SaveBattleData(new TempSceneControllerData());
+		StageDataLoader.DestroyMe();
+		DestroySingletons();
+		typeof(GlobalData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		PlayerPrefs.SetInt("OpeningSeen", 1);
+		nextScene = null;
+		SceneManager.Register(ScreenId.COVER_PAGE, () => new GameObject("CoverPage").AddComponent<CoverPageController>());
+		SceneManager.LoadScene(ScreenId.COVER_PAGE);
+		Pump(() => nextScene != null, "the start");
+		Assert.Equal(ScreenId.BATTLE_SCREEN, nextScene);
+		Assert.Equal(1, StageDataLoader.GetInstance().GetGameData().stageInfo.stageID);
+		Assert.Equal(1, (int)GlobalData.GetInstance().currentStage);
+
+		// A stage started anew is not given that save.
+		nextScene = null;
+		StartStageOne();
+		Assert.False(ServerConnection.GetInstance().HasSavedStage());
 	}
 
 	[Fact]
