@@ -56,7 +56,10 @@ namespace UnityEngine
 			list.Add(new KeyValuePair<string, Type[]>(child, components));
 		}
 
-		/// <summary>The prefab at this Resources path carries these components and no more.</summary>
+		/// <summary>
+		/// The prefab at this Resources path (or, given a bare name, of that name in any folder or
+		/// asset bundle) carries these components and no more.
+		/// </summary>
 		public static void Prefab(string path, params Type[] components)
 		{
 			s_Prefabs[path] = components;
@@ -78,8 +81,11 @@ namespace UnityEngine
 		internal static GameObject LoadPrefab(string path)
 		{
 			Type[] components;
-			if (!s_Prefabs.TryGetValue(path, out components) && !s_Children.ContainsKey(path)) return null;
-			GameObject go = Placeholders.NewAsset(path.Substring(path.LastIndexOf('/') + 1));
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			if (!s_Prefabs.TryGetValue(path, out components) && s_Prefabs.TryGetValue(name, out components))
+				path = name;
+			if (components == null && !s_Children.ContainsKey(path)) return null;
+			GameObject go = Placeholders.NewAsset(name);
 			go.m_IsPlaceholder = components == null;
 			foreach (Type t in components ?? Type.EmptyTypes)
 				go.AddComponent(t);
