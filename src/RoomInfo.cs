@@ -20,7 +20,7 @@ namespace SmartCity.Socket.Data
 			public bool midJoin;
 			public int leader;
 			public bool isStarted;
-			/// <summary>The four seats; an empty seat has userID 0.</summary>
+			/// <summary>The players in the room (up to four).</summary>
 			public List<RoomUser> users = new List<RoomUser>();
 		}
 

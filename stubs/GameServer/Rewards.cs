@@ -321,7 +321,7 @@ namespace GameServer
 			return 0;
 		}
 
-		/// <summary>Adds exp to a hero of the bag, levelling it up (heroExp table, up to maxLevel); the change goes to sync and gains.hero.</summary>
+		/// <summary>Adds exp to a hero of the bag, levelling it up past each level's exp (heroExp table, up to maxLevel), as the client previews it; the change goes to sync and gains.hero.</summary>
 		public static void AddHeroExp(Reply r, Dictionary<string, object> hero, int exp, Gains gains)
 		{
 			int rarity = P.Int(hero, "rarity");
@@ -330,7 +330,7 @@ namespace GameServer
 			int fromExp = P.Int(hero, "exp");
 			int total = fromExp + Math.Max(0, exp);
 			int level = fromLevel;
-			while (level < maxLevel && HeroExpAt(rarity, level + 1) > 0 && total >= HeroExpAt(rarity, level + 1))
+			while (level < maxLevel && HeroExpAt(rarity, level + 1) > 0 && total > HeroExpAt(rarity, level + 1))
 				level++;
 			if (level >= maxLevel)
 				total = Math.Min(total, Math.Max(fromExp, HeroExpAt(rarity, maxLevel)));

@@ -100,10 +100,6 @@ namespace GameTests
 					GS.Rewards.NewEquip(r, e[0], e[1])["favourite"] = e.Length > 2 && e[2] == 1;
 				foreach (int cardID in heroes)
 					GS.Rewards.NewHero(r, cardID, 1);
-				// The live config: five upgrade materials at most.
-				List<Dictionary<string, object>> config = player.Table("config");
-				config.AddRange(GS.DataSet.Table("config").Select(GS.DataSet.Copy));
-				config.Add(new Dictionary<string, object> { { "key", "cardPowerUp" }, { "value", "5" } });
 			}
 			PlayerPrefs.SetInt("UserId", player.userID);
 			PlayerPrefs.SetString("Secret", player.secret);
@@ -418,11 +414,12 @@ namespace GameTests
 		[Fact]
 		public void HeroUpgrade_PickTwoMaterials_PreviewCostAndLevel_ConfirmPowersUp_AndTheResultRefreshesThePage()
 		{
-			// Card 1 (element 1) in the team is the target; cards 4 (element 4, 150 exp) and 6 (element 1, 200 x 1.5) are fed.
-			Login(1000, new int[0][], new[] { 4, 6 });
+			// Card 1 (element 1) in the team is the target; a new card 2 (element 2, 100 exp) and card 6 (element 1,
+			// 200 x 1.5) are fed: 400 exp, just the exp of level 5, which the hero reaches only above it.
+			Login(1000, new int[0][], new[] { 2, 6 });
 			int target = StartingHero(1);
 			UIHeroUpgrade_MainUICanvas page = Open<UIHeroUpgrade_MainUICanvas>(MainUIController.MainUIPage.HERO_UPGRADE, target);
-			List<int> materials = DB.GetInstance().getBag(player.userID, true).Where(x => x.cardID == 4 || x.cardID == 6).Select(x => x.bagID).ToList();
+			List<int> materials = DB.GetInstance().getBag(player.userID, true).Where(x => !x.hasTeam && (x.cardID == 2 || x.cardID == 6)).Select(x => x.bagID).ToList();
 			Pump(() => Cells(page).Count() == materials.Count, "materials listed");
 			// The team's heroes cannot be fed: only the two new ones are listed.
 			Assert.Equal(materials.OrderBy(x => x), Cells(page).Select(x => BagID(x.data)).OrderBy(x => x));
@@ -432,8 +429,8 @@ namespace GameTests
 			Tap(page, materials[1]);
 			Assert.Equal("200", page.cost_Label.text);
 			Assert.Equal("1", page.heroLevelFrom_Label.text);
-			Assert.Equal("5", page.heroLevelTo_Label.text);
-			Assert.Equal("+450", page.exp_Label.text);
+			Assert.Equal("4", page.heroLevelTo_Label.text);
+			Assert.Equal("+400", page.exp_Label.text);
 			Assert.Equal(materials, page.selectHeroesContainer_RTs.Take(2).Select(rt => rt.GetComponentInChildren<SlotIcon>().data.heroData.bagID));
 			Assert.True(page.actionButtonHighlightGO.activeSelf);
 
@@ -442,8 +439,10 @@ namespace GameTests
 			Pump(() => page.resultLevelInfoRT.gameObject.activeSelf, "power-up reply");
 			Pump(() => page.actionPanel.activeSelf && !EventSystemManager.isPopupHolding, "result");
 
+			// The server levels the hero as the preview does, past a level's exp and not at it (a great success
+			// may have raised the gain).
 			BagHeroes hero = DB.GetInstance().getBag(player.userID, true).Single(x => x.bagID == target);
-			Assert.True(hero.level >= 5);
+			Assert.InRange(hero.exp, DB.GetInstance().heroExp(hero.cardID, hero.level) + 1, DB.GetInstance().heroExp(hero.cardID, hero.level + 1));
 			Assert.Equal(GS.P.Int(ServerRow("bag", "bagID", target), "exp"), hero.exp);
 			Assert.Equal(800, GlobalData.GetInstance().playerProfile.coin);
 			Assert.Equal(hero.level.ToString(), page.heroLevelFrom_Label.text);

@@ -7,8 +7,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading;
 using SmartCity.Socket.Data;
 using UnityEngine;
@@ -283,6 +281,101 @@ namespace GameTests
 			Assert.Equal(battleA.seed, battleB.seed);
 		}
 
+		/// <summary>A new room of the current device's player (joinable after the start when midJoin).</summary>
+		RoomInfo CreateRoom(Device d, bool midJoin)
+		{
+			RoomInfo created = null;
+			new HuntingAPI.CreateRoom(false, true, midJoin, d.teamId, roomInfo => { UIHuntingController.GetRuntime().SetupRoomInfo(roomInfo); created = roomInfo; });
+			Pump(() => created != null, "room created");
+			return created;
+		}
+
+		[Fact]
+		public void Lobby_ALeaderAlone_SeesTheStartButton_AndStartsTheBattle()
+		{
+			Device a = NewPlayer("Solo");
+			Use(a);
+			SignInAndOpenLobby();
+			CreateRoom(a, false);
+			// The lobby page of the main scene (after the login's downloads).
+			SceneManager.Register(ScreenId.MAIN_SCREEN, () => new GameObject("Main", typeof(UnityEngine.EventSystems.EventSystem), typeof(MainUIConfig), typeof(MainUIController)));
+			SceneManager.LoadScene(ScreenId.MAIN_SCREEN);
+			MainUIController main = MainUIController.GetInstance();
+			Pump(() => main.currentPage == MainUIController.MainUIPage.MAIN && !main.fading, "home page");
+			main.PageShow(MainUIController.MainUIPage.HUNTING_LOBBY, true);
+			Pump(() => main.currentCanvas is UIHuntingLobby_MainUICanvas && main.currentCanvas.isShown && !main.fading, "lobby page");
+			UIHuntingLobby_MainUICanvas lobby = (UIHuntingLobby_MainUICanvas)main.currentCanvas;
+
+			Assert.True(lobby.startButton_GO.activeSelf);
+			Assert.False(lobby.readyButton_GO.activeSelf);
+			lobby.OnClicked_Start();
+			Pump(() => loadingScenes == 1 && !AutoFade.Fading, "the battle start");
+			Assert.Equal(ScreenId.HUNTER, ((SwitchSceneParam)GlobalData.GetInstance().paramToNextScene).nextScene);
+		}
+
+		/// <summary>The battle's turn messages of a type that the current device's socket gets.</summary>
+		static List<Dictionary<string, object>> Listen(string type)
+		{
+			List<Dictionary<string, object>> got = new List<Dictionary<string, object>>();
+			SocketController.instance.setCallback(type, data => got.Add((Dictionary<string, object>)((Dictionary<string, object>)MiniJSON.Json.Deserialize(data))["room"]));
+			return got;
+		}
+
+		/// <summary>Frames for half a second: what was sent has been answered.</summary>
+		static void Settle()
+		{
+			for (Stopwatch clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 0.5; Thread.Sleep(2))
+				EngineLoop.Step();
+		}
+
+		/// <summary>The current device's ready for its battle's last turn message, as the hunting scene sends it.</summary>
+		static void Ready(Dictionary<string, object> room)
+		{
+			SocketController.instance.emit(SocketRequest.ready, new Dictionary<string, object> { { "messageID", room["messageID"] } });
+		}
+
+		[Fact]
+		public void MidBattleJoiner_ReadyDuringATurn_IsWaitedForAndMovesNext()
+		{
+			Device a = NewPlayer("Ann");
+			Device b = NewPlayer("Bob");
+			Use(a);
+			SignInAndOpenLobby();
+			string roomID = CreateRoom(a, true).room.roomID;
+			UIHuntingController.GetInstance().StartBattle();
+			Pump(() => loadingScenes == 1 && !AutoFade.Fading, "A's battle start");
+			List<Dictionary<string, object>> turnsA = Listen(SocketResultType.readyOK);
+			List<Dictionary<string, object>> nextA = Listen(SocketResultType.nextUserTurn);
+			SocketController.instance.emit(SocketRequest.ready, new Dictionary<string, object> { { "messageID", ((HunterGameData)StageDataLoader.GetInstance().GetGameData()).messageID } });
+			Pump(() => turnsA.Count == 1, "A's turn");
+
+			// B joins the running battle and readies while A acts.
+			Use(b);
+			SignInAndOpenLobby();
+			RoomInfo joined = null;
+			new HuntingAPI.JoinRoom(b.teamId, roomID, roomInfo => { UIHuntingController.GetRuntime().SetupRoomInfo(roomInfo); joined = roomInfo; });
+			Pump(() => joined != null, "room joined");
+			UIHuntingController.GetInstance().StartBattle();
+			Pump(() => loadingScenes == 2 && !AutoFade.Fading, "B's battle start");
+			List<Dictionary<string, object>> turnsB = Listen(SocketResultType.readyOK);
+			List<Dictionary<string, object>> nextB = Listen(SocketResultType.nextUserTurn);
+			SocketController.instance.emit(SocketRequest.ready, new Dictionary<string, object> { { "messageID", ((HunterGameData)StageDataLoader.GetInstance().GetGameData()).messageID } });
+			Settle();
+
+			// A passes; A's ready does not start the next turn without B's, which then is B's.
+			Use(a);
+			SocketController.instance.emit(SocketRequest.pass);
+			Pump(() => nextA.Count == 1, "A's turn ended");
+			Ready(nextA[0]);
+			Settle();
+			Assert.Equal(1, turnsA.Count);
+			Use(b);
+			Pump(() => nextB.Count == 1, "B told of the turn's end");
+			Ready(nextB[0]);
+			Pump(() => turnsB.Count == 1, "the next turn");
+			Assert.Equal(1, Convert.ToInt32(turnsB[0]["userMove"]));
+		}
+
 		#endregion
 
 		#region hunting battle seeds (J17)
@@ -344,30 +437,20 @@ namespace GameTests
 
 		#region story (J18)
 
-		static void Download(string assetName, string text)
+		/// <summary>
+		/// The story of stage 2 as the data set ships it: a first show of three lines (narration, Aria in two
+		/// rows, Bram) and a second of one (Aria). A logged-in player's device goes to the story scene through
+		/// the loading scene, which downloads the script and the characters from the game-server stand-in.
+		/// </summary>
+		StoryDialogueHandler PlayStory(bool autoNextScript)
 		{
-			// Where a downloaded asset lies on the device: its md5 name under persistentDataPath.
-			string file;
-			using (MD5 md5 = MD5.Create())
-				file = string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes(assetName)).Select(x => x.ToString("x2")));
-			File.WriteAllText(Path.Combine(Application.persistentDataPath, file), text);
-		}
-
-		static string Line(int charID, string charName, params string[] rows)
-		{
-			return "{\"type\":\"SCRIPT\",\"charID\":" + charID + ",\"charName\":\"" + charName + "\",\"content\":["
-				+ string.Join(",", rows.Select(r => "{\"script\":\"" + r + "\",\"delay\":0}")) + "]}";
-		}
-
-		/// <summary>Two shows: the first of three lines (narration, Ann in two rows, Ann), the second of one line.</summary>
-		static StoryDialogueHandler PlayStory(bool autoNextScript)
-		{
-			Download("CharacterCasualData.json", "[]");
-			Download("story_j18.json", "{\"preload\":{\"characters\":[],\"prefabs\":[]},\"scripts\":["
-				+ "{\"background\":\"\",\"canSkip\":true,\"story\":[" + Line(0, "", "Long ago.") + "," + Line(7, "Ann", "Hello, ", "friend.") + "," + Line(7, "Ann", "Let us go.") + "]},"
-				+ "{\"background\":\"\",\"canSkip\":true,\"story\":[" + Line(8, "Bob", "Later that day.") + "]}]}");
-			GlobalData.GetInstance().paramToNextScene = new StorySceneParam { scriptName = "story_j18", scriptId = 0, autoNextScript = autoNextScript, nextScene = "j18-next" };
-			SceneManager.LoadScene(ScreenId.STORY_SCENE);
+			if (devices.Count == 0)
+				NewPlayer("Reader");
+			SceneManager.Register(ScreenId.LOADING_SCREEN, () => new GameObject("Loading").AddComponent<UILoadingController>());
+			AutoFade.LoadLevelAsync(ScreenId.STORY_SCENE, 0f, 0f, Color.black, false,
+				new StorySceneParam { scriptName = "story_0002", scriptId = 0, autoNextScript = autoNextScript, nextScene = "j18-next" }, true);
+			Pump(() => UnityEngine.Object.FindObjectOfType<StoryDialogueHandler>() != null && !AutoFade.Fading, "the story scene");
+			SceneManager.Register(ScreenId.LOADING_SCREEN, () => { loadingScenes++; new GameObject(LOADING_MARK); });
 			StoryDialogueHandler story = UnityEngine.Object.FindObjectOfType<StoryDialogueHandler>();
 			Pump(() => story.dialogueUIScript.isPlayedLine || story.dialogueUIScript.dialogueText.text.Length > 0, "the first line");
 			return story;
@@ -421,20 +504,20 @@ namespace GameTests
 		{
 			StoryDialogueHandler story = PlayStory(true);
 			DialogueUI ui = story.dialogueUIScript;
-			Assert.Equal(new[] { "Long ago." }, History(story));
+			Assert.Equal(new[] { "Smoke rises over the meadow." }, History(story));
 			// A tap while the line is written completes it; the next tap moves to the next line.
 			ui.nextButtonComponent.onClick.Invoke();
 			Assert.True(ui.isPlayedLine);
-			Assert.Equal("Long ago.", ui.dialogueText.text);
+			Assert.Equal("Smoke rises over the meadow.", ui.dialogueText.text);
 			ui.nextButtonComponent.onClick.Invoke();
-			Pump(() => ui.characterNameText.text == "Ann", "Ann's line");
-			Pump(() => ui.isPlayedLine, "Ann's line written");
-			Assert.Equal("Hello, friend.", ui.dialogueText.text);
-			Assert.Equal(new[] { "Long ago.", "Ann", "Hello, friend." }, History(story));
+			Pump(() => ui.characterNameText.text == "Aria", "Aria's line");
+			Pump(() => ui.isPlayedLine, "Aria's line written");
+			Assert.Equal("Monsters ahead. Stay close!", ui.dialogueText.text);
+			Assert.Equal(new[] { "Smoke rises over the meadow.", "Aria", "Monsters ahead. Stay close!" }, History(story));
 			Assert.Equal(0, loadingScenes);
 
 			story.fastForwardStart();
-			Assert.Equal(new[] { "Long ago.", "Ann", "Hello, friend.", "Ann", "Let us go.", "Bob", "Later that day." }, PumpToNextScene(story));
+			Assert.Equal(new[] { "Smoke rises over the meadow.", "Aria", "Monsters ahead. Stay close!", "Bram", "Right behind you.", "Aria", "The way is clear." }, PumpToNextScene(story));
 		}
 
 		[Fact]
@@ -442,18 +525,17 @@ namespace GameTests
 		{
 			StoryDialogueHandler story = PlayStory(true);
 			story.SkipDialogue();
-			Pump(() => story.dialogueUIScript.characterNameText.text == "Bob", "the second show");
-			Assert.Equal(1, story.currentShow);
+			Pump(() => story.currentShow == 1 && story.dialogueUIScript.dialogueText.text.Length > 0, "the second show");
 			// The skipped lines never show and are not in the history.
-			Assert.Equal(new[] { "Long ago.", "Bob", "Later that day." }, History(story));
+			Assert.Equal(new[] { "Smoke rises over the meadow.", "Aria", "The way is clear." }, History(story));
 			story.SkipDialogue();
-			Assert.Equal(new[] { "Long ago.", "Bob", "Later that day." }, PumpToNextScene(story));
+			Assert.Equal(new[] { "Smoke rises over the meadow.", "Aria", "The way is clear." }, PumpToNextScene(story));
 
 			SceneManager.LoadScene("HuntingAndStoryEmpty");
 			loadingScenes = 0;
 			story = PlayStory(false);
 			story.SkipDialogue();
-			Assert.Equal(new[] { "Long ago." }, PumpToNextScene(story));
+			Assert.Equal(new[] { "Smoke rises over the meadow." }, PumpToNextScene(story));
 		}
 
 		#endregion

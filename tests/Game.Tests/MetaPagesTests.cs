@@ -406,9 +406,8 @@ namespace GameTests
 		[Fact]
 		public void HeroProfile_ShowsTheBagHero_AndBackLeavesZoomThenStoryThenTheSkillThenThePopup()
 		{
-			// Card 2 of the starting team, given a passive skill (the data set's cards have none).
-			LoginToMain(u => ((List<object>)u.Find("bag", "cardID", 2)["skills"]).Add(new Dictionary<string, object>
-				{ { "skillID", 90 }, { "level", 1 }, { "type", (int)SkillDefine.SkillTypeForPlayerInBattle.PASSIVE }, { "name", "SKILL_90_NAME" }, { "description", "SKILL_90_DESC" }, { "param", "{}" } }));
+			// Card 3 of the starting team: a mage (its element icon is of the mage block) with one passive skill.
+			LoginToMain();
 			// The popup prefab's arrays: five stars, break-through marks, four skill and two equipment slots.
 			UIHeroProfilePopup_Attribute wiring = MainUIConfig.GetInstance().mainUIHeroProfilePopup_GO.GetComponent<UIHeroProfilePopup>().attribute;
 			wiring.starImages = Children<Image>(wiring, "star", 5);
@@ -419,7 +418,7 @@ namespace GameTests
 			moreInfo.boost_Labels = Children<Text>(moreInfo, "boost", 4);
 			moreInfo.owned_Labels = Children<Text>(moreInfo, "owned", 4);
 			moreInfo.equipmentContainer_RTs = Children<RectTransform>(moreInfo, "equip", 4);
-			BagHeroes bag = DB.GetInstance().getBag(player.userID, true).Single(x => x.cardID == 2);
+			BagHeroes bag = DB.GetInstance().getBag(player.userID, true).Single(x => x.cardID == 3);
 			UIHeroData hero = UIHeroData.GetFromBag(bag.bagID);
 
 			UIHeroProfilePopup popup = UIHeroProfilePopup.Get();
@@ -432,12 +431,14 @@ namespace GameTests
 			Assert.Equal(hero.modHp.ToString(), attribute.hpLabel.text);
 			Assert.Equal(hero.modAtk.ToString(), attribute.atkLabel.text);
 			Assert.Equal(hero.rarity, attribute.starImages.Count(x => x.gameObject.activeSelf));
+			Assert.Equal("1.5", attribute.atkRangeLabel.text);
+			Assert.Same(UIResource.GetInstance().heroesElementIcon[2 + 2 * 5], attribute.elementIconImage.sprite);
 			Assert.False(attribute.equipmentSection_RTs.gameObject.activeSelf);
 
 			Assert.StartsWith(hero.superSkill.skillName + " / Lv ", attribute.superSkillNameLabel.text);
 			Assert.Equal(hero.leaderSkill.skillName, attribute.leaderSkillNameLabel.text);
 			SkillIcon[] skillIcons = attribute.skillIconContainer_RTs.Select(rt => rt.GetComponentInChildren<SkillIcon>()).ToArray();
-			Assert.Equal(90, skillIcons[0].skillData.skillServerData.skillID);
+			Assert.Equal(6, skillIcons[0].skillData.skillServerData.skillID);
 			Assert.All(skillIcons.Skip(1), x => Assert.Null(x.skillData));
 
 			skillIcons[0].OnPointerClick(null);

@@ -1,11 +1,15 @@
+extern alias GameServerStandIn;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using GS = GameServerStandIn::GameServer;
 
 // J12, scene side: a small stage parsed by StageDataLoader as the server reply would be, the battle
 // scene (TempSceneController) run through its states by the frame loop, a hero flick turn, the
@@ -13,6 +17,7 @@ using Xunit;
 public class StageBattleTests : IDisposable
 {
 	const string EMPTY_SCENE = "StageBattleTests.Empty";
+	static string serverUrl;
 	readonly string dataPath;
 
 	public StageBattleTests()
@@ -21,6 +26,16 @@ public class StageBattleTests : IDisposable
 		dataPath = Path.Combine(Path.GetTempPath(), "stagebattle_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataPath);
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
+		if (serverUrl == null)
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			serverUrl = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+			probe.Stop();
+			GS.DataSet.Load();
+			GS.Server.Start(serverUrl);
+		}
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
 		SceneManager.Register(EMPTY_SCENE, () => { });
 		GlobalData.GetInstance().matchResultServerData = null;
 		GlobalData.GetInstance().finishedMatch = false;
@@ -34,24 +49,37 @@ public class StageBattleTests : IDisposable
 		SceneManager.LoadScene(EMPTY_SCENE);
 		StageDataLoader.DestroyMe();
 		UnityEngine.Object.Destroy(DB.GetInstance().gameObject);
+		UnityEngine.Object.Destroy(ServerConnection.GetInstance().gameObject);
+		UnityEngine.Object.Destroy(AssetBundleController.GetInstance().gameObject);
 		GlobalData.GetInstance().matchResultServerData = null;
 		GlobalData.GetInstance().finishedMatch = false;
 		EngineLoop.Step();
 		try { Directory.Delete(dataPath, true); } catch (IOException) { }
 	}
 
-	// What the device holds before a battle: the world row of the stage (from a sync reply) and
-	// the stage's map, stored by an earlier download (resource row, DLC index entry and file), so
-	// the scene loads it from there as the game does.
+	// The player's login (a new player on the game-server stand-in) brings the data set's world and
+	// download rows; the battle scene then downloads the stage's map (stage_0001) from the stand-in.
 	static void PrepareDevice()
 	{
-		SyncReturnData sync = JsonUtility.FromJson<SyncReturnData>("{\"world\":{\"action\":\"replace\",\"data\":[{\"worldID\":1,\"type\":" +
-			(int)World.WorldType.STORY + "}]},\"resource\":{\"action\":\"replace\",\"data\":[{\"resourceID\":1,\"file\":\"map_test\",\"size\":4}]}}");
-		IEnumerator e = DB.GetInstance().syncDB(sync, null);
-		while (e.MoveNext()) { }
-		string stored = DB.GetInstance().getMd5Sum("map_test");
-		File.WriteAllBytes(Path.Combine(Application.persistentDataPath, stored), new byte[] { 1, 2, 3, 4 });
-		DB.GetInstance().SaveDLC("map_test", 1, stored, AssetBundleController.AssetType.ASSET_BUNDLE);
+		GS.UserState user;
+		lock (GS.Store.Lock)
+			user = GS.NewUser.Create("Fighter", "test");
+		PlayerPrefs.SetInt("UserId", user.userID);
+		PlayerPrefs.SetString("Secret", user.secret);
+		ServerConnection.GetInstance().MemberLogin();
+		Wait(() => ServerConnection.GetInstance().PassedLogin() && DB.GetInstance().getUser() != null);
+		Assert.NotNull(DB.GetInstance().getDLContentByFile("stage_0001"));
+	}
+
+	/// <summary>Frames until a server reply has done what it does.</summary>
+	static void Wait(Func<bool> done)
+	{
+		for (int i = 0; i < 5000 && !done(); i++)
+		{
+			EngineLoop.Step();
+			Thread.Sleep(1);
+		}
+		Assert.True(done(), "the server's reply did not come");
 	}
 
 	static string Hero(int id, int hp, float x, float y)
@@ -70,7 +98,7 @@ public class StageBattleTests : IDisposable
 	// The stage as the server's stage-start reply carries it ("result"), parsed as LoadStageHandler does.
 	static GameData LoadStage(int waves, string heroes, string monsters)
 	{
-		string json = "{\"stage\":{\"stageID\":101,\"worldID\":1,\"worldType\":1,\"stageNo\":1,\"stageName\":\"t\",\"prefab\":\"map_test\"," +
+		string json = "{\"stage\":{\"stageID\":101,\"worldID\":1,\"worldType\":1,\"stageNo\":1,\"stageName\":\"t\",\"prefab\":\"stage_0001\"," +
 			"\"sizeX\":16,\"sizeY\":24,\"wave\":" + waves + ",\"money\":10,\"exp\":5}," +
 			"\"stageHero\":[" + heroes + "],\"stageMonster\":[" + monsters + "]}";
 		Dictionary<string, object> reply = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
@@ -92,6 +120,9 @@ public class StageBattleTests : IDisposable
 		{
 			EngineLoop.Step();
 			StopAllBodies();
+			// The map comes from the server on its own threads.
+			if (TempSceneController.GetInstance() != null && TempSceneController.GetInstance().battleState == BattleProcess.BattleStates.SETUPSCENE)
+				Thread.Sleep(1);
 		}
 		TempSceneController scene = TempSceneController.GetInstance();
 		Assert.True(done(), "state not reached: " + (scene == null ? "no scene" : scene.battleState + "/" + scene.roundState));
@@ -233,5 +264,39 @@ public class StageBattleTests : IDisposable
 		TempSceneControllerData resumed = scene.save();
 		Assert.Equal(2, resumed.mMoveCount);
 		Assert.Equal(new[] { 201 }, resumed.mKilledMonsterList.ConvertAll(d => d.id).ToArray());
+	}
+
+	[Fact]
+	public void DataSetStage_LeaderSkillRaisesTheAttack_TheSPItemFillsTheGauges_AndTheSuperSkillHitsWithItsDamageAndStatus()
+	{
+		// The player collects the welcome gifts (SP tickets among them) and starts stage 1 of the data set.
+		PrepareDevice();
+		ServerConnection.GetInstance().GetAllGift();
+		Wait(() => UnityEngine.Object.FindObjectsOfType<ServerRequest>().Length == 0);
+		ServerConnection.GetInstance().LoadStage(1, 1, ServerConnection.GetInstance().GetTeamList()[0].teamId, 0, 0);
+		Wait(() => StageDataLoader.GetInstance().GetGameData().stageInfo.stageID == 1);
+		TempSceneController scene = StartBattle();
+
+		// The captain (card 1) raises every hero's attack by a tenth.
+		Heros second = scene.heroesList[1];
+		Assert.Equal(150f * 1.1f, (float)second.attack, 3);
+		// The SP item fills every gauge (card 2's passive lowers its gauge to 120).
+		Assert.Equal(120, second.mSuperSkillControl.maxSP);
+		scene.battleUIController.battleItemPopup.show();
+		scene.battleUIController.battleItemPopup.onClickItem(Stage.RewardType.SP, UserAsset.Type.BATTLE_SP100);
+		Wait(() => scene.getActiveHeroList().TrueForAll(h => h.mSuperSkillControl.currentSP == h.mSuperSkillControl.maxSP));
+		// The item's effect ends after two seconds; the hero's turn goes on.
+		Wait(() => scene.battleUIController.flow == BattleUIController.BattleUIFlow.NORMAL && scene.roundState == BattleProcess.RoundStates.HEROSTART);
+
+		// Card 1's super skill, fired beside the 500-hp monster: 400 damage and poison.
+		Heros hero = scene.heroesList[(int)scene.currentHeroID];
+		Monster target = scene.monstersList.Find(m => (float)m.hP == 500f);
+		hero.setPosition(target.transform.position.x + 1f, target.transform.position.y);
+		Assert.True(scene.battleUIController.onClickHeroIcon(hero));
+		Assert.True(scene.battleUIController.onClickConfirmSkill());
+		RunUntil(() => scene.roundState == BattleProcess.RoundStates.HEROSTART, 5000);
+		Assert.Equal(100f, (float)target.hP);
+		Assert.Equal(CoinsStatus.status.Posion, Assert.Single(target.statusList).theStatus);
+		Assert.Equal(0, hero.mSuperSkillControl.currentSP);
 	}
 }

@@ -149,19 +149,24 @@ public class StageInfoAndResultTests : IDisposable
 		button.onClick.Invoke();
 	}
 
-	// The world map opens the stage info popup of stage 1 with the chosen team.
-	static UIStageInfo_PopUp OpenStageInfo(UITeamData team)
+	// The world map opens the stage info popup of a stage (stage 1 unless told) with the chosen team.
+	static UIStageInfo_PopUp OpenStageInfo(UITeamData team, int stageID = 1)
 	{
 		UIStageInfo_PopUp info = MainUIConfig.GetInstance().GetStageInfoPopup();
-		info.SetupAndShow(UIStageData.Get(1), null, team);
+		info.SetupAndShow(UIStageData.Get(stageID), null, team);
 		Assert.Same(info, Shown<UIStageInfo_PopUp>());
 		return info;
 	}
 
 	void StartStageOne()
 	{
+		StartStage(1);
+	}
+
+	void StartStage(int stageID)
+	{
 		OpenMainScene();
-		OpenStageInfo(new UITeamData(ServerConnection.GetInstance().GetTeamList()[0]));
+		OpenStageInfo(new UITeamData(ServerConnection.GetInstance().GetTeamList()[0]), stageID);
 		Press("BATTLE_START");
 		Pump(() => nextScene != null, "the stage start");
 	}
@@ -363,32 +368,42 @@ public class StageInfoAndResultTests : IDisposable
 	[Fact]
 	public void StoryStage_StartsWithItsStory_AndTheResultGoesOnToItsSecondPart()
 	{
-		Login();
-		// The stage's story (two parts), as a download stored it on the device.
-		File.WriteAllText(Path.Combine(Application.persistentDataPath, DB.GetInstance().getMd5Sum("story_j10")), "{\"scripts\":[{},{}]}");
-		Dictionary<string, object> data = GS.DataSet.Find("stage", "stageID", 1);
-		lock (GS.Store.Lock)
-			data["story"] = "story_j10";
-		try
-		{
-			StartStageOne();
-			StorySceneParam before = (StorySceneParam)nextSceneParam.paramsToNextScene;
-			Assert.Equal(ScreenId.STORY_SCENE, nextScene);
-			Assert.Equal(ScreenId.BATTLE_SCREEN, before.nextScene);
-			Assert.Equal("story_j10", before.scriptName);
-			Assert.Equal(0, before.scriptId);
+		// Stage 2 (its story in two parts, a download of the data set) opened by an earlier win; the
+		// login's downloads bring the story to the device.
+		Login(u => Row(u, "stage", "stageID", 2)["status"] = 1);
+		OpenMainScene();
+		Pump(() => Game.mainUIController.currentPage == MainUIController.MainUIPage.MAIN && !Game.mainUIController.fading, "the login's downloads");
+		StartStage(2);
+		StorySceneParam before = (StorySceneParam)nextSceneParam.paramsToNextScene;
+		Assert.Equal(ScreenId.STORY_SCENE, nextScene);
+		Assert.Equal(ScreenId.BATTLE_SCREEN, before.nextScene);
+		Assert.Equal("story_0002", before.scriptName);
+		Assert.Equal(0, before.scriptId);
 
-			WinAndSkipThroughTheResult(() => nextScene != null);
-			StorySceneParam after = (StorySceneParam)nextSceneParam.paramsToNextScene;
-			Assert.Equal(ScreenId.STORY_SCENE, nextScene);
-			Assert.Equal(ScreenId.MAIN_SCREEN, after.nextScene);
-			Assert.Equal("story_j10", after.scriptName);
-			Assert.Equal(1, after.scriptId);
-		}
-		finally
+		WinAndSkipThroughTheResult(() => nextScene != null);
+		StorySceneParam after = (StorySceneParam)nextSceneParam.paramsToNextScene;
+		Assert.Equal(ScreenId.STORY_SCENE, nextScene);
+		Assert.Equal(ScreenId.MAIN_SCREEN, after.nextScene);
+		Assert.Equal("story_0002", after.scriptName);
+		Assert.Equal(1, after.scriptId);
+	}
+
+	[Fact]
+	public void RankingStage_TheResultShowsThePlaysPoints_TheTotalAndTheRank()
+	{
+		// Stage 801 of the ranking world: a clear in fewer than ten moves scores 100 + 50.
+		Login();
+		StartStage(801);
+		Assert.Equal(ScreenId.BATTLE_SCREEN, nextScene);
+		string[] ranking = null;
+		List<string> shown = WinAndSkipThroughTheResult(() =>
 		{
-			lock (GS.Store.Lock)
-				data["story"] = string.Empty;
-		}
+			UIBattleResult_Ranking_Popup popup = UnityEngine.Object.FindObjectOfType<UIBattleResult_Ranking_Popup>();
+			if (popup != null && popup.ranking_RT.gameObject.activeSelf)
+				ranking = new[] { popup.point_Label.text, popup.totalPoint_Label.text, popup.rank_Label.text };
+			return Game.mainUIController.currentPage == MainUIController.MainUIPage.MAIN && !Game.mainUIController.fading;
+		});
+		Assert.Equal("UIBattleResult_Ranking_Popup", shown[0]);
+		Assert.Equal(new[] { "+150", "150", "1" }, ranking);
 	}
 }

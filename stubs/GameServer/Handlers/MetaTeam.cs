@@ -70,6 +70,7 @@ namespace GameServer
 			}
 
 			Reply r = new Reply(s);
+			Dictionary<int, string> teamsBefore = TeamsOfHeroes(u);
 			foreach (KeyValuePair<Dictionary<string, object>, List<int>> change in changes)
 			{
 				Dictionary<string, object> team = change.Key;
@@ -79,6 +80,21 @@ namespace GameServer
 				team["members"] = rows;
 				team["heroes"] = new List<object>();
 				r.Update("team", team);
+			}
+			// The bag rows of the heroes whose teams changed carry their teams (hasTeam, teamIDs), as the client's sync reads them.
+			Dictionary<int, string> teamsAfter = TeamsOfHeroes(u);
+			foreach (Dictionary<string, object> hero in u.Table("bag").ToArray())
+			{
+				int bagID = P.Int(hero, "bagID");
+				string before, after;
+				teamsBefore.TryGetValue(bagID, out before);
+				teamsAfter.TryGetValue(bagID, out after);
+				if (before == after)
+					continue;
+				List<int> ids = after == null ? new List<int>() : new List<string>(after.Split(',')).ConvertAll(int.Parse);
+				hero["teamIDs"] = Meta.ToObjects(ids);
+				hero["hasTeam"] = ids.Count > 0;
+				r.Update("bag", hero);
 			}
 			// Equipment: each listed hero wears exactly its listed items.
 			foreach (Dictionary<string, object> equip in u.Table("equipBag").ToArray())
@@ -105,6 +121,20 @@ namespace GameServer
 			}
 			r.result["code"] = TEAM_CHANGED;
 			return r;
+		}
+
+		/// <summary>Each hero in a team: the ids of its teams ("1,4").</summary>
+		static Dictionary<int, string> TeamsOfHeroes(UserState u)
+		{
+			Dictionary<int, string> teams = new Dictionary<int, string>();
+			foreach (Dictionary<string, object> team in u.Table("team"))
+				foreach (object m in P.List(team, "members"))
+				{
+					int bagID = P.Int(m as Dictionary<string, object>, "bagID");
+					string ids;
+					teams[bagID] = teams.TryGetValue(bagID, out ids) ? ids + "," + P.Int(team, "teamId") : P.Int(team, "teamId").ToString();
+				}
+			return teams;
 		}
 
 		/// <summary>The team set as the player's leader team is the one friends see and borrow.</summary>

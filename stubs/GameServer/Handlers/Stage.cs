@@ -1,6 +1,6 @@
 // Part of the game-server stand-in: "stage": start (checks the stage is open, takes the stamina, builds
 // the stage dictionary StageDataLoader.Parse reads from the data set and the player's team), end
-// (applies the outcome: coins, exp, drops, stage progress) and clean (sweeps a cleared stage).
+// (applies the outcome: coins, exp, drops, stage progress, a ranking stage's points) and clean (sweeps a cleared stage).
 using System;
 using System.Collections.Generic;
 
@@ -130,8 +130,8 @@ namespace GameServer
 				h[k] = P.Int(hero, k);
 			h["name"] = P.Str(hero, "name", string.Empty);
 			h["prefab"] = P.Str(card, "prefab", string.Empty);
-			h["aoeRange"] = P.Double(card, "aoeRange1");
-			h["aoeRange2"] = P.Double(card, "aoeRange2");
+			h["aoeRange"] = P.Double(P.Dict(card, "parameters"), "aoeRange1");
+			h["aoeRange2"] = P.Double(P.Dict(card, "parameters"), "aoeRange2");
 			h["param"] = string.Empty;
 			h["baseID"] = P.Int(owner.Row, "ingameBase");
 			Dictionary<string, object> super = Skill(P.Get(card, "superskillID"));
@@ -311,7 +311,44 @@ namespace GameServer
 			}
 			else
 				Rewards.AddUserExp(r, 0, gains);
+			Ranking(r, play.stageID, win, p);
 			return Result(r, play.stageID, coins, exp, rating, gains);
+		}
+
+		/// <summary>
+		/// A stage of a ranking: the play earns the points of the ranking's scores it meets (type as
+		/// the stage objectives: 1 clear, 2 fewer moves than value), added to the player's total; his
+		/// rank is his place among the players by total. The result's rankPoint tells them.
+		/// </summary>
+		static void Ranking(Reply r, int stageID, bool win, Dictionary<string, object> p)
+		{
+			Dictionary<string, object> ranking = DataSet.Find("stageRank", "stageID", stageID);
+			if (ranking == null)
+				return;
+			int rankID = P.Int(ranking, "stageRankID");
+			int point = 0;
+			foreach (Dictionary<string, object> score in DataSet.FindAll("stageRankScore", "stageRankID", rankID))
+			{
+				int type = P.Int(score, "type");
+				if (win && (type == 1 || (type == 2 && P.Int(p, "move") < P.Int(score, "value"))))
+					point += P.Int(score, "point");
+			}
+			UserState user = r.session.User;
+			Dictionary<string, object> mine = user.Find("userStageRank", "stageRankID", rankID)
+				?? new Dictionary<string, object> { { "stageRankID", rankID }, { "point", 0 }, { "totalPoint", 0 } };
+			int total = P.Int(mine, "totalPoint") + point;
+			int rank = 1;
+			foreach (UserState other in Store.Users.Values)
+			{
+				Dictionary<string, object> theirs = other == user ? null : other.Find("userStageRank", "stageRankID", rankID);
+				if (theirs != null && P.Int(theirs, "totalPoint") > total)
+					rank++;
+			}
+			mine["point"] = Math.Max(P.Int(mine, "point"), point);
+			mine["totalPoint"] = total;
+			mine["rank"] = rank;
+			r.Update("userStageRank", mine);
+			r.result["rankPoint"] = new Dictionary<string, object> { { "point", point }, { "total", total }, { "rank", rank } };
 		}
 
 		/// <summary>Sweeps a cleared stage: stamina and one more play, the rewards of a win without the battle's pick-ups.</summary>

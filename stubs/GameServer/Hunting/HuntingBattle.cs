@@ -153,9 +153,11 @@ namespace GameServer
 			switch (request)
 			{
 			case "ready":
-				if (room.phase == "ready" && P.Int(data, "messageID") == room.messageID)
+				// A player who joined the running battle is in step from his first ready, whenever it comes.
+				if (room.seats[index].midJoin || (room.phase == "ready" && P.Int(data, "messageID") == room.messageID))
 				{
-					room.readySet.Add(player.userID);
+					if (room.phase == "ready")
+						room.readySet.Add(player.userID);
 					room.seats[index].midJoin = false;
 					CheckReady(room);
 				}
@@ -361,12 +363,12 @@ namespace GameServer
 			CheckReady(room);
 		}
 
-		/// <summary>Players whose ready the turn waits for: those in the battle and in step with it.</summary>
+		/// <summary>Players whose ready the turn waits for: those in the battle (one who joined it too).</summary>
 		static List<int> Required(HuntingRoom room)
 		{
 			List<int> list = new List<int>();
 			foreach (HuntingRoom.Seat seat in room.seats)
-				if (seat != null && seat.inBattle && !seat.midJoin)
+				if (seat != null && seat.inBattle)
 					list.Add(seat.userID);
 			return list;
 		}

@@ -137,10 +137,11 @@ namespace GameServer
 		/// <summary>The "roomInfo" message.</summary>
 		public Dictionary<string, object> RoomInfo()
 		{
+			// The players in the room (the client's lobby lists them; an empty seat is no member).
 			List<object> users = new List<object>();
 			foreach (Seat s in seats)
-				users.Add(s == null ? new Dictionary<string, object> { { "userID", 0 }, { "name", "" }, { "ready", false }, { "isLeader", false } }
-					: RoomUser(s.userID, s.teamID, s.ready, s.userID == leader));
+				if (s != null)
+					users.Add(RoomUser(s.userID, s.teamID, s.ready, s.userID == leader));
 			Dictionary<string, object> room = new Dictionary<string, object>();
 			room["roomID"] = roomID;
 			room["stageID"] = stageID;
