@@ -91,6 +91,18 @@ public static class Scenes
 		PrefabLayout.Prefab("Prefabs/Summon", typeof(Summon), typeof(CircleCollider2D), typeof(Rigidbody2D));
 		PrefabLayout.Prefab("Prefabs/HeroNpc", typeof(HeroNpc), typeof(CircleCollider2D), typeof(Rigidbody2D));
 		PrefabLayout.Prefab("Prefabs/Bomb", typeof(Bomb), typeof(CircleCollider2D), typeof(Rigidbody2D));
+		// The monsters (in Resources/Prefabs/Monster or their download), by the class each one's
+		// prefab carries: plain monsters, a data-driven boss, the bubble, the ice pellets, Isabella,
+		// and the hunting boss's breakable part.
+		foreach (string monster in new[] { "char_0101", "char_0102", "char_0103" })
+			PrefabLayout.Prefab(monster, typeof(Monster), typeof(CircleCollider2D), typeof(Rigidbody2D));
+		PrefabLayout.Prefab("char_0104", typeof(CommonBoss), typeof(CircleCollider2D), typeof(Rigidbody2D));
+		PrefabLayout.Prefab("char_0105", typeof(GiantBubble), typeof(CircleCollider2D), typeof(Rigidbody2D));
+		PrefabLayout.Prefab("char_0106", typeof(IcePellets), typeof(CircleCollider2D), typeof(Rigidbody2D));
+		PrefabLayout.Prefab("char_0107", typeof(Isabella), typeof(CircleCollider2D), typeof(Rigidbody2D));
+		PrefabLayout.Prefab("char_0108", typeof(HunterBossPart), typeof(CircleCollider2D), typeof(Rigidbody2D));
+		// A chest: a plain prop (its kind comes from its stage data).
+		PrefabLayout.Prefab("props_chest");
 
 		// A super skill's range shows the base its caster (or summon) would land on.
 		foreach (SuperSkillRangeType range in Enum.GetValues(typeof(SuperSkillRangeType)))
