@@ -101,8 +101,8 @@ public static class Scenes
 		PrefabLayout.Prefab("char_0106", typeof(IcePellets), typeof(CircleCollider2D), typeof(Rigidbody2D));
 		PrefabLayout.Prefab("char_0107", typeof(Isabella), typeof(CircleCollider2D), typeof(Rigidbody2D));
 		PrefabLayout.Prefab("char_0108", typeof(HunterBossPart), typeof(CircleCollider2D), typeof(Rigidbody2D));
-		// A chest: a plain prop (its kind comes from its stage data).
-		PrefabLayout.Prefab("props_chest");
+		// A chest: a body the heroes bump into (its prop class comes from its stage data).
+		PrefabLayout.Prefab("props_chest", typeof(CircleCollider2D));
 
 		// A super skill's range shows the base its caster (or summon) would land on.
 		foreach (SuperSkillRangeType range in Enum.GetValues(typeof(SuperSkillRangeType)))
