@@ -367,7 +367,7 @@ namespace GameTests
 			Pump(() => nextA.Count == 1, "A's turn ended");
 			Ready(nextA[0]);
 			Settle();
-			Assert.Equal(1, turnsA.Count);
+			Assert.Single(turnsA);
 			Use(b);
 			Pump(() => nextB.Count == 1, "B told of the turn's end");
 			Ready(nextB[0]);

@@ -1,3 +1,4 @@
+extern alias GameServerStandIn;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -7,6 +8,7 @@ using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using GS = GameServerStandIn::GameServer;
 
 namespace GameTests
 {
@@ -323,6 +325,25 @@ namespace GameTests
 			EngineLoop.Step();
 			Assert.Equal(90f, skill.rotateObject.rotation.eulerAngles.z, 1);
 			Assert.Equal(BattleProcess.RoundStates.SHOWOUTSKILLRANGE, scene.roundState);
+		}
+
+		[Fact]
+		public void SummonSkill_OfTheDataSet_IsArmedOnItsBase_AndConfirmedSummonsItsHelperOnTheField()
+		{
+			GS.DataSet.Load();
+			StartBattle((string)GS.DataSet.Find("skill", "skillID", 7)["param"]);
+			SuperSkills skill = hero.mSuperSkillControl;
+			Assert.True(skill.isSummon);
+			skill.GainSP(skill.maxSP);
+
+			Assert.True(ui.onClickHeroIcon(hero));
+			Assert.Equal(BattleProcess.RoundStates.SHOWOUTSKILLRANGE, scene.roundState);
+			Assert.True(skill.canFire);
+			Assert.True(ui.onClickConfirmSkill());
+			RunUntilHeroStart();
+			Summon summon = Assert.Single(scene.summonsList);
+			Assert.True(summon.gameObject.activeSelf);
+			Assert.Equal(skill.rotateObject.position.x, summon.transform.position.x);
 		}
 
 		[Fact]
