@@ -70,7 +70,7 @@ public class UILoadingController : UIController {
 		// should still lead to CompletedDLC.
 		if(nextScene==ScreenId.BATTLE_SCREEN || nextScene == ScreenId.HUNTER || nextScene == ScreenId.MINI_GAME|| nextScene== ScreenId.NEWTUTORIAL )
 		{
-			AssetBundleController.GetInstance ().LoadJSAsset ("text"+ServerConnection.GetInstance().GetSuffix(), 0, null, true, false);
+			AssetBundleController.GetInstance ().LoadJSAsset ("text"+ServerConnection.GetInstance().GetSuffix(), 0, ServerConnection.GetInstance().SetupText, true, false);
 			AssetBundleController.GetInstance ().LoadJSAsset ("tutorial"+ServerConnection.GetInstance().GetSuffix(), 0, null, true, false);
 			AssetBundleController.GetInstance ().LoadJSAsset ("CharacterCasualData", 0, null, true, false);
 			StageDataLoader.GetInstance().LoadPrefab (false, string.Empty);
@@ -80,7 +80,7 @@ public class UILoadingController : UIController {
 		else if(nextScene==ScreenId.TUTORIAL1 || nextScene==ScreenId.TUTORIAL2 || nextScene==ScreenId.TUTORIAL3 || 
 		        nextScene==ScreenId.TUTORIAL4 || nextScene==ScreenId.TUTORIAL5)
 		{
-			AssetBundleController.GetInstance ().LoadJSAsset ("text"+ServerConnection.GetInstance().GetSuffix(), 0, null, true, false);
+			AssetBundleController.GetInstance ().LoadJSAsset ("text"+ServerConnection.GetInstance().GetSuffix(), 0, ServerConnection.GetInstance().SetupText, true, false);
 			AssetBundleController.GetInstance ().LoadJSAsset ("tutorial"+ServerConnection.GetInstance().GetSuffix(), 0, null, true, false);
 			AssetBundleController.GetInstance ().LoadJSAsset ("CharacterCasualData", 0, null, true, false);
 			StageDataLoader.GetInstance().LoadPrefab (false, string.Empty);
@@ -90,7 +90,7 @@ public class UILoadingController : UIController {
 		}
 		else if(nextScene == ScreenId.PRACTICE_MODE)
 		{
-			AssetBundleController.GetInstance ().LoadJSAsset ("text"+ServerConnection.GetInstance().GetSuffix(), 0, null, true, false);
+			AssetBundleController.GetInstance ().LoadJSAsset ("text"+ServerConnection.GetInstance().GetSuffix(), 0, ServerConnection.GetInstance().SetupText, true, false);
 			AssetBundleController.GetInstance ().LoadJSAsset ("tutorial"+ServerConnection.GetInstance().GetSuffix(), 0, null, true, false);
 			AssetBundleController.GetInstance ().LoadAsset ("PraticeStage", 0, null, true, true, false, false);
 			AssetBundleController.GetInstance().StartDownload( (AssetBundleController.GetInstance().assetStack.Count>0), 
@@ -98,7 +98,7 @@ public class UILoadingController : UIController {
 		}
 		else if(nextScene==ScreenId.MAIN_SCREEN)
 		{
-			AssetBundleController.GetInstance().LoadJSAsset ("text"+ServerConnection.GetInstance().GetSuffix(), 0, null, true, false);
+			AssetBundleController.GetInstance().LoadJSAsset ("text"+ServerConnection.GetInstance().GetSuffix(), 0, ServerConnection.GetInstance().SetupText, true, false);
 			AssetBundleController.GetInstance().LoadJSAsset ("tutorial"+ServerConnection.GetInstance().GetSuffix(), 0, null, true, false);
 			if(handleDLC) {
 				// Unused DLC is cleared once for each client version.
@@ -146,7 +146,7 @@ public class UILoadingController : UIController {
 		}
 		else if(nextScene==ScreenId.STORY_SCENE)
 		{
-			AssetBundleController.GetInstance().LoadJSAsset ("text"+ServerConnection.GetInstance().GetSuffix(), 0, null, true, false);
+			AssetBundleController.GetInstance().LoadJSAsset ("text"+ServerConnection.GetInstance().GetSuffix(), 0, ServerConnection.GetInstance().SetupText, true, false);
 			AssetBundleController.GetInstance().LoadJSAsset ("tutorial"+ServerConnection.GetInstance().GetSuffix(), 0, null, true, false);
 			AssetBundleController.GetInstance().LoadJSAsset ("CharacterCasualData", 0, null, true, false);
 			// A story scene must receive a StorySceneParam; any other parameter type throws on

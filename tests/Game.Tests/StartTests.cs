@@ -180,6 +180,8 @@ namespace GameTests
 				DlcSyncData saved = DB.GetInstance().GetDLC(file, Stub.P.Int(resource, "resourceID"));
 				Assert.True(saved != null && File.Exists(Path.Combine(dataPath, saved.filePath)), file + " downloaded after login");
 			}
+			// The loading scene reads the downloaded texts into the game's.
+			Assert.Equal("First Steps", Translate.T("STAGE_1_NAME"));
 
 			Stub.UserState user = ServerUser(name);
 			Assert.NotNull(user);

@@ -28,6 +28,7 @@ static class TestWorld
 		Clear(typeof(UIHeroData), "cachedHeroFilterDict");
 		Clear(typeof(UIEquipmentData), "cachedEquipFavDict");
 		PlayerPrefs.DeleteAll();
+		StringDefine.Clear();
 	}
 
 	static void Clear(System.Type type, string field)
