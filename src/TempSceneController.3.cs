@@ -118,6 +118,8 @@ public partial class TempSceneController
 		monster.SetUp(mD.stageMonsterID, mD.detectRange, mD.maxCD, mD.atk, mD.aoeType, r1, r2, mD.hp, mD.def,
 		              mD.element, (int)(mD.size > 0 ? mD.size : 1), mD.monsterNo, mD.reward, mD.skillCD, mD.isBoss,
 		              mD.rcv, mD.movement, mD.aiType, mD.skill, mD.paramData, mD.rarity, mD.name, mD.description);
+		if (monster is CommonBoss)
+			(monster as CommonBoss).setupBossParam(monster.paramData);
 		Vector3 pos = mD.spawnpoint != null ? mD.spawnpoint.position : Vector3.zero;
 		monster.setPosition(pos.x, pos.y);
 		setPendingMonster(wave, i, monster);

@@ -375,6 +375,33 @@ namespace GameTests
 			Assert.Equal(1, Convert.ToInt32(turnsB[0]["userMove"]));
 		}
 
+		/// <summary>
+		/// The data set's hunting boss: in the battle (after the real loading scene) the boss is a CommonBoss, as
+		/// its prefab carries, and the breakable part sits on it; the boss's death (what the scene does at 0 HP)
+		/// takes the part with it and leaves the boss broken.
+		/// </summary>
+		[Fact]
+		public void HuntingBoss_ThePartSitsOnTheDataSetsCommonBoss_AndBreaksWithIt()
+		{
+			Device a = NewPlayer("Hunter");
+			Use(a);
+			SignInAndOpenLobby();
+			CreateRoom(a, false);
+			SceneManager.Register(ScreenId.LOADING_SCREEN, () => new GameObject("Loading").AddComponent<UILoadingController>());
+			UIHuntingController.GetInstance().StartBattle();
+			TempSceneController_Hunter scene = null;
+			Pump(() => (scene = UnityEngine.Object.FindObjectOfType<TempSceneController_Hunter>()) != null
+				&& scene.roundState == BattleProcess.RoundStates.HEROSTART, "the hunting battle's first turn");
+			CommonBoss boss = Assert.IsType<CommonBoss>(scene.monstersList[0]);
+			HunterBossPart part = Assert.IsType<HunterBossPart>(scene.monstersList[1]);
+			Assert.Same(part, boss.getHunterBossPart());
+			Assert.Same(boss.transform, part.transform.parent);
+
+			boss.Killed();
+			Assert.False(part.surival);
+			Assert.True(boss.isBroke);
+		}
+
 		#endregion
 
 		#region hunting battle seeds (J17)

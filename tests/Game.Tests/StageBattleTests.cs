@@ -344,4 +344,61 @@ public class StageBattleTests : IDisposable
 		Assert.Equal(CoinsStatus.status.Posion, Assert.Single(target.statusList).theStatus);
 		Assert.Equal(0, hero.mSuperSkillControl.currentSP);
 	}
+
+	/// <summary>A new player's battle of a stage of the data set, started as the stage info popup starts it.</summary>
+	static TempSceneController StartDataSetStage(int stageID)
+	{
+		PrepareDevice();
+		ServerConnection.GetInstance().LoadStage(1, stageID, ServerConnection.GetInstance().GetTeamList()[0].teamId, 0, 0);
+		Wait(() => StageDataLoader.GetInstance().GetGameData().stageInfo.stageID == stageID);
+		return StartBattle();
+	}
+
+	[Fact]
+	public void DataSetStage_UnitsCarryOnlyTheirPrefabsScripts_ACollisionEndLogsNoException()
+	{
+		TempSceneController scene = StartDataSetStage(1);
+		Monster monster = scene.monstersList[0];
+		Heros hero = scene.heroesList[0];
+		Assert.Null(monster.GetComponent<Heros>());
+		Assert.Null(monster.GetComponent<Props>());
+		Assert.Null(hero.GetComponent<Monster>());
+
+		TextWriter console = Console.Error;
+		StringWriter log = new StringWriter();
+		Console.SetError(log);
+		try
+		{
+			Collide(monster, hero, "OnCollisionExit2D");
+			Collide(hero, monster, "OnCollisionExit2D");
+		}
+		finally { Console.SetError(console); }
+		Assert.DoesNotContain("Exception", log.ToString());
+	}
+
+	[Fact]
+	public void DataSetBossStage_SpecialMonstersComeWithTheirClasses_TheCommonBossActsOnItsData_EveryOneTakesItsTurn()
+	{
+		TempSceneController scene = StartDataSetStage(4);
+		Assert.Equal(new[] { typeof(CommonBoss), typeof(GiantBubble), typeof(IcePellets), typeof(Isabella) },
+			scene.monstersList.ConvertAll(m => m.GetType()).ToArray());
+		CommonBoss boss = (CommonBoss)scene.monstersList[0];
+
+		// Round 1: the first hero slides up to the boss and stops below it. Every monster takes its
+		// turn (the bubble starts charging, Isabella readies her skill); the boss waits its counter.
+		Heros first = scene.heroesList[(int)scene.currentHeroID];
+		float fullHp = (float)first.hP;
+		Flick(scene, boss, new Vector2(0f, 3.6f));
+		RunUntil(() => scene.roundState == BattleProcess.RoundStates.MONSTERLOOP, 3000);
+		RunUntil(() => scene.roundState == BattleProcess.RoundStates.HEROSTART, 3000);
+		Assert.True(((GiantBubble)scene.monstersList[1]).skillInCharge);
+		Assert.True(((Isabella)scene.monstersList[3]).useSkill);
+		Assert.Equal(fullHp, (float)first.hP);
+
+		// Round 2: the boss moves and attacks as its data says: the hero beside it is hit.
+		Flick(scene, scene.monstersList[2], new Vector2(3f, -1f));
+		RunUntil(() => scene.roundState == BattleProcess.RoundStates.MONSTERLOOP, 3000);
+		RunUntil(() => scene.roundState == BattleProcess.RoundStates.HEROSTART, 3000);
+		Assert.True((float)first.hP < fullHp);
+	}
 }
