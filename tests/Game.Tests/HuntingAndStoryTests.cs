@@ -297,7 +297,6 @@ namespace GameTests
 			SignInAndOpenLobby();
 			CreateRoom(a, false);
 			// The lobby page of the main scene (after the login's downloads).
-			SceneManager.Register(ScreenId.MAIN_SCREEN, () => new GameObject("Main", typeof(UnityEngine.EventSystems.EventSystem), typeof(MainUIConfig), typeof(MainUIController)));
 			SceneManager.LoadScene(ScreenId.MAIN_SCREEN);
 			MainUIController main = MainUIController.GetInstance();
 			Pump(() => main.currentPage == MainUIController.MainUIPage.MAIN && !main.fading, "home page");
@@ -387,7 +386,7 @@ namespace GameTests
 			Use(a);
 			SignInAndOpenLobby();
 			CreateRoom(a, false);
-			SceneManager.Register(ScreenId.LOADING_SCREEN, () => new GameObject("Loading").AddComponent<UILoadingController>());
+			Scenes.Register(); // the host's loading scene again, in place of the marker
 			UIHuntingController.GetInstance().StartBattle();
 			TempSceneController_Hunter scene = null;
 			Pump(() => (scene = UnityEngine.Object.FindObjectOfType<TempSceneController_Hunter>()) != null
@@ -491,7 +490,7 @@ namespace GameTests
 		{
 			if (devices.Count == 0)
 				NewPlayer("Reader");
-			SceneManager.Register(ScreenId.LOADING_SCREEN, () => new GameObject("Loading").AddComponent<UILoadingController>());
+			Scenes.Register(); // the host's loading scene again, in place of the marker
 			AutoFade.LoadLevelAsync(ScreenId.STORY_SCENE, 0f, 0f, Color.black, false,
 				new StorySceneParam { scriptName = "story_0002", scriptId = 0, autoNextScript = autoNextScript, nextScene = "j18-next" }, true);
 			Pump(() => UnityEngine.Object.FindObjectOfType<StoryDialogueHandler>() != null && !AutoFade.Fading, "the story scene");

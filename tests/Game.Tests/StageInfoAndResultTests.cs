@@ -377,7 +377,6 @@ public class StageInfoAndResultTests : IDisposable
 		typeof(GlobalData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		PlayerPrefs.SetInt("OpeningSeen", 1);
 		nextScene = null;
-		SceneManager.Register(ScreenId.COVER_PAGE, () => new GameObject("CoverPage").AddComponent<CoverPageController>());
 		SceneManager.LoadScene(ScreenId.COVER_PAGE);
 		Pump(() => nextScene != null, "the start");
 		Assert.Equal(ScreenId.BATTLE_SCREEN, nextScene);
