@@ -295,7 +295,11 @@ namespace GameTests
 		[Fact]
 		public void SmallParts_VersionLabelFollowsTheSync_MailLinkIsEscaped_AndNoRewardedVideoIsOffered()
 		{
-			Version2 version = new GameObject("Version").AddComponent<Version2>();
+			// The cover page's version label is kept across scene loads.
+			SceneManager.LoadScene(ScreenId.COVER_PAGE);
+			SceneManager.LoadScene(EMPTY_SCENE);
+			Version2 version = UnityEngine.Object.FindObjectOfType<Version2>();
+			Assert.NotNull(version);
 			DB db = DB.GetInstance();
 			db.StartCoroutine(db.syncDB(JsonUtility.FromJson<SyncReturnData>("{\"version\":\"2.3.1\"}"), null));
 			RunUntil(() => version.myText.text != null && version.myText.text != string.Empty, 5, "the version label");
