@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -24,7 +22,6 @@ namespace GameTests
 	public class EquipmentAndHeroPagesTests : IDisposable
 	{
 		const string Key = "equip-hero-pages-key";
-		static string serverUrl;
 		readonly string dataPath = Path.Combine(Path.GetTempPath(), "j345-" + Guid.NewGuid().ToString("N"));
 		GS.UserState player;
 		MainUIController main;
@@ -34,16 +31,7 @@ namespace GameTests
 			TestWorld.Reset();
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 			Environment.SetEnvironmentVariable("GAME_CIPHER_KEY", Key);
-			if (serverUrl == null)
-			{
-				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				serverUrl = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-				probe.Stop();
-				GS.DataSet.Load();
-				GS.Server.Start(serverUrl);
-			}
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
+			TestWorld.UseServerStandIn();
 			DestroySingletons();
 			PlayerPrefs.DeleteAll();
 			SceneManager.Register("J345Empty", () => { });

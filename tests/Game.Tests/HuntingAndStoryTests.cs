@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using SmartCity.Socket.Data;
@@ -32,8 +30,6 @@ namespace GameTests
 		readonly List<Device> devices = new List<Device>();
 		Device current;
 		int loadingScenes;
-		static string socketUrl;
-		static string serverUrl;
 
 		public HuntingAndStoryTests()
 		{
@@ -140,15 +136,6 @@ namespace GameTests
 				next.socket.enabled = true;
 		}
 
-		static int FreePort()
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
-		}
-
 		/// <summary>
 		/// A new player on the stand-in server (its HTTP API and hunting socket start once per run).
 		/// The first player logs in on this device (the login's sync fills the local data the battle
@@ -156,16 +143,7 @@ namespace GameTests
 		/// </summary>
 		Device NewPlayer(string name)
 		{
-			if (socketUrl == null)
-			{
-				GS.DataSet.Load();
-				serverUrl = "http://127.0.0.1:" + FreePort() + "/";
-				GS.Server.Start(serverUrl);
-				socketUrl = "ws://127.0.0.1:" + FreePort() + "/hunting";
-				GS.HuntingServer.Start(socketUrl);
-			}
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
-			Environment.SetEnvironmentVariable("GAME_SOCKET_URL", socketUrl);
+			TestWorld.UseServerStandIn();
 			Device d = new Device();
 			GS.UserState user;
 			lock (GS.Store.Lock)

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -26,7 +24,6 @@ namespace GameTests
 	public class MetaPagesTests : IDisposable
 	{
 		const string Key = "meta-pages-key";
-		static string serverUrl;
 		readonly string dataPath = Path.Combine(Path.GetTempPath(), "meta-" + Guid.NewGuid().ToString("N"));
 		GS.UserState player;
 
@@ -35,7 +32,7 @@ namespace GameTests
 			TestWorld.Reset();
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 			Environment.SetEnvironmentVariable("GAME_CIPHER_KEY", Key);
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", StartServer());
+			TestWorld.UseServerStandIn();
 			DestroySingletons();
 			PlayerPrefs.DeleteAll();
 			SceneManager.Register("MetaPagesEmpty", () => { });
@@ -49,21 +46,6 @@ namespace GameTests
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 			Environment.SetEnvironmentVariable("GAME_CIPHER_KEY", null);
 			try { Directory.Delete(dataPath, true); } catch (Exception) { }
-		}
-
-		static string StartServer()
-		{
-			if (serverUrl == null)
-			{
-				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
-				GS.DataSet.Load();
-				GS.Server.Start("http://127.0.0.1:" + port + "/");
-				serverUrl = "http://127.0.0.1:" + port + "/";
-			}
-			return serverUrl;
 		}
 
 		static void DestroySingletons()

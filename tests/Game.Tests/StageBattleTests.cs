@@ -2,8 +2,6 @@ extern alias GameServerStandIn;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -17,7 +15,6 @@ using GS = GameServerStandIn::GameServer;
 public class StageBattleTests : IDisposable
 {
 	const string EMPTY_SCENE = "StageBattleTests.Empty";
-	static string serverUrl;
 	readonly string dataPath;
 
 	public StageBattleTests()
@@ -26,16 +23,7 @@ public class StageBattleTests : IDisposable
 		dataPath = Path.Combine(Path.GetTempPath(), "stagebattle_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataPath);
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
-		if (serverUrl == null)
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			serverUrl = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-			probe.Stop();
-			GS.DataSet.Load();
-			GS.Server.Start(serverUrl);
-		}
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
+		TestWorld.UseServerStandIn();
 		SceneManager.Register(EMPTY_SCENE, () => { });
 		GlobalData.GetInstance().matchResultServerData = null;
 		GlobalData.GetInstance().finishedMatch = false;

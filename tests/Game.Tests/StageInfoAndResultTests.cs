@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -31,7 +29,6 @@ public class StageInfoAndResultTests : IDisposable
 	}
 
 	const string EMPTY_SCENE = "StageInfoAndResultTests.Empty";
-	static string serverUrl;
 	readonly string dataPath = Path.Combine(Path.GetTempPath(), "j10-" + Guid.NewGuid().ToString("N"));
 	readonly GS.UserState user;
 	// What the loading scene was asked to go on to (the battle or the story scene).
@@ -42,17 +39,7 @@ public class StageInfoAndResultTests : IDisposable
 	{
 		TestWorld.Reset();
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
-		if (serverUrl == null)
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			serverUrl = "http://127.0.0.1:" + port + "/";
-			GS.DataSet.Load();
-			GS.Server.Start(serverUrl);
-		}
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
+		TestWorld.UseServerStandIn();
 		DestroySingletons();
 		lock (GS.Store.Lock)
 			user = GS.NewUser.Create("Tester", "test");

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -22,9 +20,6 @@ namespace GameTests
 	/// </summary>
 	public class StartTests : IDisposable
 	{
-		static readonly string serverUrl = "http://127.0.0.1:" + FreePort() + "/";
-		static readonly string socketUrl = "ws://127.0.0.1:" + FreePort() + "/hunting";
-		static bool serverStarted;
 
 		readonly string dataPath = Path.Combine(Path.GetTempPath(), "j1-" + Guid.NewGuid().ToString("N"));
 
@@ -32,15 +27,7 @@ namespace GameTests
 		{
 			TestWorld.Reset();
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
-			Environment.SetEnvironmentVariable("GAME_SOCKET_URL", socketUrl);
-			if (!serverStarted)
-			{
-				Stub.DataSet.Load();
-				Stub.Server.Start(serverUrl);
-				Stub.HuntingServer.Start(socketUrl);
-				serverStarted = true;
-			}
+			TestWorld.UseServerStandIn();
 			ClearScene();
 			PlayerPrefs.DeleteAll();
 			PlayerPrefs.Save();
@@ -54,15 +41,6 @@ namespace GameTests
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 			Environment.SetEnvironmentVariable("GAME_SOCKET_URL", null);
 			try { Directory.Delete(dataPath, true); } catch (Exception) { }
-		}
-
-		static int FreePort()
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
 		}
 
 		/// <summary>Ends every object of the scene and the kept singletons, as a quit would.</summary>

@@ -1,6 +1,10 @@
+extern alias GameServerStandIn;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using GS = GameServerStandIn::GameServer;
 
 /// <summary>
 /// Each test starts from an empty world: no object an earlier test left (kept across scene loads
@@ -34,5 +38,34 @@ static class TestWorld
 	static void Clear(System.Type type, string field)
 	{
 		((System.Collections.IDictionary)type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+	}
+
+	static string serverUrl, socketUrl;
+
+	/// <summary>
+	/// Points the game (GAME_SERVER_URL, GAME_SOCKET_URL) at the game-server stand-in: its HTTP API and
+	/// hunting socket with the shipped data set, started once in this process on free loopback ports.
+	/// </summary>
+	public static void UseServerStandIn()
+	{
+		if (serverUrl == null)
+		{
+			GS.DataSet.Load();
+			serverUrl = "http://127.0.0.1:" + FreePort() + "/";
+			socketUrl = "ws://127.0.0.1:" + FreePort() + "/hunting";
+			GS.Server.Start(serverUrl);
+			GS.HuntingServer.Start(socketUrl);
+		}
+		System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
+		System.Environment.SetEnvironmentVariable("GAME_SOCKET_URL", socketUrl);
+	}
+
+	static int FreePort()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
 	}
 }
