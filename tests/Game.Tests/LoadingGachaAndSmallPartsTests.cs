@@ -1,3 +1,4 @@
+extern alias GameServerStandIn;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -11,6 +12,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using GS = GameServerStandIn::GameServer;
 
 namespace GameTests
 {
@@ -230,32 +232,18 @@ namespace GameTests
 			}
 		}
 
-		// The login replies of an account kept on the device (user 7): authorization, then token.
-		static string Login(FakeGameServer.Call call)
-		{
-			if (call.path != "auth")
-				return null;
-			if ((string)call.param["action"] == "authorization")
-				return "{\"authorization\":\"auth-7\"}";
-			return "{\"token\":\"tok-7\",\"sync\":{\"user\":{\"action\":\"replace\",\"data\":[{\"userID\":7,\"name\":\"Neo\"}]}}}";
-		}
-
-		static string Hero(int bagID, int cardNo, int rarity)
-		{
-			return "{\"bagID\":" + bagID + ",\"userID\":7,\"cardID\":" + cardNo + ",\"cardNo\":" + cardNo + ",\"rarity\":" + rarity + ",\"element\":1,\"name\":\"Hero" + cardNo + "\"}";
-		}
-
 		[Fact]
 		public void Gacha_ADrawFromThePage_SkipsTheAnimation_AndTheResultPageShowsTheDrawnHeroes()
 		{
-			SeedDB("\"gachaCategory\":[{\"drawCatID\":3,\"origName\":\"FRIEND_GACHA\",\"currencyType\":0,\"cost\":200,\"times\":2}]");
-			PlayerPrefs.SetInt("UserId", 7);
-			PlayerPrefs.SetString("Secret", "s3cret");
-			server = new FakeGameServer(key, call => Login(call) ?? (call.path == "draw"
-				? "{\"result\":{\"cards\":[{\"bagID\":21,\"cardID\":4,\"level\":1,\"status\":\"New\"},{\"bagID\":22,\"cardID\":9,\"level\":1,\"status\":\"\"}]},"
-					+ "\"sync\":{\"bag\":{\"insertData\":[" + Hero(21, 4, 3) + "," + Hero(22, 9, 5) + "]}}}"
-				: null));
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+			// A new player on the game-server stand-in: the data set's ten-draw costs 45 of his 50 diamonds.
+			TestWorld.UseServerStandIn();
+			GS.UserState user;
+			lock (GS.Store.Lock)
+				user = GS.NewUser.Create("Drawer", "test");
+			PlayerPrefs.SetInt("UserId", user.userID);
+			PlayerPrefs.SetString("Secret", user.secret);
+			ServerConnection.GetInstance().MemberLogin();
+			RunUntil(() => ServerConnection.GetInstance().PassedLogin() && DB.GetInstance().getUser() != null, 10, "the login");
 			SceneManager.LoadScene(ScreenId.MAIN_SCREEN);
 			MainUIController main = MainUIController.GetInstance();
 			RunUntil(() => main.currentPage == MainUIController.MainUIPage.MAIN && !main.fading, 5, "the home page");
@@ -264,15 +252,11 @@ namespace GameTests
 			RunUntil(() => !main.fading, 5, "the gacha page");
 			UIGacha_MainUICanvas page = (UIGacha_MainUICanvas)main.currentCanvas;
 			GachaController prefabController = GachaController.getInstance();
-			Button drawButton = page.categoryContainer_RT.GetComponentsInChildren<Button>().Single();
-			drawButton.onClick.Invoke();
+			List<int> before = DB.GetInstance().getBag(user.userID, true).Select(x => x.bagID).ToList();
+			page.categoryContainer_RT.GetComponentsInChildren<Button>().Last().onClick.Invoke();
 			RunUntil(() => GachaController.getInstance() != prefabController, 15, "the gacha animation");
-
-			FakeGameServer.Call draw = server.Calls.Single(c => c.path == "draw");
-			Assert.Equal("tok-7", draw.authorization);
-			Assert.Equal("draw", draw.param["action"]);
-			Assert.Equal(3L, Convert.ToInt64(draw.param["drawCatID"]));
-			Assert.Equal(2L, Convert.ToInt64(draw.param["times"]));
+			lock (GS.Store.Lock)
+				Assert.Equal(5, GS.P.Int(user.Row, "diamond"));
 
 			// The skip works once the bean drops (after the first half second of the animation).
 			GachaController gacha = GachaController.getInstance();
@@ -284,8 +268,10 @@ namespace GameTests
 			Assert.True(gacha == null, "the animation is closed");
 			UIGachaResult_MainUICanvas result = (UIGachaResult_MainUICanvas)main.currentCanvas;
 			SlotIcon[] icons = result.slotIconContainer_RT.GetComponentsInChildren<SlotIcon>();
-			Assert.Equal(new[] { 21, 22 }, icons.Select(i => i.data.heroData.bagID));
-			Assert.Equal(string.Format(StringDefine.GACHA_RESULT_TEXT, 2), result.result_Label.text);
+			List<int> drawn = DB.GetInstance().getBag(user.userID, true).Select(x => x.bagID).Except(before).ToList();
+			Assert.Equal(10, drawn.Count);
+			Assert.Equal(drawn.OrderBy(x => x), icons.Select(i => i.data.heroData.bagID).OrderBy(x => x));
+			Assert.Equal(string.Format(StringDefine.GACHA_RESULT_TEXT, 10), result.result_Label.text);
 			// Back goes to the gacha page, not home.
 			result.OnClicked_OK();
 			RunUntil(() => !main.fading, 5, "the way back");
