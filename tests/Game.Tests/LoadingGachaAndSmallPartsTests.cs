@@ -48,40 +48,16 @@ namespace GameTests
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 			Environment.SetEnvironmentVariable("GAME_CIPHER_KEY", key);
 			SceneManager.Register(EMPTY_SCENE, () => { });
-			DestroySingletons();
-			PlayerPrefs.DeleteAll();
 		}
 
 		public void Dispose()
 		{
-			SceneManager.LoadScene(EMPTY_SCENE);
-			DestroySingletons();
-			PlayerPrefs.DeleteAll();
+			TestWorld.Quit();
 			if (server != null)
 				server.Dispose();
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 			Environment.SetEnvironmentVariable("GAME_CIPHER_KEY", null);
 			try { Directory.Delete(dataPath, true); } catch (Exception) { }
-		}
-
-		static void DestroySingletons()
-		{
-			List<MonoBehaviour> singletons = new List<MonoBehaviour>();
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<ServerConnection>());
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<DB>());
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<RuntimeDBListener>());
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<ServerRequest>());
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<AssetBundleController>());
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<UIController>());
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<UM_NotificationController>());
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<UIResource>());
-			foreach (MonoBehaviour m in singletons)
-				UnityEngine.Object.Destroy(m.gameObject);
-			RuntimeData.Reset();
-			GlobalData.GetInstance().paramToNextScene = null;
-			GlobalData.GetInstance().loginDLC = null;
-			GlobalData.GetInstance().finishedMatch = false;
-			EngineLoop.Step();
 		}
 
 		static string Md5(string text)

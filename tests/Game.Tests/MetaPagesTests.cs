@@ -33,36 +33,14 @@ namespace GameTests
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 			Environment.SetEnvironmentVariable("GAME_CIPHER_KEY", Key);
 			TestWorld.UseServerStandIn();
-			DestroySingletons();
-			PlayerPrefs.DeleteAll();
-			SceneManager.Register("MetaPagesEmpty", () => { });
 		}
 
 		public void Dispose()
 		{
-			SceneManager.LoadScene("MetaPagesEmpty");
-			DestroySingletons();
-			PlayerPrefs.DeleteAll();
+			TestWorld.Quit();
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 			Environment.SetEnvironmentVariable("GAME_CIPHER_KEY", null);
 			try { Directory.Delete(dataPath, true); } catch (Exception) { }
-		}
-
-		static void DestroySingletons()
-		{
-			List<MonoBehaviour> singletons = new List<MonoBehaviour>();
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<ServerConnection>());
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<DB>());
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<RuntimeDBListener>());
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<ServerRequest>());
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<API.ServerEventListener>());
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<TimerController>());
-			foreach (MonoBehaviour m in singletons)
-				UnityEngine.Object.Destroy(m.gameObject);
-			RuntimeData.Reset();
-			// A fresh start: no battle result or download left in GlobalData by an earlier test.
-			typeof(GlobalData).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-			EngineLoop.Step();
 		}
 
 		static void Pump(Func<bool> done, string what)

@@ -40,8 +40,6 @@ namespace GameTests
 			TestWorld.Reset();
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 			Environment.SetEnvironmentVariable("GAME_CIPHER_KEY", key);
-			DestroySingletons();
-			PlayerPrefs.DeleteAll();
 			PlayerPrefs.SetInt("UserId", 7);
 			PlayerPrefs.SetString("Secret", "s3cret");
 			PlayerPrefs.Save();
@@ -51,26 +49,12 @@ namespace GameTests
 		{
 			if (probeObject != null)
 				UnityEngine.Object.Destroy(probeObject);
-			DestroySingletons();
-			PlayerPrefs.DeleteAll();
+			TestWorld.Quit();
 			if (server != null)
 				server.Dispose();
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 			Environment.SetEnvironmentVariable("GAME_CIPHER_KEY", null);
 			try { Directory.Delete(dataPath, true); } catch (Exception) { }
-		}
-
-		static void DestroySingletons()
-		{
-			List<MonoBehaviour> singletons = new List<MonoBehaviour>();
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<ServerConnection>());
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<DB>());
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<RuntimeDBListener>());
-			singletons.AddRange(UnityEngine.Object.FindObjectsOfType<ServerRequest>());
-			foreach (MonoBehaviour m in singletons)
-				UnityEngine.Object.Destroy(m.gameObject);
-			RuntimeData.Reset();
-			EngineLoop.Step();
 		}
 
 		static string Hero(int bagID, bool favourite)

@@ -28,7 +28,6 @@ public class StageInfoAndResultTests : IDisposable
 		}
 	}
 
-	const string EMPTY_SCENE = "StageInfoAndResultTests.Empty";
 	readonly string dataPath = Path.Combine(Path.GetTempPath(), "j10-" + Guid.NewGuid().ToString("N"));
 	readonly GS.UserState user;
 	// What the loading scene was asked to go on to (the battle or the story scene).
@@ -40,16 +39,13 @@ public class StageInfoAndResultTests : IDisposable
 		TestWorld.Reset();
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 		TestWorld.UseServerStandIn();
-		DestroySingletons();
 		lock (GS.Store.Lock)
 			user = GS.NewUser.Create("Tester", "test");
-		PlayerPrefs.DeleteAll();
 		PlayerPrefs.SetInt("UserId", user.userID);
 		PlayerPrefs.SetString("Secret", user.secret);
 		PlayerPrefs.Save();
 		GlobalData.GetInstance().finishedMatch = false;
 		GlobalData.GetInstance().hunterMatchResultData = null;
-		SceneManager.Register(EMPTY_SCENE, () => { });
 		SceneManager.Register(ScreenId.LOADING_SCREEN, () =>
 		{
 			nextSceneParam = (SwitchSceneParam)GlobalData.GetInstance().paramToNextScene;
@@ -59,27 +55,10 @@ public class StageInfoAndResultTests : IDisposable
 
 	public void Dispose()
 	{
-		SceneManager.LoadScene(EMPTY_SCENE);
 		StageDataLoader.DestroyMe();
-		GlobalData.GetInstance().matchResultServerData = null;
-		DestroySingletons();
-		PlayerPrefs.DeleteAll();
+		TestWorld.Quit();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 		try { Directory.Delete(dataPath, true); } catch (Exception) { }
-	}
-
-	static void DestroySingletons()
-	{
-		List<MonoBehaviour> singletons = new List<MonoBehaviour>();
-		singletons.AddRange(UnityEngine.Object.FindObjectsOfType<ServerConnection>());
-		singletons.AddRange(UnityEngine.Object.FindObjectsOfType<DB>());
-		singletons.AddRange(UnityEngine.Object.FindObjectsOfType<RuntimeDBListener>());
-		singletons.AddRange(UnityEngine.Object.FindObjectsOfType<ServerRequest>());
-		singletons.AddRange(UnityEngine.Object.FindObjectsOfType<AutoFade>());
-		foreach (MonoBehaviour m in singletons)
-			UnityEngine.Object.Destroy(m.gameObject);
-		RuntimeData.Reset();
-		EngineLoop.Step();
 	}
 
 	static void Pump(Func<bool> done, string what)
@@ -360,8 +339,7 @@ public class StageInfoAndResultTests : IDisposable
 		// The battle saved its round (TempSceneController.SaveData); the game is quit and started again.
 		LevelSerializer.SaveBattleData(new TempSceneControllerData());
 		StageDataLoader.DestroyMe();
-		DestroySingletons();
-		typeof(GlobalData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		TestWorld.Quit();
 		PlayerPrefs.SetInt("OpeningSeen", 1);
 		nextScene = null;
 		SceneManager.LoadScene(ScreenId.COVER_PAGE);

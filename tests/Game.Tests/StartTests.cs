@@ -28,31 +28,15 @@ namespace GameTests
 			TestWorld.Reset();
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 			TestWorld.UseServerStandIn();
-			ClearScene();
-			PlayerPrefs.DeleteAll();
-			PlayerPrefs.Save();
 		}
 
 		public void Dispose()
 		{
 			RunUntil(() => !AutoFade.Fading, 5, false);
-			ClearScene();
-			PlayerPrefs.DeleteAll();
+			TestWorld.Quit();
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 			Environment.SetEnvironmentVariable("GAME_SOCKET_URL", null);
 			try { Directory.Delete(dataPath, true); } catch (Exception) { }
-		}
-
-		/// <summary>Ends every object of the scene and the kept singletons, as a quit would.</summary>
-		static void ClearScene()
-		{
-			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
-				if (go.transform.parent == null)
-					UnityEngine.Object.Destroy(go);
-			EngineLoop.Step();
-			RuntimeData.Reset();
-			// GlobalData lives in memory only: a battle result or download left by another test is not part of a start.
-			typeof(GlobalData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
 		/// <summary>Plays frames (the server answers on its own threads) until done holds.</summary>
@@ -207,7 +191,7 @@ namespace GameTests
 			int usersBefore = ServerUserCount();
 
 			// Quit and start again: only what was saved on the device is read back.
-			ClearScene();
+			TestWorld.Quit();
 			typeof(PlayerPrefs).GetField("sValues", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			SceneManager.LoadScene(ScreenId.COVER_PAGE);
 			CoverPageController cover = CoverPageController.getInstance();

@@ -10,7 +10,8 @@ using GS = GameServerStandIn::GameServer;
 /// Each test starts from an empty world: no object an earlier test left (kept across scene loads
 /// or not), no player settings, no game-wide data (the view models cache what they read of the
 /// card and equipment tables, which differ between tests). The scenes and prefab layouts are the
-/// host's (Scenes).
+/// host's (Scenes). Quit ends the program's objects and memory as quitting it would, the
+/// device's settings and files kept.
 /// </summary>
 static class TestWorld
 {
@@ -19,6 +20,12 @@ static class TestWorld
 	public static void Reset()
 	{
 		Scenes.Register();
+		Quit();
+		PlayerPrefs.DeleteAll();
+	}
+
+	public static void Quit()
+	{
 		SceneManager.Register(EMPTY, () => { });
 		SceneManager.LoadScene(EMPTY);
 		foreach (Transform t in Object.FindObjectsOfType<Transform>())
@@ -31,7 +38,6 @@ static class TestWorld
 		RuntimeData.Reset();
 		Clear(typeof(UIHeroData), "cachedHeroFilterDict");
 		Clear(typeof(UIEquipmentData), "cachedEquipFavDict");
-		PlayerPrefs.DeleteAll();
 		StringDefine.Clear();
 	}
 
