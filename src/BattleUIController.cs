@@ -45,6 +45,8 @@ public class BattleUIController : MonoBehaviour
 	public GameObject forceBar;
 	public GameObject monsterTurn;
 	public GameObject continuePopup;
+	// The battle menu (UIStageInfo_InGame_PopUp), made anew each time it opens.
+	public GameObject menuPopup_Prefab;
 	public GameObject cutScene;
 	public GameObject fullScreenEffectRoot;
 	public Text bannerText;
@@ -457,9 +459,6 @@ public class BattleUIController : MonoBehaviour
 		scene.afterReviveOne((int)revive.teamID);
 	}
 
-	/// <summary>
-	/// The menu's give up: the battle ends as lost.
-	/// </summary>
 	#region super skill (the HUD's hero icons and skill buttons)
 
 	SuperSkillsController superSkills
@@ -496,6 +495,23 @@ public class BattleUIController : MonoBehaviour
 
 	#endregion
 
+	/// <summary>
+	/// The HUD's menu button: the battle menu (chapter, stage, wave; back closes it, give up ends
+	/// the battle).
+	/// </summary>
+	public void onClickMenu()
+	{
+		setBattleUIFlow(BattleUIFlow.MENU, false);
+		iMono.InstantiateAt<UIStageInfo_InGame_PopUp>(menuPopup_Prefab, transform).Show(() =>
+		{
+			if (flow == BattleUIFlow.MENU)
+				flow = BattleUIFlow.NORMAL;
+		});
+	}
+
+	/// <summary>
+	/// The menu's give up: the battle ends as lost.
+	/// </summary>
 	public void onClickMenuGiveUp()
 	{
 		closePopup();

@@ -45,6 +45,8 @@ public class MainUIController : UIController
 	static readonly Dictionary<MainUIPage, string> canvasClassNames = new Dictionary<MainUIPage, string>
 	{
 		{ MainUIPage.CAMP, "UICamp_MainUICanvas" },
+		{ MainUIPage.CHAPTER_SELECTION, "UIChapterSelection_MainUICanvas" },
+		{ MainUIPage.HERO_BAG, "UIHeroBag_MainUICanvas" },
 		{ MainUIPage.GACHA, "UIGacha_MainUICanvas" },
 		{ MainUIPage.GACHA_RESULT, "UIGachaResult_MainUICanvas" },
 		{ MainUIPage.HERO_UPGRADE, "UIHeroUpgrade_MainUICanvas" },

@@ -85,6 +85,14 @@ namespace GameTests
 			return (T)main.currentCanvas;
 		}
 
+		/// <summary>The hero bag page (the home page's button opens it) and a tap on the hero: his upgrade page.</summary>
+		UIHeroUpgrade_MainUICanvas OpenUpgrade(int bagID)
+		{
+			Tap(Open<UIHeroBag_MainUICanvas>(MainUIController.MainUIPage.HERO_BAG), bagID);
+			Pump(() => !main.fading && main.currentCanvas is UIHeroUpgrade_MainUICanvas && main.currentCanvas.isShown, "upgrade page");
+			return (UIHeroUpgrade_MainUICanvas)main.currentCanvas;
+		}
+
 		/// <summary>Taps the grid cell (under page) whose slot icon shows the bag id.</summary>
 		static void Tap(MainUICanvas page, int bagID)
 		{
@@ -361,7 +369,7 @@ namespace GameTests
 			// 200 x 1.5) are fed: 400 exp, just the exp of level 5, which the hero reaches only above it.
 			Login(1000, new int[0][], new[] { 2, 6 });
 			int target = StartingHero(1);
-			UIHeroUpgrade_MainUICanvas page = Open<UIHeroUpgrade_MainUICanvas>(MainUIController.MainUIPage.HERO_UPGRADE, target);
+			UIHeroUpgrade_MainUICanvas page = OpenUpgrade(target);
 			List<int> materials = DB.GetInstance().getBag(player.userID, true).Where(x => !x.hasTeam && (x.cardID == 2 || x.cardID == 6)).Select(x => x.bagID).ToList();
 			Pump(() => Cells(page).Count() == materials.Count, "materials listed");
 			// The team's heroes cannot be fed: only the two new ones are listed.
@@ -392,13 +400,17 @@ namespace GameTests
 			Assert.Empty(Cells(page));
 			Assert.Equal("0", page.cost_Label.text);
 			Assert.All(page.selectHeroesContainer_RTs, rt => Assert.Null(rt.GetComponentInChildren<SlotIcon>().data));
+
+			// Back returns to the hero bag.
+			page.OnClickBack();
+			Pump(() => !main.fading && main.currentCanvas is UIHeroBag_MainUICanvas && main.currentCanvas.isShown, "hero bag");
 		}
 
 		[Fact]
 		public void HeroUpgrade_AtMostFiveMaterials_AndTappingAPickedOneAgainDropsIt()
 		{
 			Login(5000, new int[0][], new[] { 4, 5, 6, 7, 8, 4 });
-			UIHeroUpgrade_MainUICanvas page = Open<UIHeroUpgrade_MainUICanvas>(MainUIController.MainUIPage.HERO_UPGRADE, StartingHero(1));
+			UIHeroUpgrade_MainUICanvas page = OpenUpgrade(StartingHero(1));
 			Pump(() => Cells(page).Count() >= 6, "materials listed");
 			List<int> materials = Cells(page).Select(x => BagID(x.data)).ToList();
 			Assert.Equal(6, materials.Count);
@@ -420,7 +432,7 @@ namespace GameTests
 		public void HeroUpgrade_NotEnoughCoins_ShowsAMessageInsteadOfTheConfirmation_AndSendsNothing()
 		{
 			Login(50, new int[0][], new[] { 4 });
-			UIHeroUpgrade_MainUICanvas page = Open<UIHeroUpgrade_MainUICanvas>(MainUIController.MainUIPage.HERO_UPGRADE, StartingHero(1));
+			UIHeroUpgrade_MainUICanvas page = OpenUpgrade(StartingHero(1));
 			Pump(() => Cells(page).Any(), "material listed");
 			int material = Cells(page).Single().data.heroData.bagID;
 			Tap(page, material);

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -92,7 +93,7 @@ public class StageInfoAndResultTests : IDisposable
 	static void OpenMainScene()
 	{
 		SceneManager.LoadScene(ScreenId.MAIN_SCREEN);
-		Pump(() => Game.mainUIController.currentCanvas != null && !Game.mainUIController.fading, "main page");
+		Pump(() => Game.mainUIController.currentPage == MainUIController.MainUIPage.MAIN && !Game.mainUIController.fading, "home page");
 	}
 
 	static MainUIPopUp Shown<T>() where T : MainUIPopUp
@@ -115,13 +116,15 @@ public class StageInfoAndResultTests : IDisposable
 		button.onClick.Invoke();
 	}
 
-	// The world map opens the stage info popup of a stage (stage 1 unless told) with the chosen team.
-	static UIStageInfo_PopUp OpenStageInfo(UITeamData team, int stageID = 1)
+	// The chapter selection page of the stage's world (the home page's adventure button opens it)
+	// and a tap on the stage: the stage info popup, with the team used last.
+	static UIStageInfo_PopUp OpenStageInfo(int stageID = 1)
 	{
-		UIStageInfo_PopUp info = MainUIConfig.GetInstance().GetStageInfoPopup();
-		info.SetupAndShow(UIStageData.Get(stageID), null, team);
-		Assert.Same(info, Shown<UIStageInfo_PopUp>());
-		return info;
+		UIStageData stage = UIStageData.Get(stageID);
+		Game.mainUIController.PageShow(MainUIController.MainUIPage.CHAPTER_SELECTION, true, stage.worldData);
+		Pump(() => Game.mainUIController.currentCanvas is UIChapterSelection_MainUICanvas && !Game.mainUIController.fading, "chapter selection");
+		Game.mainUIController.currentCanvas.GetComponentsInChildren<UIHome_Button>().Single(x => x.title_Label.text == stage.stageName).button.onClick.Invoke();
+		return (UIStageInfo_PopUp)Shown<UIStageInfo_PopUp>();
 	}
 
 	void StartStageOne()
@@ -132,7 +135,7 @@ public class StageInfoAndResultTests : IDisposable
 	void StartStage(int stageID)
 	{
 		OpenMainScene();
-		OpenStageInfo(new UITeamData(ServerConnection.GetInstance().GetTeamList()[0]), stageID);
+		OpenStageInfo(stageID);
 		Press("BATTLE_START");
 		Pump(() => nextScene != null, "the stage start");
 	}
@@ -154,7 +157,12 @@ public class StageInfoAndResultTests : IDisposable
 		GlobalData.GetInstance().finishedMatch = true;
 		nextScene = null;
 		SceneManager.LoadScene(ScreenId.MAIN_SCREEN);
+		return SkipThroughTheResult(done);
+	}
 
+	// The result popups skipped and closed until done; gives the popups seen.
+	static List<string> SkipThroughTheResult(Func<bool> done)
+	{
 		List<string> shown = new List<string>();
 		Stopwatch clock = Stopwatch.StartNew();
 		while (!done())
@@ -197,7 +205,7 @@ public class StageInfoAndResultTests : IDisposable
 		});
 		OpenMainScene();
 		UITeamData team = new UITeamData(ServerConnection.GetInstance().GetTeamList()[0]);
-		UIStageInfo_PopUp info = OpenStageInfo(team);
+		UIStageInfo_PopUp info = OpenStageInfo();
 		Assert.True(info.timesTicket_RT.gameObject.activeSelf);
 
 		Press("BATTLE_START");
@@ -207,7 +215,7 @@ public class StageInfoAndResultTests : IDisposable
 		Pump(() => MainUIPopUpController.currentPopup == null, "popups closed");
 
 		Login(u => u.Row["heroSlot"] = 50);
-		OpenStageInfo(team);
+		OpenStageInfo();
 		Press("BATTLE_START");
 		Assert.Equal(Translate.T("NOT_ENOUGH_AP"), Message());
 		// Back reopens the stage info popup.
@@ -225,7 +233,7 @@ public class StageInfoAndResultTests : IDisposable
 		Pump(() => MainUIPopUpController.currentPopup == null, "popups closed");
 
 		Login(u => Row(u, "stage", "stageID", 1)["times"] = 3);
-		OpenStageInfo(team);
+		OpenStageInfo();
 		Press("BATTLE_START");
 		Pump(() => nextScene != null, "the battle scene");
 		Assert.Equal(ScreenId.BATTLE_SCREEN, nextScene);
@@ -261,6 +269,38 @@ public class StageInfoAndResultTests : IDisposable
 		StartStageOne();
 		shown = WinAndSkipThroughTheResult(() => Game.mainUIController.currentPage == MainUIController.MainUIPage.MAIN && !Game.mainUIController.fading);
 		Assert.Equal(new[] { "UIBattleResult_Loot_Popup", "UIBattleResult_Team_Popup" }, shown);
+	}
+
+	[Fact]
+	public void BattleMenu_ShowsTheStage_BackClosesIt_GiveUpEndsTheBattleLost_AndTheResultGoesHome()
+	{
+		// Past the basic tutorial, in which the menu's give up is locked.
+		Login(u => u.Row["passTutorial"] = 1);
+		StartStageOne();
+		SceneManager.LoadScene(nextScene);
+		TempSceneController scene = TempSceneController.GetInstance();
+		Pump(() => scene.roundState == BattleProcess.RoundStates.HEROSTART, "the player's turn");
+
+		// The HUD's menu button.
+		BattleUIController.getInstance().onClickMenu();
+		UIStageInfo_InGame_PopUp menu = UnityEngine.Object.FindObjectOfType<UIStageInfo_InGame_PopUp>();
+		Assert.Equal(UIStageData.Get(1).stageName, menu.stageName_Label.text);
+		Assert.Equal("WAVE 1/" + scene.totalWave, menu.currentWave_Label.text);
+		Assert.True(menu.giveUp_Button.interactable);
+		menu.OnClicked_Back();
+		Pump(() => menu == null, "the menu closed");
+		Assert.Equal(BattleProcess.BattleStates.ROUNDLOOP, scene.battleState);
+
+		BattleUIController.getInstance().onClickMenu();
+		UnityEngine.Object.FindObjectOfType<UIStageInfo_InGame_PopUp>().OnClicked_GiveUp();
+		Pump(() => Game.mainUIController != null && Game.mainUIController.currentPage == MainUIController.MainUIPage.BATTLE_RESULT, "the result page");
+		SkipThroughTheResult(() => Game.mainUIController.currentPage == MainUIController.MainUIPage.MAIN && !Game.mainUIController.fading);
+		Assert.True(GlobalData.GetInstance().matchResultServerData.isGiveUp);
+		lock (GS.Store.Lock)
+		{
+			Assert.False(user.memo.ContainsKey(GS.StageHandlers.PLAY));
+			Assert.Equal(0, Convert.ToInt32(Row(user, "stage", "stageID", 1)["rating"]));
+		}
 	}
 
 	[Fact]
@@ -307,7 +347,7 @@ public class StageInfoAndResultTests : IDisposable
 			stage["timesCurrency"] = (int)UserDefine.CurrencyType.STAGETIMES_TICKET;
 		});
 		OpenMainScene();
-		UIStageInfo_PopUp info = OpenStageInfo(new UITeamData(ServerConnection.GetInstance().GetTeamList()[0]));
+		UIStageInfo_PopUp info = OpenStageInfo();
 		Assert.Equal("1", info.timesTicketCount_Label.text);
 		// What the MainSceneResource prefab holds: the rank backgrounds of the slot icons.
 		UIResource.GetInstance().rankBgList = new List<Sprite>(new Sprite[6]);

@@ -401,6 +401,8 @@ namespace GameServer
 		static void Won(Reply r, int stageID, int teamID, int coins, int exp, int rating, Rewards.Gains gains)
 		{
 			UserState user = r.session.User;
+			// The first win ends the basic tutorial (passTutorial 0; the battle menu's give up is locked in it).
+			user.Row["passTutorial"] = Math.Max(1, P.Int(user.Row, "passTutorial"));
 			Rewards.Give(r, Rewards.COINS, coins, 0, gains);
 			Rewards.AddUserExp(r, exp, gains);
 			Dictionary<string, object> team = user.Find("team", "teamId", teamID);
