@@ -522,7 +522,7 @@ public class Heros : Coins
 	/// </summary>
 	public virtual IEnumerator StartEffect()
 	{
-		Vector3 scale = transform.localScale;
+		Vector3 scale = Vector3.one;
 		transform.localScale = Vector3.zero;
 		gameObject.SetActive(true);
 		float time = 0f;

@@ -885,6 +885,7 @@ public partial class ServerConnection : MonoBehaviour
     /// <summary>
     /// Each reminder's old notification id is cancelled before a new one is scheduled, so a login
     /// pushes all four reminders forward instead of stacking duplicates. Id 0 means "none stored".
+    /// The period stages' reminders and the push registration are renewed with them.
     /// </summary>
     public void ResetLoginNotification()
     {
@@ -915,6 +916,8 @@ public partial class ServerConnection : MonoBehaviour
         // One Save after all four ids are stored, so the stored ids match the scheduled
         // notifications.
         PlayerPrefs.Save();
+        ResetSpecialEventNotification();
+        CreateNotification();
     }
 
     public void ResetExploreNotification()

@@ -231,7 +231,7 @@ public partial class ServerConnection : MonoBehaviour
 	#endregion
 
 	#region Player
-	/// <summary>Fills GlobalData's player profile from the user row of the local DB.</summary>
+	/// <summary>Fills GlobalData's player profile from the user row of the local DB; the stamina-full reminder follows it.</summary>
 	public virtual void LoadPlayerInfo()
 	{
 		UserSyncData user = DB.GetInstance().getUser();
@@ -248,6 +248,7 @@ public partial class ServerConnection : MonoBehaviour
 		if (profile.maxStamina <= 0 && current != null)
 			profile.maxStamina = current.maxAp;
 		mUsername = user.name;
+		ResetAPNotification();
 	}
 	#endregion
 

@@ -664,6 +664,9 @@ public partial class TempSceneController
 			HeroStart_nextHero(mHeroesList);
 			return;
 		}
+		// A hero kept off the field (a reserve, one changed out or hidden on a map change) comes on.
+		if (!hero.gameObject.activeSelf)
+			StartCoroutine(hero.StartEffect());
 		for (int i = 0; i < mHeroesList.Count; i++)
 		{
 			if (mHeroesList[i] != null && mHeroesList[i] != hero && mHeroesList[i].surival)

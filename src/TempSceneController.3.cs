@@ -1084,7 +1084,7 @@ public partial class TempSceneController
 	/// <summary>
 	/// The player gave up: the battle ends as lost and given up.
 	/// </summary>
-	public void GiveUp()
+	public virtual void GiveUp()
 	{
 		if (mBattleState == BattleStates.ENDGAME)
 			return;

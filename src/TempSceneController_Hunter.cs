@@ -64,6 +64,7 @@ public class TempSceneController_Hunter : TempSceneController
 	protected override void Awake()
 	{
 		hunterInstance = this;
+		battleUIController = BattleUIController_Hunter.instance;
 		setCallback();
 		base.Awake();
 	}
@@ -2864,6 +2865,11 @@ public class TempSceneController_Hunter : TempSceneController
 		submitToServer(isWin, isGiveUp);
 		emit(SocketRequest.endBattle, ServerConnection.GetInstance().getSubmitMatchResult(GlobalData.GetInstance().matchResultServerData));
 	}
+
+	public override void GiveUp()
+	{
+		endBattle(false, true);
+	}
 	
 	public override void submitUseBattleItem(Stage.RewardType type)
 	{
@@ -2924,9 +2930,8 @@ public class TempSceneController_Hunter : TempSceneController
 	}
 
 	/// <summary>
-	/// Assumes each player has five hero slots. A stunned or frozen current hero skips with an
-	/// empty flick. Otherwise every hero is moved to the current hero's position, and the first
-	/// hero that is alive and can act is chosen.
+	/// A stunned or frozen current hero skips with an empty flick. Otherwise every hero is moved
+	/// to the current hero's position, and the first hero that is alive and can act is chosen.
 	/// </summary>
 	protected override void HeroStart_nextHero(List<Heros> heroesList)
 	{
@@ -2944,7 +2949,7 @@ public class TempSceneController_Hunter : TempSceneController
 			}
 		}
 		ResetHeroesPosition(playerHeroList, playerHeroList[currentHeroId]);
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < playerHeroList.Count; i++)
 		{
 			if (playerHeroList[i] != null)
 			{
@@ -2977,13 +2982,12 @@ public class TempSceneController_Hunter : TempSceneController
 	}
 	
 	/// <summary>
-	/// Assumes five slots per player. Heroes that have not acted are marked as skipped before the
-	/// round moves to HEROEND.
+	/// Heroes that have not acted are marked as skipped before the round moves to HEROEND.
 	/// </summary>
 	protected override void HeroStart_allHeroSkip()
 	{
 		List<Heros> hunterHeroList = this.hunterHeroList[(int)currentHeroID];
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < hunterHeroList.Count; i++)
 		{
 			if (hunterHeroList[i] != null)
 			{

@@ -149,6 +149,7 @@ public class UIHuntingController : MonoBehaviour
 		current.AddListener(TempSocket.SOCKET_KEY.GET_DISTRICT, OnDistrict);
 		current.AddListener(TempSocket.SOCKET_KEY.BOSS_INFO, OnBossInfo);
 		current.AddListener(TempSocket.SOCKET_KEY.ROOM_COUNT, OnRoomCount);
+		current.AddListener(TempSocket.SOCKET_KEY.GET_INVITE, OnInvites);
 		current.AddListener(TempSocket.SOCKET_KEY.NEW_PLAYER, OnRoomInfo);
 		current.AddListener(TempSocket.SOCKET_KEY.ROOM_CLOSED, OnClosed);
 		current.AddListener(TempSocket.SOCKET_KEY.QUIT_ROOM, OnQuited);
@@ -187,6 +188,16 @@ public class UIHuntingController : MonoBehaviour
 		LobbyInfo lobby = runtime.currentLobbyInfo;
 		if (roomCount != null && lobby != null && lobby.districtInfo != null && lobby.stageID == roomCount.stageID)
 			lobby.districtInfo.roomCount = roomCount.roomCount;
+		onRoomStatusUpdated.Invoke();
+	}
+
+	/// <summary>The invitations waiting (pushed when one comes): the lobby's count of its boss's.</summary>
+	void OnInvites(object data)
+	{
+		InviteList list = data as InviteList;
+		LobbyInfo lobby = runtime.currentLobbyInfo;
+		if (list != null && lobby != null && lobby.districtInfo != null)
+			lobby.districtInfo.inviteCount = list.invites.FindAll(x => x != null && x.stageID == lobby.stageID).Count;
 		onRoomStatusUpdated.Invoke();
 	}
 

@@ -18,7 +18,7 @@ namespace GameTests
 	/// <summary>
 	/// J16: the hunting lobby of two players against the server stand-in's hunting socket, driven
 	/// through UIHuntingController, TempSocket and HuntingAPI as the hunting pages call them.
-	/// J17: the shared random seeds of TempSceneController_Hunter. J18: a story script played by
+	/// J17: the shared random seeds, reserve heroes and give up of TempSceneController_Hunter. J18: a story script played by
 	/// StoryDialogueHandler on the registered story scene.
 	/// </summary>
 	public class HuntingAndStoryTests : IDisposable
@@ -199,6 +199,9 @@ namespace GameTests
 		{
 			Device a = NewPlayer("Ann");
 			Device b = NewPlayer("Bob");
+			Use(b);
+			LobbyInfo lobbyB = SignInAndOpenLobby();
+			Assert.Equal(0, lobbyB.districtInfo.inviteCount);
 
 			Use(a);
 			LobbyInfo lobbyA = SignInAndOpenLobby();
@@ -219,9 +222,9 @@ namespace GameTests
 			Pump(() => invited != null, "friend invited");
 			Assert.Equal(new[] { b.userId }, UIHuntingController.GetRuntime().GetInvitedFriendIDs());
 
+			// B, still on the lobby's page, counts the pushed invitation at once.
 			Use(b);
-			LobbyInfo lobbyB = SignInAndOpenLobby();
-			Assert.Equal(1, lobbyB.districtInfo.inviteCount);
+			Pump(() => lobbyB.districtInfo.inviteCount == 1, "the invitation counted");
 			List<UIHuntingFriendInvitationData> invitations = null;
 			new HuntingAPI.GetInvitation(list => invitations = list);
 			Pump(() => invitations != null, "invitations");
@@ -352,13 +355,8 @@ namespace GameTests
 			Assert.Equal(1, Convert.ToInt32(turnsB[0]["userMove"]));
 		}
 
-		/// <summary>
-		/// The data set's hunting boss: in the battle (after the real loading scene) the boss is a CommonBoss, as
-		/// its prefab carries, and the breakable part sits on it; the boss's death (what the scene does at 0 HP)
-		/// takes the part with it and leaves the boss broken.
-		/// </summary>
-		[Fact]
-		public void HuntingBoss_ThePartSitsOnTheDataSetsCommonBoss_AndBreaksWithIt()
+		/// <summary>A player alone in a new room starts its hunt (through the real loading scene) and gets the first turn.</summary>
+		TempSceneController_Hunter StartHunt()
 		{
 			Device a = NewPlayer("Hunter");
 			Use(a);
@@ -369,6 +367,18 @@ namespace GameTests
 			TempSceneController_Hunter scene = null;
 			Pump(() => (scene = UnityEngine.Object.FindObjectOfType<TempSceneController_Hunter>()) != null
 				&& scene.roundState == BattleProcess.RoundStates.HEROSTART, "the hunting battle's first turn");
+			return scene;
+		}
+
+		/// <summary>
+		/// The data set's hunting boss: in the battle (after the real loading scene) the boss is a CommonBoss, as
+		/// its prefab carries, and the breakable part sits on it; the boss's death (what the scene does at 0 HP)
+		/// takes the part with it and leaves the boss broken.
+		/// </summary>
+		[Fact]
+		public void HuntingBoss_ThePartSitsOnTheDataSetsCommonBoss_AndBreaksWithIt()
+		{
+			TempSceneController_Hunter scene = StartHunt();
 			CommonBoss boss = Assert.IsType<CommonBoss>(scene.monstersList[0]);
 			HunterBossPart part = Assert.IsType<HunterBossPart>(scene.monstersList[1]);
 			Assert.Same(part, boss.getHunterBossPart());
@@ -377,6 +387,47 @@ namespace GameTests
 			boss.Killed();
 			Assert.False(part.surival);
 			Assert.True(boss.isBroke);
+		}
+
+		/// <summary>
+		/// The player's heroes in the hunt: the first acts, the others wait off the field. When the
+		/// acting one falls, the next comes onto the field and acts; when all have fallen, the
+		/// player's turn ends. Scores and popups go to the scene's hunting battle UI.
+		/// </summary>
+		[Fact]
+		public void HuntingHeroes_TheNextReserveComesOnWhenTheActingOneFalls_AndAFallenTeamEndsItsTurn()
+		{
+			TempSceneController_Hunter scene = StartHunt();
+			Assert.Same(BattleUIController_Hunter.instance, scene.battleUIController);
+			List<Heros> team = scene.hunterHeroList[0];
+			Assert.False(team[1].gameObject.activeSelf);
+
+			team[0].mHP = 0f;
+			team[0].Killed();
+			scene.UpdateRoundStates(BattleProcess.RoundStates.HEROSTART);
+			Assert.Same(team[1], scene.heroesList[0]);
+			Assert.True(team[1].gameObject.activeSelf);
+			Pump(() => team[1].spawned, "the hero on the field");
+			Assert.Equal(Vector3.one, team[1].transform.localScale);
+
+			foreach (Heros hero in team.Where(h => h.surival))
+			{
+				hero.mHP = 0f;
+				hero.Killed();
+			}
+			scene.UpdateRoundStates(BattleProcess.RoundStates.HEROSTART);
+			Assert.NotEqual(BattleProcess.RoundStates.HEROSTART, scene.roundState);
+		}
+
+		/// <summary>The battle menu's give up in a hunt ends the player's hunt over the socket: the hunting result comes.</summary>
+		[Fact]
+		public void HuntingGiveUp_FromTheBattleMenu_EndsTheHuntOverTheSocket_WithTheHuntingResult()
+		{
+			StartHunt();
+			BattleUIController.getInstance().onClickMenuGiveUp();
+			Pump(() => GlobalData.GetInstance().hunterMatchResultData != null, "the hunting result");
+			Assert.NotNull(GlobalData.GetInstance().hunterMatchResultData.huntingPoint);
+			Pump(() => UnityEngine.Object.FindObjectOfType<TempSceneController_Hunter>() == null, "the way back to the main screen");
 		}
 
 		#endregion

@@ -255,15 +255,24 @@ namespace GameTests
 			u.Row["updateDate"] = GS.Reply.Time(updateDate);
 		}
 
-		[Fact]
-		public void PlayerInfo_ShowsTheUserRow_AndBuyStaminaRefillsItForDiamonds()
+		static UM_LocalNotification Reminder(string title)
 		{
+			return UM_NotificationController.instance.LocalNotifications.SingleOrDefault(n => n.Title == title);
+		}
+
+		[Fact]
+		public void PlayerInfo_ShowsTheUserRow_AndBuyStaminaRefillsItForDiamonds_TheRemindersFollow()
+		{
+			DateTime updated = DateTime.Now.AddSeconds(-100);
 			MainUIController main = LoginToMain(u =>
 			{
 				u.Row["coin"] = 12345;
 				u.Row["diamond"] = 20;
-				SetStamina(u, 5, DateTime.Now.AddSeconds(-100));
+				SetStamina(u, 5, updated);
 			});
+			// The login's reminders: the data set's period stage ends; stamina is full 16 periods after its last count.
+			Assert.NotNull(Reminder(StringDefine.NOTICE_SPECIAL_EVENT_LAST_TITLE));
+			Assert.InRange((Reminder(StringDefine.NOTICE_AP_FULL_TITLE).FireDate - updated.AddSeconds(16 * 300)).TotalSeconds, -2, 2);
 			UIPlayerInfo info = main.uIPlayerInfo;
 			Assert.Equal("1", info.levelLabel.text);
 			Assert.Equal("12,345", info.coinLabel.text);
@@ -279,6 +288,7 @@ namespace GameTests
 			Assert.Equal(21, DB.GetInstance().getUser().ap);
 			Assert.Equal("15", info.diamondLabel.text);
 			Assert.Equal("max", info.apTimeLabel.text);
+			Assert.Null(Reminder(StringDefine.NOTICE_AP_FULL_TITLE));
 		}
 
 		[Fact]

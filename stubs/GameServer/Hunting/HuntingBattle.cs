@@ -469,14 +469,14 @@ namespace GameServer
 		/// <summary>
 		/// A player's stage end: its result comes from the HTTP stage end. The others send theirs
 		/// too (the boss died for all); the ones that do not are ended alike after a while, then
-		/// the room closes.
+		/// the room closes. A give up ends only that player's battle (he leaves; the others play on).
 		/// </summary>
 		static void EndBattle(HuntingRoom room, int index, Dictionary<string, object> data)
 		{
 			HuntingRoom.Seat seat = room.seats[index];
 			if (seat.ended)
 				return;
-			if (room.endSince == DateTime.MaxValue)
+			if (room.endSince == DateTime.MaxValue && !P.Bool(data, "isGiveUp"))
 			{
 				room.endSince = DateTime.UtcNow;
 				room.endParam = new Dictionary<string, object> {
