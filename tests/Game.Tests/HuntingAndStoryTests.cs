@@ -424,7 +424,8 @@ namespace GameTests
 		public void HuntingGiveUp_FromTheBattleMenu_EndsTheHuntOverTheSocket_WithTheHuntingResult()
 		{
 			StartHunt();
-			BattleUIController.getInstance().onClickMenuGiveUp();
+			BattleUIController.getInstance().onClickMenu();
+			UnityEngine.Object.FindObjectOfType<UIStageInfo_InGame_PopUp>().OnClicked_GiveUp();
 			Pump(() => GlobalData.GetInstance().hunterMatchResultData != null, "the hunting result");
 			Assert.NotNull(GlobalData.GetInstance().hunterMatchResultData.huntingPoint);
 			Pump(() => UnityEngine.Object.FindObjectOfType<TempSceneController_Hunter>() == null, "the way back to the main screen");
