@@ -495,7 +495,7 @@ public class DB : MonoBehaviour
 		return byID.Values.ToList();
 	}
 
-	/// <summary>The equipment at a level: its row at that level, or the closest below set to it.</summary>
+	/// <summary>The equipment at a level: its row at that level, or the closest below (else the lowest) set to it.</summary>
 	public EquipBagSyncData getEquipLevel(int equipmentID, int level)
 	{
 		EquipBagSyncData exact = store.equipment.Find(x => x.equipmentID == equipmentID && x.level == level);
@@ -507,6 +507,9 @@ public class DB : MonoBehaviour
 			if (row.equipmentID == equipmentID && row.level <= level && (best == null || row.level > best.level))
 				best = row;
 		}
+		// A level below every row (callers pass 0 for "no level") takes the lowest row.
+		if (best == null)
+			best = store.equipment.Where(x => x.equipmentID == equipmentID).OrderBy(x => x.level).FirstOrDefault();
 		if (best == null)
 			return null;
 		EquipBagSyncData copy = best.Clone();

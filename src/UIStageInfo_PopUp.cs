@@ -208,7 +208,7 @@ public class UIStageInfo_PopUp : MainUIPopUp
 		{
 			MainUIPopUpController.ShowSimple("STAGE_RESTRICTED_MY_TEAM");
 		}
-		else if (!stageData.IsHeroMatchRestriction(friendData))
+		else if (friendData != null && !stageData.IsHeroMatchRestriction(friendData))
 		{
 			MainUIPopUpController.ShowSimple("STAGE_RESTRICTED_PARTNER");
 		}

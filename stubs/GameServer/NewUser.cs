@@ -1,6 +1,7 @@
 // Part of the game-server stand-in: a new player: the user row (start values from the config table and
-// level 1 of userLevel), the starting heroes (config startCards) in team 1, his copies of the stage,
-// chapter and shop-item rows (they carry his progress) and the starting base.
+// level 1 of userLevel), the starting heroes (config startCards) in team 1, the starting rewards (config
+// startRewards: reward rows, e.g. tickets and equipment), his copies of the stage, chapter and shop-item
+// rows (they carry his progress) and the starting base.
 using System;
 using System.Collections.Generic;
 
@@ -68,6 +69,14 @@ namespace GameServer
 				totalCost += P.Int(bagRow, "cost");
 				members.Add(new Dictionary<string, object> { { "teamID", 0 }, { "bagID", bagRow["bagID"] }, { "order", members.Count + 1 } });
 			}
+			List<Dictionary<string, object>> rewards = new List<Dictionary<string, object>>();
+			foreach (string id in Rewards.ConfigText("startRewards", string.Empty).Split(','))
+			{
+				Dictionary<string, object> reward = DataSet.Find("reward", "rewardID", id.Trim());
+				if (reward != null)
+					rewards.Add(reward);
+			}
+			Meta.GiveAll(r, rewards, new Rewards.Gains());
 			for (int no = 1; no <= TEAMS; no++)
 			{
 				int teamId = Store.NextId("team");

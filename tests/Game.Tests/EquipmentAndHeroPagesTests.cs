@@ -55,15 +55,17 @@ namespace GameTests
 
 		#region Player, scene and pages
 
-		/// <summary>A new player with coins and the equipment (id, level, favourite) and heroes (card ids) given, on the home page.</summary>
+		/// <summary>A new player with coins and the equipment (id, level, favourite; his starting equipment sold, or kept when null) and heroes (card ids) given, on the home page.</summary>
 		void Login(int coins, int[][] equips, int[] heroes)
 		{
 			lock (GS.Store.Lock)
 			{
 				player = GS.NewUser.Create("Neo", "test");
 				player.Row["coin"] = coins;
+				if (equips != null)
+					player.Table("equipBag").Clear();
 				GS.Reply r = new GS.Reply(new GS.Session { userID = player.userID, User = player });
-				foreach (int[] e in equips)
+				foreach (int[] e in equips ?? new int[0][])
 					GS.Rewards.NewEquip(r, e[0], e[1])["favourite"] = e.Length > 2 && e[2] == 1;
 				foreach (int cardID in heroes)
 					GS.Rewards.NewHero(r, cardID, 1);
@@ -241,6 +243,22 @@ namespace GameTests
 			Pump(() => main.currentPage == MainUIController.MainUIPage.MAIN && !main.fading, "home page");
 			Assert.True(GS.P.Bool(ServerRow("equipBag", "equipBagID", sword), "favourite"));
 			Assert.True(GS.P.Bool(ServerRow("equipBag", "equipBagID", shield), "favourite"));
+		}
+
+		[Fact]
+		public void EquipmentMerge_ANewPlayersSwordAndTwoShields_MeetTheRecipeRowByRow_AndTheMergeIsSent()
+		{
+			Login(5000, null, new int[0]);
+			int sword = BagOf(1)[0];
+			UIEquipmentMerge_MainUICanvas page = Open<UIEquipmentMerge_MainUICanvas>(MainUIController.MainUIPage.EQUIPMENT_MERGE, sword);
+			Assert.Equal("1,000", page.cost_Label.text);
+			Assert.True(page.merge_Button.interactable);
+
+			page.merge_Button.onClick.Invoke();
+			Pump(() => BagOf(3).Count == 1, "merge");
+			Assert.Equal(new[] { sword }, BagOf(3));
+			Assert.Empty(BagOf(2));
+			Assert.Equal(4000, GlobalData.GetInstance().playerProfile.coin);
 		}
 
 		#endregion

@@ -206,40 +206,31 @@ namespace GameTests
 
 		#region J9 classroom
 
-		static Dictionary<string, object> Lesson(int id, string area, string cate, params string[] texts)
-		{
-			return new Dictionary<string, object> { { "id", id }, { "gid", 1 }, { "area", area }, { "cate", cate }, { "title", "Lesson " + id }, { "texts", texts.Cast<object>().ToList() } };
-		}
-
 		[Fact]
 		public void Classroom_LessonsGroupedByAreaThenCategory_ALessonOpensItsPagesAndClosesAfterTheLast()
 		{
-			MainUIController main = LoginToMain(u =>
-			{
-				u.Table("tutorial").Add(Lesson(1, "Battle", "Basics", "B1"));
-				u.Table("tutorial").Add(Lesson(2, "Town", "Heroes", "H1"));
-				u.Table("tutorial").Add(Lesson(3, "Battle", "Skills", "S1", "S2"));
-				u.Table("tutorial").Add(Lesson(4, "Battle", "Basics", "B2"));
-			});
+			// The data set's lessons: two of the battle area (flicking, super skills), one of the heroes area.
+			MainUIController main = LoginToMain();
 			UIClassroom_MainUICanvas page = Open<UIClassroom_MainUICanvas>(main, MainUIController.MainUIPage.CLASSROOM);
 
 			List<UIClassroom_Section> sections = page.GetComponentsInChildren<UIClassroom_Section>(true).ToList();
-			Assert.Equal(new[] { "Battle", "Town" }, sections.Select(x => x.sectionTitle_Label.text).OrderBy(x => x));
+			Assert.Equal(new[] { "Battle", "Heroes" }, sections.Select(x => x.sectionTitle_Label.text).OrderBy(x => x));
 			UIClassroom_Section battle = sections.Single(x => x.sectionTitle_Label.text == "Battle");
 			List<UIClassroom_Category> categories = battle.GetComponentsInChildren<UIClassroom_Category>(true).ToList();
-			Assert.Equal(new[] { "Basics", "Skills" }, categories.Select(x => x.catrgoryTitle_Label.text).OrderBy(x => x));
-			Assert.Equal(new[] { "Lesson 1", "Lesson 4" }, categories.Single(x => x.catrgoryTitle_Label.text == "Basics")
-				.GetComponentsInChildren<UIClassroom_Content>(true).Select(x => x.title_Label.text).OrderBy(x => x));
+			Assert.Equal(new[] { "Flicking", "Super skills" }, categories.Select(x => x.catrgoryTitle_Label.text).OrderBy(x => x));
+			Assert.Equal(new[] { "Using a super skill" }, categories.Single(x => x.catrgoryTitle_Label.text == "Super skills")
+				.GetComponentsInChildren<UIClassroom_Content>(true).Select(x => x.title_Label.text));
 			Assert.All(categories, x => Assert.False(x.gameObject.activeSelf));
 			battle.OnClickedExpand();
 			Assert.All(categories, x => Assert.True(x.gameObject.activeSelf));
 
-			UIClassroom_Content skills = categories.Single(x => x.catrgoryTitle_Label.text == "Skills").GetComponentInChildren<UIClassroom_Content>(true);
-			skills.OnClicked();
+			UIClassroom_Content flick = categories.Single(x => x.catrgoryTitle_Label.text == "Flicking").GetComponentInChildren<UIClassroom_Content>(true);
+			Assert.Equal("How to flick", flick.title_Label.text);
+			flick.OnClicked();
 			UILivClassroomPopup popup = UnityEngine.Object.FindObjectOfType<UILivClassroomPopup>();
-			Assert.Equal(Translate.T("S1"), popup.pageText.text);
+			Assert.Equal(Translate.T("TUTORIAL_FLICK_1"), popup.pageText.text);
 			popup.next_Button.onClick.Invoke();
-			Assert.Equal(Translate.T("S2"), popup.pageText.text);
+			Assert.Equal(Translate.T("TUTORIAL_FLICK_2"), popup.pageText.text);
 			popup.next_Button.onClick.Invoke();
 			EngineLoop.Step();
 			Assert.Null(UnityEngine.Object.FindObjectOfType<UILivClassroomPopup>());
@@ -350,7 +341,8 @@ namespace GameTests
 			Pump(() => EngineLoop.FrameCount > shown + 2 && !EventSystemManager.isHolding, "skill shown");
 			popup.OnClicked_Story();
 			Pump(() => popup.moreInfoController.isShow, "more info");
-			Assert.NotNull(popup.GetComponentInChildren<UIHeroProfilePopup_MoreInfo>());
+			// Card 3's favourite equipment (the shield, two of them in the starting bag) fills the first slot.
+			Assert.Equal(new[] { "2", "--", "--", "--" }, popup.GetComponentInChildren<UIHeroProfilePopup_MoreInfo>().owned_Labels.Select(x => x.text));
 			popup.OnClicked_Zoom();
 			Pump(() => !popup.zoomController.detailPanel_CG.gameObject.activeSelf, "zoom in");
 

@@ -309,7 +309,8 @@ namespace GameTests
 		[Fact]
 		public void SuperSkill_AFanRangeTurnsWithTheFingerDraggedAroundTheHero()
 		{
-			StartBattle("[0,1,1,700,2,0,\"\",\"\",[[1,3,0.1]]]");
+			GS.DataSet.Load();
+			StartBattle((string)GS.DataSet.Find("skill", "skillID", 1)["param"]);
 			SuperSkills skill = hero.mSuperSkillControl;
 			skill.GainSP(skill.maxSP);
 			Assert.True(ui.onClickHeroIcon(hero));
@@ -328,7 +329,7 @@ namespace GameTests
 		}
 
 		[Fact]
-		public void SummonSkill_OfTheDataSet_IsArmedOnItsBase_AndConfirmedSummonsItsHelperOnTheField()
+		public void SummonSkill_OfTheDataSet_IsMovedByTheFinger_AndConfirmedSummonsItsHelperWhereItWasPlaced()
 		{
 			GS.DataSet.Load();
 			StartBattle((string)GS.DataSet.Find("skill", "skillID", 7)["param"]);
@@ -338,6 +339,18 @@ namespace GameTests
 
 			Assert.True(ui.onClickHeroIcon(hero));
 			Assert.Equal(BattleProcess.RoundStates.SHOWOUTSKILLRANGE, scene.roundState);
+			// The finger drags the summon's circle (it can move) to the left.
+			Camera camera = BattleFieldCamera.getInstance().battleFieldCamera;
+			Vector3 at = camera.WorldToScreenPoint(hero.transform.position);
+			float from = skill.rotateObject.position.x;
+			Input.mousePosition = at;
+			Input.SetMouseButton(0, true);
+			EngineLoop.Step();
+			Input.mousePosition = camera.WorldToScreenPoint(hero.transform.position + new Vector3(-2f, 0f, 0f));
+			EngineLoop.Step();
+			Input.SetMouseButton(0, false);
+			EngineLoop.Step();
+			Assert.True(skill.rotateObject.position.x < from - 1f, "the circle stayed at " + skill.rotateObject.position.x);
 			Assert.True(skill.canFire);
 			Assert.True(ui.onClickConfirmSkill());
 			RunUntilHeroStart();

@@ -43,13 +43,17 @@ public class StageBattleTests : IDisposable
 		try { Directory.Delete(dataPath, true); } catch (IOException) { }
 	}
 
-	// The player's login (a new player on the game-server stand-in) brings the data set's world and
-	// download rows; the battle scene then downloads the stage's map (stage_0001) from the stand-in.
-	static void PrepareDevice()
+	// The player's login (a new player on the game-server stand-in, his state changed as by play) brings
+	// the data set's world and download rows; the battle scene then downloads the stage's map (stage_0001).
+	static void PrepareDevice(Action<GS.UserState> change = null)
 	{
 		GS.UserState user;
 		lock (GS.Store.Lock)
+		{
 			user = GS.NewUser.Create("Fighter", "test");
+			if (change != null)
+				change(user);
+		}
 		PlayerPrefs.SetInt("UserId", user.userID);
 		PlayerPrefs.SetString("Secret", user.secret);
 		ServerConnection.GetInstance().MemberLogin();
@@ -275,12 +279,12 @@ public class StageBattleTests : IDisposable
 		Assert.Equal(new[] { 201 }, resumed.mKilledMonsterList.ConvertAll(d => d.id).ToArray());
 	}
 
-	// A new player on the game-server stand-in uses a battle item he does not hold: the refusal's
+	// A player on the game-server stand-in uses a battle item he no longer holds: the refusal's
 	// message shows, and once it is closed the next item request goes out (and is refused again).
 	[Fact]
 	public void RefusedItemUse_ShowsTheError_ClosingItLetsTheNextRequestOut()
 	{
-		PrepareDevice();
+		PrepareDevice(u => GS.Rewards.AddAmount(u.Row, "hpTicket", -GS.Rewards.Amount(u.Row, "hpTicket")));
 		LoadStage(1, Hero(1, 500, 4f, 4f), Monster(201, 1, 5000, 30, 4f, 12f));
 		TempSceneController scene = StartBattle();
 		for (int i = 0; i < 2; i++)
@@ -302,10 +306,8 @@ public class StageBattleTests : IDisposable
 	[Fact]
 	public void DataSetStage_LeaderSkillRaisesTheAttack_TheSPItemFillsTheGauges_AndTheSuperSkillHitsWithItsDamageAndStatus()
 	{
-		// The player collects the welcome gifts (SP tickets among them) and starts stage 1 of the data set.
+		// A new player (SP tickets among his starting items) starts stage 1 of the data set.
 		PrepareDevice();
-		ServerConnection.GetInstance().GetAllGift();
-		Wait(() => UnityEngine.Object.FindObjectsOfType<ServerRequest>().Length == 0);
 		ServerConnection.GetInstance().LoadStage(1, 1, ServerConnection.GetInstance().GetTeamList()[0].teamId, 0, 0);
 		Wait(() => StageDataLoader.GetInstance().GetGameData().stageInfo.stageID == 1);
 		TempSceneController scene = StartBattle();
@@ -321,7 +323,7 @@ public class StageBattleTests : IDisposable
 		// The item's effect ends after two seconds; the hero's turn goes on.
 		Wait(() => scene.battleUIController.flow == BattleUIController.BattleUIFlow.NORMAL && scene.roundState == BattleProcess.RoundStates.HEROSTART);
 
-		// Card 1's super skill, fired beside the 500-hp monster: 400 damage and poison.
+		// Card 1's super skill, a fan fired beside the 500-hp monster: 400 damage and poison.
 		Heros hero = scene.heroesList[(int)scene.currentHeroID];
 		Monster target = scene.monstersList.Find(m => (float)m.hP == 500f);
 		hero.setPosition(target.transform.position.x + 1f, target.transform.position.y);

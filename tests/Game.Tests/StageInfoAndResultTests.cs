@@ -183,21 +183,29 @@ public class StageInfoAndResultTests : IDisposable
 		return u.Find(table, key, value);
 	}
 
-	[Fact]
-	public void BattleStart_RefusesInOrder_FullHeroBag_Stamina_TimesLimit_ThenStartsTheStage()
+	// The data set's stage 4 wants team heroes of level 2 and a player of level 3, and has one play (a
+	// stage ticket pays for another); the player's heroes (level 1), level and plays change as by play.
+	static void Levels(GS.UserState u, int heroLevel, int userLevel)
 	{
-		// Hero bag over its slots, no stamina, and stage 1 limited to plays it has used up.
+		foreach (Dictionary<string, object> hero in u.Table("bag"))
+			hero["level"] = heroLevel;
+		u.Row["level"] = userLevel;
+	}
+
+	[Fact]
+	public void BattleStart_RefusesInOrder_FullHeroBag_TeamRestriction_UserLevel_Stamina_TimesLimit_ThenStartsTheStage()
+	{
+		// Hero bag over its slots, no stamina, and stage 4's one play used, without a stage ticket.
 		Login(u =>
 		{
 			u.Row["heroSlot"] = 1;
 			u.Row["ap"] = 0;
-			Dictionary<string, object> stage = Row(u, "stage", "stageID", 1);
-			stage["times"] = 0;
-			stage["timesCurrency"] = (int)UserDefine.CurrencyType.STAGETIMES_TICKET;
+			GS.Rewards.AddAmount(u.Row, "timesTicket", -1);
+			Row(u, "stage", "stageID", 4)["times"] = 0;
 		});
 		OpenMainScene();
 		UITeamData team = new UITeamData(ServerConnection.GetInstance().GetTeamList()[0]);
-		UIStageInfo_PopUp info = OpenStageInfo(team);
+		UIStageInfo_PopUp info = OpenStageInfo(team, 4);
 		Assert.True(info.timesTicket_RT.gameObject.activeSelf);
 
 		Press("BATTLE_START");
@@ -206,8 +214,21 @@ public class StageInfoAndResultTests : IDisposable
 		Press("BACK");
 		Pump(() => MainUIPopUpController.currentPopup == null, "popups closed");
 
-		Login(u => u.Row["heroSlot"] = 50);
-		OpenStageInfo(team);
+		string[] refusals = { Translate.T("STAGE_RESTRICTED_MY_TEAM"), Translate.T("STAGE_RESTRICTION_MIN_USER_LEVEL", 3) };
+		for (int heroLevel = 1; heroLevel <= 2; heroLevel++)
+		{
+			Login(u => { u.Row["heroSlot"] = 50; Levels(u, heroLevel, 1); });
+			OpenStageInfo(new UITeamData(ServerConnection.GetInstance().GetTeamList()[0]), 4);
+			Press("BATTLE_START");
+			Assert.Equal(refusals[heroLevel - 1], Message());
+			Press("OK");
+			MainUIPopUpController.Unregister(null);
+			Pump(() => MainUIPopUpController.currentPopup == null, "popups closed");
+		}
+
+		Login(u => Levels(u, 2, 3));
+		team = new UITeamData(ServerConnection.GetInstance().GetTeamList()[0]);
+		OpenStageInfo(team, 4);
 		Press("BATTLE_START");
 		Assert.Equal(Translate.T("NOT_ENOUGH_AP"), Message());
 		// Back reopens the stage info popup.
@@ -216,7 +237,7 @@ public class StageInfoAndResultTests : IDisposable
 
 		Login(u => u.Row["ap"] = 20);
 		Press("BATTLE_START");
-		// No times ticket held: the recover popup offers only OK, which goes back to the stage info.
+		// No stage ticket held: the recover popup offers only OK, which goes back to the stage info.
 		Shown<MainUIStageLimitRecoverPopup>();
 		Press("OK");
 		info = (UIStageInfo_PopUp)Shown<UIStageInfo_PopUp>();
@@ -224,18 +245,18 @@ public class StageInfoAndResultTests : IDisposable
 		Press("BACK");
 		Pump(() => MainUIPopUpController.currentPopup == null, "popups closed");
 
-		Login(u => Row(u, "stage", "stageID", 1)["times"] = 3);
-		OpenStageInfo(team);
+		Login(u => Row(u, "stage", "stageID", 4)["times"] = 1);
+		OpenStageInfo(team, 4);
 		Press("BATTLE_START");
 		Pump(() => nextScene != null, "the battle scene");
 		Assert.Equal(ScreenId.BATTLE_SCREEN, nextScene);
 		GameData gd = StageDataLoader.GetInstance().GetGameData();
-		Assert.Equal(1, gd.stageInfo.stageID);
+		Assert.Equal(4, gd.stageInfo.stageID);
 		Assert.Equal(team.teamID, (int)GlobalData.GetInstance().currentTeamId);
 		lock (GS.Store.Lock)
 		{
-			Assert.Equal(16, Convert.ToInt32(user.Row["ap"]));
-			Assert.Equal(2, Convert.ToInt32(Row(user, "stage", "stageID", 1)["times"]));
+			Assert.Equal(14, Convert.ToInt32(user.Row["ap"]));
+			Assert.Equal(0, Convert.ToInt32(Row(user, "stage", "stageID", 4)["times"]));
 		}
 	}
 
@@ -247,7 +268,8 @@ public class StageInfoAndResultTests : IDisposable
 		StartStageOne();
 		Assert.Equal(ScreenId.BATTLE_SCREEN, nextScene);
 		List<string> shown = WinAndSkipThroughTheResult(() => Game.mainUIController.currentPage == MainUIController.MainUIPage.MAIN && !Game.mainUIController.fading);
-		Assert.Equal(new[] { "UIBattleResult_Loot_Popup", "UIBattleResult_Team_Popup", "UserLevelUpPopup", "MainUIChapterUnlockPopup" }, shown);
+		// The stage's rating reward (500 coins) shows in its popup.
+		Assert.Equal(new[] { "UIBattleResult_Loot_Popup", "UIBattleResult_Team_Popup", "MainUIRewardVideoPopup", "UserLevelUpPopup", "MainUIChapterUnlockPopup" }, shown);
 		lock (GS.Store.Lock)
 		{
 			Assert.False(user.memo.ContainsKey(GS.StageHandlers.PLAY));
@@ -260,54 +282,16 @@ public class StageInfoAndResultTests : IDisposable
 		// A second win of the same stage: no level up, and stage 2 is not announced again.
 		StartStageOne();
 		shown = WinAndSkipThroughTheResult(() => Game.mainUIController.currentPage == MainUIController.MainUIPage.MAIN && !Game.mainUIController.fading);
-		Assert.Equal(new[] { "UIBattleResult_Loot_Popup", "UIBattleResult_Team_Popup" }, shown);
-	}
-
-	[Fact]
-	public void BattleStart_StageRestrictionsAndUserLevel_AreCheckedBeforeStamina()
-	{
-		// No stamina; a sync reply brings the stages' restrictions: stage 1 wants an element no
-		// team hero has, stage 2 a user level of 5 at least, stage 3 of 0 at most (the player is 1).
-		Login(u => u.Row["ap"] = 0);
-		SyncReturnData sync = JsonUtility.FromJson<SyncReturnData>("{\"stageRestrict\":{\"insertData\":[" +
-			"{\"stageRestrictID\":1,\"stageID\":1,\"type\":" + (int)Stage.StageRestrictionType.ELEMENT + ",\"value\":99}," +
-			"{\"stageRestrictID\":2,\"stageID\":2,\"type\":" + (int)Stage.StageRestrictionType.MIN_USER_LEVEL + ",\"value\":5}," +
-			"{\"stageRestrictID\":3,\"stageID\":3,\"type\":" + (int)Stage.StageRestrictionType.MAX_USER_LEVEL + ",\"value\":0}]}}");
-		System.Collections.IEnumerator apply = DB.GetInstance().syncDB(sync, null);
-		while (apply.MoveNext()) { }
-		OpenMainScene();
-		UITeamData team = new UITeamData(ServerConnection.GetInstance().GetTeamList()[0]);
-		string[] expected =
-		{
-			Translate.T("STAGE_RESTRICTED_MY_TEAM"),
-			Translate.T("STAGE_RESTRICTION_MIN_USER_LEVEL", 5),
-			Translate.T("STAGE_RESTRICTION_MAX_USER_LEVEL", 0),
-		};
-		for (int stageID = 1; stageID <= 3; stageID++)
-		{
-			UIStageInfo_PopUp info = MainUIConfig.GetInstance().GetStageInfoPopup();
-			info.SetupAndShow(UIStageData.Get(stageID), null, team);
-			Shown<UIStageInfo_PopUp>();
-			Press("BATTLE_START");
-			Assert.Equal(expected[stageID - 1], Message());
-			Press("OK");
-			MainUIPopUpController.Unregister(null);
-			Pump(() => MainUIPopUpController.currentPopup == null, "popups closed");
-		}
+		Assert.Equal(new[] { "UIBattleResult_Loot_Popup", "UIBattleResult_Team_Popup", "MainUIRewardVideoPopup" }, shown);
 	}
 
 	[Fact]
 	public void TimesLimit_WithATicketHeld_TheTicketShowsInTheItemPopup_AndTheRecoverPopupsOkStartsTheStage()
 	{
-		Login(u =>
-		{
-			GS.Rewards.AddAmount(u.Row, "timesTicket", 1);
-			Dictionary<string, object> stage = Row(u, "stage", "stageID", 1);
-			stage["times"] = 0;
-			stage["timesCurrency"] = (int)UserDefine.CurrencyType.STAGETIMES_TICKET;
-		});
+		// A player of level 3 with level-2 heroes has used stage 4's play; he holds his starting stage ticket.
+		Login(u => { Levels(u, 2, 3); Row(u, "stage", "stageID", 4)["times"] = 0; });
 		OpenMainScene();
-		UIStageInfo_PopUp info = OpenStageInfo(new UITeamData(ServerConnection.GetInstance().GetTeamList()[0]));
+		UIStageInfo_PopUp info = OpenStageInfo(new UITeamData(ServerConnection.GetInstance().GetTeamList()[0]), 4);
 		Assert.Equal("1", info.timesTicketCount_Label.text);
 		// What the MainSceneResource prefab holds: the rank backgrounds of the slot icons.
 		UIResource.GetInstance().rankBgList = new List<Sprite>(new Sprite[6]);

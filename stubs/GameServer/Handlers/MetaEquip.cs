@@ -104,7 +104,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Merge: the main equipment (the recipe's equipment at its level) and the materials (exactly the
-		/// recipe's equipmentFuseItems, amount of each) become the recipe's toEquipmentID at toLevel, for its money.
+		/// recipe's equipmentFuseItems, one for each row) become the recipe's toEquipmentID at toLevel, for its money.
 		/// </summary>
 		static Reply Fuse(Session s, Dictionary<string, object> param)
 		{
@@ -132,17 +132,14 @@ namespace GameServer
 					return Reply.Error(ErrorCode.CLIENT, "equipment " + id + " is worn or favourite");
 				materials.Add(m);
 			}
-			// Each recipe item takes amount materials of its equipment at its level or above.
+			// Each recipe item (row) takes one material of its equipment at its level or above.
 			List<Dictionary<string, object>> left = new List<Dictionary<string, object>>(materials);
 			foreach (Dictionary<string, object> item in DataSet.FindAll("equipmentFuseItems", "equipmentFuseID", fuseID))
 			{
-				for (int i = 0; i < P.Int(item, "amount", 1); i++)
-				{
-					Dictionary<string, object> found = left.Find(m => P.Int(m, "equipmentID") == P.Int(item, "equipmentID") && P.Int(m, "level", 1) >= P.Int(item, "level", 1));
-					if (found == null)
-						return Reply.Error(ErrorCode.CLIENT, "the materials do not match the recipe");
-					left.Remove(found);
-				}
+				Dictionary<string, object> found = left.Find(m => P.Int(m, "equipmentID") == P.Int(item, "equipmentID") && P.Int(m, "level", 1) >= P.Int(item, "level", 1));
+				if (found == null)
+					return Reply.Error(ErrorCode.CLIENT, "the materials do not match the recipe");
+				left.Remove(found);
 			}
 			if (left.Count > 0)
 				return Reply.Error(ErrorCode.CLIENT, "the materials do not match the recipe");

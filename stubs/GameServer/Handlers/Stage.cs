@@ -1,8 +1,9 @@
 // Part of the game-server stand-in: "stage": start (checks the stage is open, takes the stamina, builds
 // the stage dictionary StageDataLoader.Parse reads from the data set and the player's team), end
-// (applies the outcome: coins, exp, drops, stage progress, a ranking stage's points) and clean (sweeps a cleared stage).
+// (applies the outcome: coins, exp, drops, the stage's rating rewards, stage progress, a ranking stage's points) and clean (sweeps a cleared stage).
 using System;
 using System.Collections.Generic;
+using MiniJSON;
 
 namespace GameServer
 {
@@ -416,7 +417,31 @@ namespace GameServer
 					if (reward != null)
 						Rewards.Give(r, P.Int(reward, "type"), P.Int(reward, "value") * Math.Max(1, P.Int(reward, "amount", 1)), 1, gains);
 				}
+			StageReward(r, stageID, rating, gains);
 			Progress(r, stageID, rating);
+		}
+
+		/// <summary>
+		/// The stage's rewards for the rating: its stageGameReward rows whose point the rating reaches are given, and
+		/// the reply's stageReward (a JSON list of {name, rating, rewardIDs}, as the client reads it) tells them.
+		/// </summary>
+		static void StageReward(Reply r, int stageID, int rating, Rewards.Gains gains)
+		{
+			List<Dictionary<string, object>> rewards = new List<Dictionary<string, object>>();
+			List<object> ids = new List<object>();
+			foreach (Dictionary<string, object> row in DataSet.FindAll("stageGameReward", "stageID", stageID))
+			{
+				Dictionary<string, object> reward = DataSet.Find("reward", "rewardID", P.Int(row, "rewardID"));
+				if (reward == null || P.Int(row, "point") > rating)
+					continue;
+				rewards.Add(reward);
+				ids.Add(P.Int(row, "rewardID").ToString());
+			}
+			if (ids.Count == 0)
+				return;
+			Meta.GiveAll(r, rewards, gains);
+			string name = P.Str(DataSet.Find("stage", "stageID", stageID), "name", string.Empty);
+			r["stageReward"] = Json.Serialize(new List<object> { new Dictionary<string, object> { { "name", name }, { "rating", rating }, { "rewardIDs", ids } } });
 		}
 
 		/// <summary>A stage opened: it goes to the sync as inserted, which is how the client learns of new stages (its stage table announces inserts).</summary>
