@@ -354,11 +354,11 @@ namespace GameTests
 
 		/// <summary>
 		/// The data set's hunting boss: in the battle (after the real loading scene) the boss is a CommonBoss, as
-		/// its prefab carries, and the breakable part sits on it; the boss's death (what the scene does at 0 HP)
-		/// takes the part with it and leaves the boss broken.
+		/// its prefab carries, and the breakable part sits on it, shown when the boss leaves its pool; the boss's
+		/// death (what the scene does at 0 HP) takes the part with it and leaves the boss broken.
 		/// </summary>
 		[Fact]
-		public void HuntingBoss_ThePartSitsOnTheDataSetsCommonBoss_AndBreaksWithIt()
+		public void HuntingBoss_ThePartSitsOnTheDataSetsCommonBoss_ShowsWhenItLeavesItsPool_AndBreaksWithIt()
 		{
 			Device a = NewPlayer("Hunter");
 			Use(a);
@@ -373,6 +373,18 @@ namespace GameTests
 			HunterBossPart part = Assert.IsType<HunterBossPart>(scene.monstersList[1]);
 			Assert.Same(part, boss.getHunterBossPart());
 			Assert.Same(boss.transform, part.transform.parent);
+			Assert.False(part.gameObject.activeSelf);
+
+			// The heroes' flicks end (the physics engine stops them); in the monsters' turn the boss, a pool
+			// master, jumps out of its pool (to a pool point of the stage): the part shows.
+			Pump(() =>
+			{
+				foreach (BattleObject o in scene.getAllActiveCoins())
+					o.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+				if (scene.roundState == BattleProcess.RoundStates.HEROSTART && scene.canAction())
+					scene.GetFlick(new Vector2(0f, 1f), 1f, 0.2f, false);
+				return part.gameObject.activeSelf;
+			}, "the part shown");
 
 			boss.Killed();
 			Assert.False(part.surival);
