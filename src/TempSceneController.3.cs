@@ -887,7 +887,8 @@ public partial class TempSceneController
 		}
 		else
 		{
-			EndGame(false);
+			submitToServer(false, false);
+			StartCoroutine(EndGameProcess(false));
 		}
 	}
 
@@ -939,13 +940,12 @@ public partial class TempSceneController
 	}
 
 	/// <summary>
-	/// The revived team starts a new turn.
+	/// The revived team ends the lost round: a new turn starts.
 	/// </summary>
 	protected void afterReviveAllHeroes()
 	{
 		battleUIController.setBattleUIFlow(BattleUIController.BattleUIFlow.NORMAL, true);
-		mCurrentHeroID = 0;
-		UpdateRoundStates((int)RoundStates.STARTTURN);
+		_EndRound(true);
 	}
 
 	/// <summary>
@@ -1013,9 +1013,7 @@ public partial class TempSceneController
 			return true;
 		if (CheckLostGame())
 		{
-			mBattleState = BattleStates.ENDGAME;
-			userInputController.SetDisable();
-			StartCoroutine(ShowLose());
+			EndGame(false);
 			return true;
 		}
 		if (CheckWinGame())
@@ -1071,12 +1069,18 @@ public partial class TempSceneController
 	}
 
 	/// <summary>
-	/// Records the result for the result screen, which submits it, and goes there.
+	/// Lost: the continue offer comes first (Continue). Won: records the result for the result
+	/// screen, which submits it, and goes there.
 	/// </summary>
 	protected virtual void EndGame(bool isWin)
 	{
 		mBattleState = BattleStates.ENDGAME;
 		userInputController.SetDisable();
+		if (!isWin)
+		{
+			StartCoroutine(ShowLose());
+			return;
+		}
 		submitToServer(isWin, false);
 		StartCoroutine(EndGameProcess(isWin));
 	}

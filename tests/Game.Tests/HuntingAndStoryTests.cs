@@ -18,7 +18,7 @@ namespace GameTests
 	/// <summary>
 	/// J16: the hunting lobby of two players against the server stand-in's hunting socket, driven
 	/// through UIHuntingController, TempSocket and HuntingAPI as the hunting pages call them.
-	/// J17: the shared random seeds, reserve heroes and give up of TempSceneController_Hunter. J18: a story script played by
+	/// J17: the shared random seeds, reserve heroes, the team's and the boss's fall and give up of TempSceneController_Hunter. J18: a story script played by
 	/// StoryDialogueHandler on the registered story scene.
 	/// </summary>
 	public class HuntingAndStoryTests : IDisposable
@@ -429,6 +429,61 @@ namespace GameTests
 			Pump(() => GlobalData.GetInstance().hunterMatchResultData != null, "the hunting result");
 			Assert.NotNull(GlobalData.GetInstance().hunterMatchResultData.huntingPoint);
 			Pump(() => UnityEngine.Object.FindObjectOfType<TempSceneController_Hunter>() == null, "the way back to the main screen");
+		}
+
+		/// <summary>The player's whole team falls in his turn: the turn ends, and the continue popup comes (he leads).</summary>
+		static void TeamFalls(TempSceneController_Hunter scene)
+		{
+			Pump(() => scene.isSelfRound && scene.roundState == BattleProcess.RoundStates.HEROSTART, "the player's turn");
+			foreach (Heros hero in scene.hunterHeroList[0])
+			{
+				hero.mHP = 0f;
+				hero.Killed();
+			}
+			scene.UpdateRoundStates(BattleProcess.RoundStates.HEROSTART);
+			Pump(() => scene.battleUIController.continuePopup.activeSelf, "the continue popup");
+		}
+
+		/// <summary>The hunting result came, with the points the hunting HUD shows.</summary>
+		static void HuntingResultAsTheHud()
+		{
+			BattleUIHud hud = BattleUIController_Hunter.instance.hud;
+			Pump(() => GlobalData.GetInstance().hunterMatchResultData != null, "the hunting result");
+			ServerReturnResultData.HuntingPoint points = GlobalData.GetInstance().hunterMatchResultData.huntingPoint;
+			Assert.Equal(hud.personalPointText.text + "/" + hud.teamPointText.text, points.point + "/" + points.totalPoint);
+		}
+
+		/// <summary>The team falls: the leader's continue popup; giving up the continue ends the hunt with the hunting result.</summary>
+		[Fact]
+		public void HuntingTeamFall_TheLeadersContinuePopup_GivingItUpEndsTheHunt()
+		{
+			TempSceneController_Hunter scene = StartHunt();
+			TeamFalls(scene);
+			scene.battleUIController.onClickGiveUpContinue();
+			HuntingResultAsTheHud();
+		}
+
+		/// <summary>A continue the leader buys (in diamonds, through the socket) brings the fallen team back.</summary>
+		[Fact]
+		public void HuntingTeamFall_AContinueBoughtBringsTheTeamBack()
+		{
+			TempSceneController_Hunter scene = StartHunt();
+			int diamonds = DB.GetInstance().getUser().diamond;
+			TeamFalls(scene);
+			scene.battleUIController.onClickContinue();
+			Pump(() => scene.hunterHeroList[0].All(h => h.surival) && DB.GetInstance().getUser().diamond < diamonds
+				&& scene.battleState == BattleProcess.BattleStates.ROUNDLOOP && scene.roundState == BattleProcess.RoundStates.HEROSTART, "the team's next turn, paid");
+		}
+
+		/// <summary>The boss falls in a turn (here one that times out): after the turn the hunt ends with the hunting result.</summary>
+		[Fact]
+		public void HuntingBossFall_EndsTheHuntAfterTheTurn()
+		{
+			TempSceneController_Hunter scene = StartHunt();
+			scene.monstersList[0].mHP = 0f;
+			scene.monstersList[0].Killed();
+			scene.GetFlick(Vector2.zero, 0f, 5f, false);
+			HuntingResultAsTheHud();
 		}
 
 		#endregion

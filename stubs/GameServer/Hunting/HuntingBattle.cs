@@ -4,8 +4,10 @@
 // move), skills, hero changes and items are relayed with the last action as "room.lastAction";
 // the end of the mover's turn (monster, changeMap, pass, a leave or a time-out) goes to everyone
 // as nextUserTurn, after which all ready again (a mover whose hero moves again sends its save
-// instead of its ready and moves once more). Chat, emoji and marks go to all. The stage end of
-// each player is the HTTP stage end; its reply is the player's "result".
+// instead of its ready and moves once more). Chat, emoji and marks go to all. While the team is
+// down the leader moves: he buys a continue (continue) or ends the hunt (endBattle). The stage end
+// of each player is the HTTP stage end; its reply is the player's "result" (all get theirs after
+// the turn in which the boss fell).
 using System;
 using System.Collections.Generic;
 
@@ -240,6 +242,7 @@ namespace GameServer
 					ApplyUsers(room, data);
 					room.seats[index].moveAgain = MovesAgain(data, player.userID);
 					room.gameOver = AllDown(data);
+					room.bossDown = BossDown(data);
 					room.currentAction = "monster";
 					NextUserTurn(room, !room.seats[index].moveAgain);
 				}
@@ -252,12 +255,21 @@ namespace GameServer
 				}
 				return true;
 			case "continue":
-				if (player.userID == room.leader && room.gameOver)
+				// The leader ends each round of a fallen team with its save; a team up again (the
+				// leader moves while the team is down) is a continue bought in diamonds: the leader's
+				// copy carries the sync, the others revive.
+				if (isMover && room.gameOver && !AllDown(data))
 				{
+					Dictionary<string, object> paid = HuntingData.Continue(player);
+					if (P.Dict(paid, "error") != null)
+					{
+						player.Send("error", P.Dict(paid, "error"));
+						return true;
+					}
 					room.gameOver = false;
 					room.lastAction = data;
 					room.currentAction = "continue";
-					NextUserTurn(room, true);
+					NextUserTurn(room, true, P.Dict(paid, "sync"));
 				}
 				return true;
 			case "msg":
@@ -330,6 +342,18 @@ namespace GameServer
 			return true;
 		}
 
+		/// <summary>The stage's boss is among the monsters the message reports at no hp.</summary>
+		static bool BossDown(Dictionary<string, object> data)
+		{
+			foreach (object o in P.List(data, "monster") ?? new List<object>())
+			{
+				Dictionary<string, object> monster = o as Dictionary<string, object>;
+				if (P.Int(monster, "hp") <= 0 && P.Int(DataSet.Find("stageMonster", "stageMonsterID", P.Int(monster, "id")), "isBoss") == 1)
+					return true;
+			}
+			return false;
+		}
+
 		/// <summary>Relays the mover's action (its data as room.lastAction) to everyone in the battle.</summary>
 		static void Relay(HuntingRoom room, string type)
 		{
@@ -346,8 +370,8 @@ namespace GameServer
 			room.phaseSince = DateTime.UtcNow;
 		}
 
-		/// <summary>The mover's turn ends (turnDone: the next seat moves next): everyone syncs and readies.</summary>
-		static void NextUserTurn(HuntingRoom room, bool turnDone)
+		/// <summary>The mover's turn ends (turnDone: the next seat moves next): everyone syncs and readies; moverSync goes with the mover's copy.</summary>
+		static void NextUserTurn(HuntingRoom room, bool turnDone, Dictionary<string, object> moverSync = null)
 		{
 			if (turnDone)
 			{
@@ -358,7 +382,11 @@ namespace GameServer
 			}
 			room.messageID++;
 			ToReady(room);
-			HuntingServer.SendBattle(room, "nextUserTurn", new Dictionary<string, object> { { "room", room.BattleRoom(false) }, { "serverTime", Now() } });
+			Dictionary<string, object> message = new Dictionary<string, object> { { "room", room.BattleRoom(false) }, { "serverTime", Now() } };
+			int moverID = moverSync != null ? room.seats[room.userMove].userID : 0;
+			HuntingServer.SendBattle(room, "nextUserTurn", message, moverID);
+			if (moverSync != null)
+				Player(moverID).Send("nextUserTurn", new Dictionary<string, object>(message) { { "sync", moverSync } });
 			room.updateInfo = false;
 			CheckReady(room);
 		}
@@ -389,9 +417,17 @@ namespace GameServer
 				BeginTurn(room);
 		}
 
-		/// <summary>Everyone is ready: the next mover's turn starts with new seeds and a time-out.</summary>
+		/// <summary>Everyone is ready: the next mover's turn starts with new seeds and a time-out (the hunt ends when the boss fell).</summary>
 		static void BeginTurn(HuntingRoom room)
 		{
+			if (room.bossDown)
+			{
+				room.endSince = DateTime.UtcNow;
+				room.endParam = new Dictionary<string, object> { { "isWin", true }, { "isGiveUp", false } };
+				EndAll(room);
+				CheckEnded(room);
+				return;
+			}
 			HuntingRoom.Seat mover = room.seats[room.userMove];
 			if (room.turnDone || mover == null || !mover.inBattle || mover.midJoin)
 			{
@@ -403,6 +439,9 @@ namespace GameServer
 				room.userMove = next;
 				room.turnDone = false;
 			}
+			// While the team is down, the leader moves: the continue is his to buy.
+			if (room.gameOver && room.IndexOf(room.leader) >= 0)
+				room.userMove = room.IndexOf(room.leader);
 			// A new round once everyone has moved.
 			List<int> required = Required(room);
 			if (required.TrueForAll(id => room.seats[room.IndexOf(id)].moved))
@@ -468,8 +507,8 @@ namespace GameServer
 
 		/// <summary>
 		/// A player's stage end: its result comes from the HTTP stage end. The others send theirs
-		/// too (the boss died for all); the ones that do not are ended alike after a while, then
-		/// the room closes. A give up ends only that player's battle (he leaves; the others play on).
+		/// too; the ones that do not are ended alike after a while, then the room closes. A give
+		/// up ends only that player's battle (he leaves; the others play on).
 		/// </summary>
 		static void EndBattle(HuntingRoom room, int index, Dictionary<string, object> data)
 		{

@@ -113,6 +113,15 @@ namespace GameServer
 			return Json.Deserialize(Handlers.Dispatch("item", player.token, p).ToJson()) as Dictionary<string, object>;
 		}
 
+		/// <summary>Charges the player's continue of a hunt (config huntingContinueDiamond); the reply (sync, or error when short).</summary>
+		public static Dictionary<string, object> Continue(HuntingPlayer player)
+		{
+			Reply r = new Reply(Sessions.ByToken(player.token));
+			if (!Rewards.Spend(r, Rewards.CUR_DIAMOND, (int)Rewards.Config("huntingContinueDiamond", 0)))
+				r = Reply.Error(ErrorCode.CLIENT, "not enough diamonds");
+			return Json.Deserialize(r.ToJson()) as Dictionary<string, object>;
+		}
+
 		/// <summary>The number of maps of a boss stage (its HunterPortal map ids; 1 without portals).</summary>
 		public static int Maps(int stageID)
 		{

@@ -57,6 +57,8 @@ namespace GameServer
 		public Dictionary<string, object> lastAction;
 		public List<object> seed = new List<object>();
 		public bool gameOver;
+		/// <summary>The boss fell in the last turn: the hunt ends once everyone is ready.</summary>
+		public bool bossDown;
 		public readonly Dictionary<string, object> itemUse = new Dictionary<string, object>();
 		public int currentMap = 1;
 		/// <summary>"ready": waiting for every player's ready; "action": the mover's turn runs.</summary>
