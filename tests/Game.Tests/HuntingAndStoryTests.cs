@@ -172,14 +172,14 @@ namespace GameTests
 		}
 
 		/// <summary>Signs the current device in (as the hunting pages open) and opens the boss's lobby.</summary>
-		LobbyInfo SignInAndOpenLobby()
+		LobbyInfo SignInAndOpenLobby(int stage = BOSS_STAGE)
 		{
 			bool ready = false;
 			UIHuntingController.GetInstance().Connect(() => ready = true);
 			Pump(() => ready, "sign in and district");
 			// The boss chosen on the chapter page, the lobby the home page asks for, the team picked there.
 			UIHuntingController.Runtime runtime = UIHuntingController.GetRuntime();
-			runtime.currentHuntingData = runtime.huntingDatas.Single(x => x.stageId == BOSS_STAGE);
+			runtime.currentHuntingData = runtime.huntingDatas.Single(x => x.stageId == stage);
 			LobbyInfo lobby = null;
 			new HuntingAPI.GetLobby(runtime.currentHuntingData.stageData, info => lobby = info);
 			Pump(() => lobby != null, "lobby info");
@@ -356,11 +356,11 @@ namespace GameTests
 		}
 
 		/// <summary>A player alone in a new room starts its hunt (through the real loading scene) and gets the first turn.</summary>
-		TempSceneController_Hunter StartHunt()
+		TempSceneController_Hunter StartHunt(int stage = BOSS_STAGE)
 		{
 			Device a = NewPlayer("Hunter");
 			Use(a);
-			SignInAndOpenLobby();
+			SignInAndOpenLobby(stage);
 			CreateRoom(a, false);
 			Scenes.Register(); // the host's loading scene again, in place of the marker
 			UIHuntingController.GetInstance().StartBattle();
@@ -495,6 +495,40 @@ namespace GameTests
 			scene.monstersList[0].mHP = 0f;
 			scene.monstersList[0].Killed();
 			scene.GetFlick(Vector2.zero, 0f, 5f, false);
+			HuntingResultAsTheHud();
+		}
+
+		/// <summary>
+		/// The data set's second hunting boss has no guard: a new player's flicks into it (the physics engine
+		/// slides the hero up to it and stops it) bring it down in a few turns; the hunt ends with the result.
+		/// </summary>
+		[Fact]
+		public void SecondHuntingBoss_FallsToANewPlayersFlicks_AndTheHuntEnds()
+		{
+			TempSceneController_Hunter scene = StartHunt(902);
+			Monster boss = Assert.IsType<CommonBoss>(scene.monstersList[0]);
+			for (int flicks = 0; ; flicks++)
+			{
+				Pump(() =>
+				{
+					foreach (BattleObject o in scene.getAllActiveCoins())
+						o.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+					return !boss.surival || (scene.isSelfRound && scene.roundState == BattleProcess.RoundStates.HEROSTART && scene.canAction());
+				}, "the player's turn");
+				if (!boss.surival)
+					break;
+				Assert.True(flicks < 6, "the boss still stands after 6 flicks");
+				Heros hero = scene.heroesList[(int)scene.currentHeroID];
+				scene.GetFlick((Vector2)(boss.transform.position - hero.transform.position).normalized, 1f, 0.2f, false);
+				EngineLoop.Step();
+				// The physics engine: the hero slides up to the boss and stops touching it; both are told.
+				float touch = ((CircleCollider2D)boss.GetComponent<Collider2D>()).radius + ((CircleCollider2D)hero.GetComponent<Collider2D>()).radius;
+				hero.setPosition(boss.transform.position.x, boss.transform.position.y - touch);
+				hero.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+				hero.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(boss.GetComponent<Collider2D>(), hero.GetComponent<Collider2D>(), Vector2.zero));
+				boss.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(hero.GetComponent<Collider2D>(), boss.GetComponent<Collider2D>(), Vector2.zero));
+				Pump(() => scene.roundState != BattleProcess.RoundStates.HEROINACTION, "the flick's end");
+			}
 			HuntingResultAsTheHud();
 		}
 
