@@ -261,8 +261,11 @@ namespace GameTests
 				u.Row["diamond"] = 20;
 				SetStamina(u, 5, updated);
 			});
-			// The login's reminders: the data set's coming period stage starts; stamina is full 16 periods after its last count.
+			// The login's reminders: the data set's coming period stage starts; the running one (801) ends at its end date;
+			// stamina is full 16 periods after its last count.
 			Assert.NotNull(Reminder(StringDefine.NOTICE_SPECIAL_EVENT_START_TITLE));
+			UM_LocalNotification end801 = UM_NotificationController.instance.LocalNotifications.Single(n => n.Id == PlayerPrefs.GetInt("STAGE_801_END"));
+			Assert.InRange((end801.FireDate - UIStageData.Get(801).stageServerData.endDateTime).TotalSeconds, -2, 2);
 			Assert.InRange((Reminder(StringDefine.NOTICE_AP_FULL_TITLE).FireDate - updated.AddSeconds(16 * 300)).TotalSeconds, -2, 2);
 			UIPlayerInfo info = main.uIPlayerInfo;
 			Assert.Equal("1", info.levelLabel.text);

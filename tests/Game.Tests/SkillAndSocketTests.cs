@@ -329,6 +329,37 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void RectangleSkill_OfTheDataSet_TurnedByTheFinger_HitsWhatLiesInIt_AndNotWhatLiesBesideIt()
+		{
+			GS.DataSet.Load();
+			StartBattle((string)GS.DataSet.Find("skill", "skillID", 8)["param"]);
+			SuperSkills skill = hero.mSuperSkillControl;
+			// One monster 1 right of the hero, one 4 above it.
+			far.setPosition(8f, 10f);
+			skill.GainSP(skill.maxSP);
+			// The line (3 wide) is first aimed up, over the monster above.
+			Assert.True(ui.onClickHeroIcon(hero));
+			Assert.Contains(hero, far.lockMe);
+
+			// The finger goes down above the hero and is dragged round to its right: the line points right.
+			Camera camera = BattleFieldCamera.getInstance().battleFieldCamera;
+			Input.mousePosition = camera.WorldToScreenPoint(hero.transform.position + Vector3.up);
+			Input.SetMouseButton(0, true);
+			EngineLoop.Step();
+			Input.mousePosition = camera.WorldToScreenPoint(hero.transform.position + Vector3.right);
+			EngineLoop.Step();
+			Input.SetMouseButton(0, false);
+			EngineLoop.Step();
+			Assert.Contains(hero, near.lockMe);
+			Assert.DoesNotContain(hero, far.lockMe);
+
+			Assert.True(ui.onClickConfirmSkill());
+			RunUntilHeroStart();
+			Assert.Equal(4600f, (float)near.hP);
+			Assert.Equal(5000f, (float)far.hP);
+		}
+
+		[Fact]
 		public void SummonSkill_OfTheDataSet_IsMovedByTheFinger_AndConfirmedSummonsItsHelperWhereItWasPlaced()
 		{
 			GS.DataSet.Load();

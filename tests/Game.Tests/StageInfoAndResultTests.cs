@@ -419,4 +419,26 @@ public class StageInfoAndResultTests : IDisposable
 		Assert.Equal("UIBattleResult_Ranking_Popup", shown[0]);
 		Assert.Equal(new[] { "+150", "150", "1" }, ranking);
 	}
+
+	[Fact]
+	public void MiniGame_TheCampsButtonOpensTheMiniGameWorld_ItsStagePlays_AndTheWinGoesHomeWithoutTheResultPopups()
+	{
+		Login();
+		OpenMainScene();
+		Game.mainUIController.PageShow(MainUIController.MainUIPage.CAMP, true);
+		Pump(() => Game.mainUIController.currentCanvas is UICamp_MainUICanvas && !Game.mainUIController.fading, "the camp");
+		((UICamp_MainUICanvas)Game.mainUIController.currentCanvas).miniGameButton.button.onClick.Invoke();
+		Pump(() => Game.mainUIController.currentCanvas is UIChapterSelection_MainUICanvas && !Game.mainUIController.fading, "the mini game page");
+		Assert.Equal(Translate.T("WORLD_4_NAME"), Game.mainUIController.titleBar.mainTitle01_Text.text);
+		Game.mainUIController.currentCanvas.GetComponentInChildren<UIHome_Button>().button.onClick.Invoke();
+		Shown<UIStageInfo_PopUp>();
+		Press("BATTLE_START");
+		Pump(() => nextScene != null, "the stage start");
+		Assert.Equal(ScreenId.BATTLE_SCREEN, nextScene);
+		StageInfo stage = StageDataLoader.GetInstance().GetGameData().stageInfo;
+		Assert.Equal(World.WorldType.MINI_GAME, stage.worldType);
+		Assert.Empty(WinAndSkipThroughTheResult(() => Game.mainUIController.currentPage == MainUIController.MainUIPage.MAIN && !Game.mainUIController.fading));
+		lock (GS.Store.Lock)
+			Assert.Equal(3, Convert.ToInt32(Row(user, "stage", "stageID", stage.stageID)["rating"]));
+	}
 }
