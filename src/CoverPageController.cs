@@ -57,6 +57,8 @@ public class CoverPageController : UIController
 
 	void ShowCover()
 	{
+		// The texts the device holds (downloaded at an earlier start, else the shipped ones) before anything is shown.
+		ServerConnection.GetInstance().SetupText(true);
 		if (opening != null && PlayerPrefs.GetInt(OPENING_SEEN_KEY, 0) == 0)
 			PlayOpening();
 		else

@@ -107,7 +107,7 @@ public class PreDownload {
 		// Only this fixed set of bundled files is copied; the suffixed names pick the variant for
 		// the current server suffix.
 		StreamingAssetInfo[] resources = (from l in list
-		                                  where l.fileName == "dlc.dlc" || l.fileName == "onestore_licence.key.plist" ||
+		                                  where l.fileName == "dlc.dlc" || l.fileName == "onestore_licence.key.plist" || l.fileName == "text.json" ||
 		 l.fileName == "asset_bundle_2048_dxt" +  ServerConnection.GetInstance().GetSuffix() ||
 		 l.fileName == "asset_bundle_2048_pvr" +  ServerConnection.GetInstance().GetSuffix() ||
 		 l.fileName == "stage_prefab_2048_dxt" +  ServerConnection.GetInstance().GetSuffix() ||

@@ -170,6 +170,8 @@ namespace GameTests
 			Assert.True(cover.uICreateAccount.gameObject.activeSelf);
 			UIAlertPopup alert = UIController.getInstance().uIAlertPopup;
 			Assert.True(alert != null && alert.isShowing, "the wrong-name alert is shown");
+			// The texts shipped with the client are read before the first login.
+			Assert.Equal("This name cannot be used. Please choose another.", alert.messageText.text);
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType<ServerRequest>());
 			Assert.Equal(usersBefore, ServerUserCount());
 			Assert.False(ServerConnection.GetInstance().isRegister());

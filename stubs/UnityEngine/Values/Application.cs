@@ -21,13 +21,14 @@ namespace UnityEngine
 			}
 		}
 
-		// Read-only files shipped with the game: env GAME_STREAMING_ASSETS_PATH, default "<current dir>/StreamingAssets".
+		// Read-only files shipped with the game: env GAME_STREAMING_ASSETS_PATH, default "<program's folder>/StreamingAssets"
+		// (shipped beside the build, as Unity ships them).
 		public static string streamingAssetsPath
 		{
 			get
 			{
 				string path = Environment.GetEnvironmentVariable("GAME_STREAMING_ASSETS_PATH");
-				if (string.IsNullOrEmpty(path)) path = Path.Combine(Directory.GetCurrentDirectory(), "StreamingAssets");
+				if (string.IsNullOrEmpty(path)) path = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 				return Path.GetFullPath(path);
 			}
 		}
