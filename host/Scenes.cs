@@ -68,11 +68,13 @@ public static class Scenes
 		PrefabLayout.Parts(typeof(GachaController), "heroSlotList", 1);
 		PrefabLayout.Parts(typeof(GachaController), "nutBreakParticleList", 3);
 
-		// Hunting: the room options' ticks, and the lobby's four seats.
+		// Hunting: the room options' ticks, the lobby's four seats, and the battle HUD's four player
+		// slots (1P to 4P).
 		PrefabLayout.Parts(typeof(UIHuntingHome_Create_Popup), "tickImages", 2);
 		PrefabLayout.Parts(typeof(UIHuntingLobby_MainUICanvas), "memberName_Labels", 4);
 		PrefabLayout.Parts(typeof(UIHuntingLobby_MainUICanvas), "memberReady_GOs", 4);
 		PrefabLayout.Parts(typeof(UIHuntingLobby_MainUICanvas), "memberLeader_GOs", 4);
+		PrefabLayout.Parts(typeof(BattleUIController_Hunter), "huntingSlotIcons", 4);
 
 		// Battle result popups: the header and the panels each one plays.
 		PrefabLayout.Child(typeof(UIBattleResult_Loot_Popup), "header", typeof(UIBattleResult_HeaderWithStars));

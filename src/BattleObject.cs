@@ -291,6 +291,12 @@ public class BattleObject : CommonObject
         float beforeHp = hP;
         attackPoint = (int)Damage(attackPoint, isBlock ? (isCri ? DamageText.DamageType.CRITICAL_BLOCK : DamageText.DamageType.BLOCK) : (isCri ? DamageText.DamageType.CRITICAL : DamageText.DamageType.NORMAL), from.element, from, countCombo, false);
         AfterAttacked(from, attackPoint, beforeHp);
+        // A hero's hit on a monster and a monster's hit on a hero go to the hunting score, as a
+        // super skill's hit does.
+        if (from is Heros && this is Monster)
+            mBattleScene.hunterScore_onAttack(from as Heros, (int)attackPoint);
+        else if (from is Monster && this is Heros)
+            mBattleScene.hunterScore_onHurt(this as Heros, (int)attackPoint);
 
         return (int)attackPoint;
     }

@@ -14,7 +14,7 @@ public class BattleUIController_Hunter : BattleUIController
 	/// <summary>
 	/// The four player slots, 1P to 4P.
 	/// </summary>
-	public UIBattle_HuntingSlotIcon[] huntingSlotIcons = new UIBattle_HuntingSlotIcon[4];
+	public UIBattle_HuntingSlotIcon[] huntingSlotIcons;
 	public GameObject passButtonGO;
 	public Button passButton;
 	public GameObject timerGO;

@@ -18,7 +18,7 @@ namespace GameTests
 	/// <summary>
 	/// J16: the hunting lobby of two players against the server stand-in's hunting socket, driven
 	/// through UIHuntingController, TempSocket and HuntingAPI as the hunting pages call them.
-	/// J17: the shared random seeds, reserve heroes, the team's and the boss's fall and give up of TempSceneController_Hunter. J18: a story script played by
+	/// J17: the shared random seeds, reserve heroes, the team's and the boss's fall and give up of TempSceneController_Hunter, its HUD's slots and chat, its damage and hurt. J18: a story script played by
 	/// StoryDialogueHandler on the registered story scene.
 	/// </summary>
 	public class HuntingAndStoryTests : IDisposable
@@ -496,6 +496,50 @@ namespace GameTests
 			scene.monstersList[0].Killed();
 			scene.GetFlick(Vector2.zero, 0f, 5f, false);
 			HuntingResultAsTheHud();
+		}
+
+		/// <summary>
+		/// The hunting HUD's four slots (1P to 4P) show the seats: the player's own, highlighted in his
+		/// turn, the free seats empty. A tap on a slot opens the chat panel; a line sent comes back over
+		/// the socket into the sender's slot.
+		/// </summary>
+		[Fact]
+		public void HuntingHud_TheSlotsShowTheSeats_ATapOpensTheChat_ALineShowsInTheSendersSlot()
+		{
+			StartHunt();
+			BattleUIController_Hunter ui = BattleUIController_Hunter.instance;
+			UIBattle_HuntingSlotIcon[] slots = ui.huntingSlotIcons;
+			Assert.Equal(new[] { "1P", "2P", "3P", "4P" }, slots.Select((s, i) => i == 0 ? s.playerNumberLabel.text : s.emptyNumberLabel.text));
+			Assert.Equal(new[] { true, false, false, false }, slots.Select(s => s.mainGO.activeSelf));
+			Assert.Same(slots[0].playerNumberPanelSprites[0], slots[0].playerNumberPanelImage.sprite);
+			Assert.True(slots[0].animator.GetBool("isActivate"));
+
+			slots[1].OnClicked();
+			Assert.True(ui.chatPanelGO.activeSelf);
+			ui.chatInput.text = "Hello";
+			ui.onClickSendMessage();
+			Pump(() => slots[0].chatBubbleContainerRT.GetComponentInChildren<UIBattle_ChatBubble_Message>() != null, "the line in the slot");
+			Assert.Equal("Hello", slots[0].chatBubbleContainerRT.GetComponentInChildren<UIBattle_ChatBubble_Message>().messageLabel.text);
+		}
+
+		/// <summary>
+		/// A hero's hit on the boss (as a flick's attack deals it) is its player's damage, the boss's hit
+		/// on a hero his hurt: the hunting result carries their sums.
+		/// </summary>
+		[Fact]
+		public void HuntingScore_AHerosHitIsItsPlayersDamage_AMonstersHitOnAHeroHisHurt_InTheResult()
+		{
+			TempSceneController_Hunter scene = StartHunt();
+			Heros hero = scene.hunterHeroList[0][0];
+			Monster boss = scene.monstersList[0];
+			int damage = hero.ReportDoDamageOn(boss, hero, 1, true) + hero.ReportDoDamageOn(boss, hero, 1, false);
+			int hurt = boss.ReportDoDamageOn(hero, boss, 1, true);
+			Assert.True(damage > 0 && hurt > 0);
+			TeamFalls(scene);
+			scene.battleUIController.onClickGiveUpContinue();
+			HuntingResultAsTheHud();
+			ServerReturnResultData.HuntingPoint points = GlobalData.GetInstance().hunterMatchResultData.huntingPoint;
+			Assert.Equal(new[] { damage, hurt }, new[] { points.damage, points.hurt });
 		}
 
 		#endregion
