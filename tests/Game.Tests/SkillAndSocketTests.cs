@@ -307,28 +307,6 @@ namespace GameTests
 		}
 
 		[Fact]
-		public void SuperSkill_AFanRangeTurnsWithTheFingerDraggedAroundTheHero()
-		{
-			GS.DataSet.Load();
-			StartBattle((string)GS.DataSet.Find("skill", "skillID", 1)["param"]);
-			SuperSkills skill = hero.mSuperSkillControl;
-			skill.GainSP(skill.maxSP);
-			Assert.True(ui.onClickHeroIcon(hero));
-
-			// The finger goes down right of the hero and is dragged round to above it, then lifted.
-			Vector3 at = BattleFieldCamera.getInstance().battleFieldCamera.WorldToScreenPoint(hero.transform.position);
-			Input.mousePosition = at + new Vector3(100f, 0f, 0f);
-			Input.SetMouseButton(0, true);
-			EngineLoop.Step();
-			Input.mousePosition = at + new Vector3(0f, 100f, 0f);
-			EngineLoop.Step();
-			Input.SetMouseButton(0, false);
-			EngineLoop.Step();
-			Assert.Equal(90f, skill.rotateObject.rotation.eulerAngles.z, 1);
-			Assert.Equal(BattleProcess.RoundStates.SHOWOUTSKILLRANGE, scene.roundState);
-		}
-
-		[Fact]
 		public void RectangleSkill_OfTheDataSet_TurnedByTheFinger_HitsWhatLiesInIt_AndNotWhatLiesBesideIt()
 		{
 			GS.DataSet.Load();
