@@ -292,9 +292,13 @@ public class BattleObject : CommonObject
         attackPoint = (int)Damage(attackPoint, isBlock ? (isCri ? DamageText.DamageType.CRITICAL_BLOCK : DamageText.DamageType.BLOCK) : (isCri ? DamageText.DamageType.CRITICAL : DamageText.DamageType.NORMAL), from.element, from, countCombo, false);
         AfterAttacked(from, attackPoint, beforeHp);
         // A hero's hit on a monster and a monster's hit on a hero go to the hunting score, as a
-        // super skill's hit does.
+        // super skill's hit does; so does the kill of a hero's hit.
         if (from is Heros && this is Monster)
+        {
             mBattleScene.hunterScore_onAttack(from as Heros, (int)attackPoint);
+            if (beforeHp > 0f && hP <= 0f)
+                mBattleScene.hunterScore_kill(from as Heros, this as Monster);
+        }
         else if (from is Monster && this is Heros)
             mBattleScene.hunterScore_onHurt(this as Heros, (int)attackPoint);
 

@@ -187,7 +187,7 @@ public class BattleUIController : MonoBehaviour
 	/// <summary>
 	/// The SP gauge of the hero's icon, from 0 to 1.
 	/// </summary>
-	public void updateSp(Heros hero)
+	public virtual void updateSp(Heros hero)
 	{
 		if (hero == null || hero.mSuperSkillControl == null)
 			return;

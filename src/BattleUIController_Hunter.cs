@@ -61,12 +61,13 @@ public class BattleUIController_Hunter : BattleUIController
 	}
 
 	/// <summary>
-	/// Sets up the common battle UI in its hunting form, then the hunting parts.
+	/// Sets up the player slots, then the common battle UI in its hunting form (whose SP gauges reach
+	/// the slots), then the other hunting parts.
 	/// </summary>
 	public void setup(HunterGameData data)
 	{
-		setup(data, true);
 		setupHunterUI(data);
+		setup(data, true);
 		hidePass(false);
 		hideProgressText();
 		if (chatPanelGO != null)
@@ -140,6 +141,18 @@ public class BattleUIController_Hunter : BattleUIController
 			{
 				huntingSlotIcons[i].UpdateUserStatus(users[i]);
 			}
+		}
+	}
+
+	/// <summary>
+	/// The hero's SP also moves its seat's slot gauge (through the hunting scene).
+	/// </summary>
+	public override void updateSp(Heros hero)
+	{
+		base.updateSp(hero);
+		if (hero != null && hero.mSuperSkillControl != null && sceneController != null)
+		{
+			sceneController.UpdateSP(hero);
 		}
 	}
 

@@ -257,6 +257,9 @@ namespace GameTests
 				Assert.Equal(new[] { a.userId, b.userId }, battle.users.Where(u => u != null).Select(u => u.userID));
 				Assert.Equal(0, battle.userMove);
 				Assert.Equal(100, battle.seed.Count);
+				// No two heroes of the battle share an id: a turn's sync restores each seat's heroes by id.
+				List<int> heroIds = battle.users.Where(u => u != null).SelectMany(u => u.stageHero).Select(h => h.stageHeroID).ToList();
+				Assert.Equal(heroIds.Count, heroIds.Distinct().Count());
 			}
 			Assert.Equal(battleA.seed, battleB.seed);
 		}
@@ -530,6 +533,8 @@ namespace GameTests
 				Pump(() => scene.roundState != BattleProcess.RoundStates.HEROINACTION, "the flick's end");
 			}
 			HuntingResultAsTheHud();
+			// The hit that felled the boss (rarity 3) is the player's kill.
+			Assert.Equal(1, GlobalData.GetInstance().hunterMatchResultData.huntingPoint.kill);
 		}
 
 		/// <summary>
@@ -554,6 +559,18 @@ namespace GameTests
 			ui.onClickSendMessage();
 			Pump(() => slots[0].chatBubbleContainerRT.GetComponentInChildren<UIBattle_ChatBubble_Message>() != null, "the line in the slot");
 			Assert.Equal("Hello", slots[0].chatBubbleContainerRT.GetComponentInChildren<UIBattle_ChatBubble_Message>().messageLabel.text);
+		}
+
+		/// <summary>The slots' SP gauges follow their heroes' SP: empty for a new team, moving as the hero gains SP.</summary>
+		[Fact]
+		public void HuntingHud_ASlotsGaugeFollowsItsHerosSP()
+		{
+			TempSceneController_Hunter scene = StartHunt();
+			Heros hero = scene.heroesList[0];
+			RectTransform gauge = BattleUIController_Hunter.instance.huntingSlotIcons[0].spImage.rectTransform;
+			Assert.Equal(180f, gauge.localEulerAngles.z);
+			hero.GainSP((int)hero.mSuperSkillControl.maxSP / 2);
+			Pump(() => gauge.localEulerAngles.z == 90f, "the gauge half full");
 		}
 
 		/// <summary>

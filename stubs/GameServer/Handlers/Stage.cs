@@ -202,7 +202,7 @@ namespace GameServer
 			List<object> positions = P.List(data, "heroPos");
 			List<object> stageHeroes = new List<object>();
 			for (int i = 0; i < heroes.Count; i++)
-				stageHeroes.Add(BattleHero(user, heroes[i], i + 1, play.teamID, false, i < positions.Count ? positions[i] : null));
+				stageHeroes.Add(BattleHero(user, heroes[i], Store.NextId("stageHero"), play.teamID, false, i < positions.Count ? positions[i] : null));
 			d["stageHero"] = stageHeroes;
 
 			UserState partner = friendUserID != 0 && friendUserID != user.userID ? Store.Get(friendUserID) : null;
@@ -213,7 +213,7 @@ namespace GameServer
 				if (partnerHeroes.Count > 0)
 				{
 					int slot = heroes.Count;
-					Dictionary<string, object> friend = BattleHero(partner, partnerHeroes[0], slot + 1, friendTeamID, true, slot < positions.Count ? positions[slot] : null);
+					Dictionary<string, object> friend = BattleHero(partner, partnerHeroes[0], Store.NextId("stageHero"), friendTeamID, true, slot < positions.Count ? positions[slot] : null);
 					friend["userID"] = friendUserID;
 					friend["isFriend"] = user.Find("friend", "userID", friendUserID) != null ? 1 : 0;
 					friend["card"] = new List<object> { new Dictionary<string, object> { { "teamID", friendTeamID } } };
