@@ -108,7 +108,6 @@ public class SocketController : MonoBehaviour
 		connectCallback = callback;
 		WebSocket ws = new WebSocket(url);
 		socket = ws;
-		ws.OnOpen += (sender, e) => enqueue(SocketResultType.connected, "{}");
 		ws.OnMessage += (sender, e) => onMessage(e.Data);
 		ws.OnError += (sender, e) =>
 		{
@@ -131,7 +130,16 @@ public class SocketController : MonoBehaviour
 		};
 		// The library's own ConnectAsync/CloseAsync/SendAsync use delegate BeginInvoke, which .NET
 		// does not support: connecting and closing run on a task, sending is done in place (in order).
-		System.Threading.Tasks.Task.Run(() => ws.Connect());
+		// The open is told once Connect has returned: the library's open step also hands a message
+		// that came during OnOpen on through BeginInvoke, so nothing may be sent before it ends.
+		System.Threading.Tasks.Task.Run(() =>
+		{
+			ws.Connect();
+			if (ws.ReadyState == WebSocketState.Open)
+			{
+				enqueue(SocketResultType.connected, "{}");
+			}
+		});
 	}
 
 	/// <summary>
