@@ -150,7 +150,7 @@ public class BattleUIController_Hunter : BattleUIController
 	public override void updateSp(Heros hero)
 	{
 		base.updateSp(hero);
-		if (hero != null && hero.mSuperSkillControl != null && sceneController != null)
+		if (hero != null && hero.mSuperSkillControl != null)
 		{
 			sceneController.UpdateSP(hero);
 		}
