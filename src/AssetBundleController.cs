@@ -206,9 +206,12 @@ public class AssetBundleController : MonoBehaviour {
 						
 						if(DLCData.type == AssetType.ASSET_BUNDLE)
 							loadFromLocal = true;
-						else
+						else{
+							if(theCallback != null)
+								theCallback(true);
 							
 							return;
+						}
 
 					}else{
 
@@ -338,6 +341,7 @@ public class AssetBundleController : MonoBehaviour {
 				{
 					AssetBundleData theFailCase = (AssetBundleData)assetStack[assetPath];
 					theFailCase.retryTimes += 1;
+					assetStack[assetPath] = theFailCase;
 				}
 
 			}else if(assetStack.ContainsKey(assetPath))
@@ -479,7 +483,7 @@ public class AssetBundleController : MonoBehaviour {
 				if(errorAssetStack.Count > 0)
 				{
 					downloadAllCallback(false);
-					mDownloadAllCallback = downloadAllCallback;
+					mRetryDownloadAllCallback = downloadAllCallback;
 
 				}else{
 					
