@@ -839,8 +839,8 @@ public class BattleObject : CommonObject
     }
 
     /// <summary>
-    /// Which marker set gets hidden depends on lockStatus2. The team branch assumes its markers
-    /// already exist.
+    /// Which marker set gets hidden depends on lockStatus2. Either branch skips markers that do not
+    /// exist.
     /// </summary>
     protected void RemoveAim()
     {
@@ -860,8 +860,11 @@ public class BattleObject : CommonObject
         }
         else
         {
-            aim_team.gameObject.SetActive(false);
-            aim2_team.gameObject.SetActive(false);
+            if (aim_team != null && aim2_team != null)
+            {
+                aim_team.gameObject.SetActive(false);
+                aim2_team.gameObject.SetActive(false);
+            }
             lockStatus2 = false;
         }
     }
