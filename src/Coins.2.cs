@@ -104,6 +104,10 @@ public abstract partial class Coins : BattleObject
                     {
                         aaHealExtraDamageValue = (healingValue - shortage) * percent;
                     }
+                    else
+                    {
+                        aaHealExtraDamageValue = 0f;
+                    }
                     // The stored overflow is spent by the follow-up attack started here, and
                     // ReportDoDamageOn reads aaHealExtraDamageValue.
                     StartCoroutine((this as Heros).tempAttackAnimator.Gogogo(this, (this as Heros).getTargetInRange()));
@@ -248,6 +252,7 @@ public abstract partial class Coins : BattleObject
                     healPeople = heroCount;
                 }
                 var healHeroArray = new float[heroCount];
+                var healed = new bool[heroCount];
                 for (var i = 0; i < healHeroArray.Length; i++) 
                     healHeroArray[i] = heroList[i].mHP;
 
@@ -266,23 +271,24 @@ public abstract partial class Coins : BattleObject
                     }
                 }
                 
-                // Heroes are matched back by equal HP. The n <= j test limits a match to heroes at
-                // or before slot j, which decides who is healed when several heroes share an HP
-                // value.
+                // Heroes are matched back by equal HP. Each hero is healed at most once, so when
+                // several heroes share an HP value the first unhealed one in list order is chosen.
                 for (int j = 0; j < healPeople; j++)
                 {
                     for (int n = 0; n < healHeroArray.Length; n++)
                     {
                         if (healHeroArray[j] == heroList[n].mHP)
                         {
-                            if (n <= j)
+                            if (!healed[n])
                             {
+                                healed[n] = true;
                                 // The heal is the sum of the two recover values scaled by a
                                 // percentage. For example, recover values of 40 and 60 with
                                 // healPerByHp 50 heal 50.
                                 var healHp = ((heroList[n] as Coins).recover + this.recover) * (healPerByHp / 100f);
                                 attackEffectController.PlayEffect("EffectsFX/Prefabs/BattleAttack/SuperSkillAttack/Circle/SkillLightAssign_Recovery", 1.5f, heroList[n].transform);
                                 heroList[n].Heal(healHp);
+                                break;
                             }
                         }
                     }
