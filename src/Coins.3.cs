@@ -42,7 +42,7 @@ public abstract partial class Coins : BattleObject {
 					if (checkCanApplyPassive(this, statusCountdict))
 					{
 						float perbuff = JsonParse<float>(statusCountdict.ContainsKey("param") ? statusCountdict["param"] : (object)1);
-						if ((target as Monster).statusList.Count > 0)
+						if (target is Monster && (target as Monster).statusList.Count > 0)
 						{
 							// Adds perbuff once for each status on the target, so three statuses
 							// with perbuff 0.1 add 0.3.
@@ -411,16 +411,15 @@ public abstract partial class Coins : BattleObject {
 
 				for (int i = 0; i < monsterChainList.Count; i++)
 				{
-					mtarget = monsterChainList[i];
-					if (!passiveMonsterChainList.Contains(mtarget))
+					if (!passiveMonsterChainList.Contains(monsterChainList[i]))
 					{
+						mtarget = monsterChainList[i];
 						break;
 					}
 				}
-				// The count comparison ensures mtarget is a unit not yet hit. If every unit in
-				// range were already in the list, the loop above would leave mtarget on an already
-				// hit unit.
-				if (passiveMonsterChainList.Count < 4 && monsterChainList.Count != passiveMonsterChainList.Count)
+				// mtarget is set only to a unit not yet hit. If every unit in range is already in
+				// the list, or none is in range, mtarget stays null.
+				if (passiveMonsterChainList.Count < 4 && mtarget != null)
 				{
 					// Each hop deals the incoming damage times atk, then passes that result times
 					// buffDownNext to the next hop. With damge 100, atk 0.5 and buffDownNext 0.8,
