@@ -708,7 +708,8 @@ public abstract partial class Coins : BattleObject
         // list.
         statusList.Clear();
 
-        HpBar.UpdateCoinStatus(statusList);
+        if (HpBar != null)
+            HpBar.UpdateCoinStatus(statusList);
     }
 
     #region BIND
