@@ -261,7 +261,7 @@ public abstract partial class Coins : BattleObject
 
         }
 
-        if (Vector2.Distance(fromPos, transform.position) > distance)
+        if (Vector2.Distance(fromPos, transform.position) < distance)
             transform.position = toPos;
         updateZ();
 
@@ -711,6 +711,7 @@ public abstract partial class Coins : BattleObject
         mRoundPassiveBuffCriticalChance = data.cf50;
         mRoundPassiveBuffCriticalDamage = data.cf51;
 
+        mRoundPassiveBuffDamageReduce.Clear();
         foreach (float f in data.cfList2)
         {
             mRoundPassiveBuffDamageReduce.Add(f);
