@@ -1250,7 +1250,7 @@ public class CommonBoss : Monster
         return objectInRangeList;
     }
 
-    protected void damageHero(List<BattleObject> targetList, float damage, float fixHeroHp = 0, float fixMonsterHp = 0)
+    protected void damageHero(List<BattleObject> targetList, float damage, float fixHeroHp = -1, float fixMonsterHp = -1)
     {
         AudioController.Play("Sounds/SFX Master/ogg/GamePlay/Special Skills/000 General Boss Parameters/boss_skill_bullet_hurt");
         for (var i = 0; i < targetList.Count; i++)
@@ -4393,8 +4393,8 @@ public class CommonBoss : Monster
         theAngle = data.fList1[0];
         curPosIndex = (int)data.fList1[1];
         shapeID = (int)data.fList1[2];
-        skillRange.rotation = Quaternion.Euler(new Vector3(0, 0, theAngle));
-        skillRange.gameObject.SetActive(charging_HunterSkill);
+        skillRange2.rotation = Quaternion.Euler(new Vector3(0, 0, theAngle));
+        skillRange2.gameObject.SetActive(charging_HunterSkill);
     }
 
     #endregion
