@@ -56,6 +56,10 @@ public class DialoguePrefabScript : MonoBehaviour {
 		{
 			if (startClip != null)
 			{
+				if (anim.GetClip (startClip.name) == null)
+				{
+					anim.AddClip (startClip, startClip.name);
+				}
 				anim.clip = anim.GetClip (startClip.name);
             }
             anim.Play ();
