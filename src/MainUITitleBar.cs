@@ -106,12 +106,13 @@ public class MainUITitleBar : iMono
 
 		// The previous custom button is destroyed before a new setting is applied, so only one
 		// stays attached.
-		if (customActionButton != null)
+		if (customActionButton != null && customActionButton != setting.customActionButton)
 		{
 			customActionButton.Destroy(() =>
 			{
 			});
 		}
+		customActionButton = null;
 
 		if (setting.haveActionButton)
 		{
