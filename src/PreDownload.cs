@@ -90,11 +90,8 @@ public class PreDownload {
 		bool checkVersion = PlayerPrefs.GetString ("clientVersionStreamingAsset", string.Empty) == ServerConnection.bundleVersion;
 
 		if (!checkDlcFile || !checkVersion ) {
-			// The version is saved before copying starts, so a copy that fails partway is not
-			// retried on the next start unless the dlc file is still missing.
-			PlayerPrefs.SetString ("clientVersionStreamingAsset", ServerConnection.bundleVersion);
-			PlayerPrefs.Save ();
-
+			// The version is saved only after every file has been read and written, so a copy that
+			// fails partway is retried on the next start.
 			mono.StartCoroutine (ProcressStreamingAssets(onAfterCopy));
 		} else {
 			onAfterCopy ();
@@ -118,6 +115,7 @@ public class PreDownload {
 
 		List<DlcSyncData> dlcSyncDataList = new List<DlcSyncData> ();
 		List<CacheFile> copyFiles = new List<CacheFile> ();
+		bool allRead = true;
 
 		foreach(StreamingAssetInfo streamingAssetInfo in resources ) {
 			Debug.Log (Application.persistentDataPath + " abc " + DB.GetInstance ().getMd5Sum (streamingAssetInfo.fileName));
@@ -137,6 +135,8 @@ public class PreDownload {
 					cacheFile.SetBytes (www.bytes);
 
 					dlcSyncDataList.Add (cacheFile.dlcSyncData);
+				} else {
+					allRead = false;
 				}
 			}
 		}
@@ -196,6 +196,11 @@ public class PreDownload {
 			yield return new WaitForEndOfFrame ();
 
 			
+		}
+
+		if (allRead) {
+			PlayerPrefs.SetString ("clientVersionStreamingAsset", ServerConnection.bundleVersion);
+			PlayerPrefs.Save ();
 		}
 
 		// Runs even when nothing was copied or every read failed.
