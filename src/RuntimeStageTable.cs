@@ -24,9 +24,9 @@ public class RuntimeStageTable : RuntimeDBTable<UIStageData> {
     {
         if (datas == null) return;
 
-        // Null entries are not skipped here, unlike in DataUpdate.
+        // Null entries are skipped here, as in DataUpdate.
         foreach (var data in datas)
-            newStageIDs.Add(data.stageID);
+            if (data != null) newStageIDs.Add(data.stageID);
         
         DataUpdate(datas);
     }
