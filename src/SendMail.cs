@@ -7,7 +7,7 @@ public class SendMail {
 	{
 		string userID = GlobalData.GetInstance().playerProfile.userId.ToString();
 		string escapedURL = MyEscapeURL("[Bug Report] from " + GlobalData.GetInstance().playerProfile.userId.ToString());
-		string escapedBody = MyEscapeURL("Your Message Here" + 
+		string escapedBody = MyEscapeURL(message + 
 		                                 "\n\n\n\n" + "________" + 
 		                                 "\n\n" + "Please Do Not Modify This" + 
 		                                 "\n\n" + "Model: " + SystemInfo.deviceModel + 

@@ -272,10 +272,10 @@ namespace GameTests
 			TextWriter console = Console.Out;
 			StringWriter log = new StringWriter();
 			Console.SetOut(log);
-			try { SendMail.EmailUs("ignored", "/tmp/a b.log"); }
+			try { SendMail.EmailUs("The shop froze", "/tmp/a b.log"); }
 			finally { Console.SetOut(console); }
 			string url = log.ToString().Split('\n').Single(l => l.Contains("Application.OpenURL: ")).Trim();
-			Assert.StartsWith("Application.OpenURL: mailto:" + SendMail.receiver + "?subject=%5bBug%20Report%5d%20from%207&body=Your%20Message%20Here%0a", url);
+			Assert.StartsWith("Application.OpenURL: mailto:" + SendMail.receiver + "?subject=%5bBug%20Report%5d%20from%207&body=The%20shop%20froze%0a", url);
 			Assert.Contains("%0a%0auserID%3a%207%0a", url);
 			Assert.EndsWith("&Attachment=%2ftmp%2fa%20b.log", url);
 			Assert.DoesNotContain("+", url);
