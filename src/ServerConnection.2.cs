@@ -535,6 +535,10 @@ public partial class ServerConnection : MonoBehaviour {
 					
 					e.arguments["result"] = result;
 					EventManager.GetInstance ().dispatchEvent (e);
+				} else {
+					ServerEvent e = new ServerEvent(ServerEvent.FRIEND_SEARCH, ServerEvent.ServerResultCode.ERROR);
+					e.error = ErrorHandler.ErrorHandling (1002);
+					EventManager.GetInstance ().dispatchEvent (e);
 				}
 			} else {
 				ServerEvent e = new ServerEvent(ServerEvent.FRIEND_SEARCH, ServerEvent.ServerResultCode.ERROR);
