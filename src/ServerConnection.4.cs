@@ -554,13 +554,20 @@ public partial class ServerConnection : MonoBehaviour
 			return;
 		}
 		
-		// A reply with neither an error nor a result dispatches no event at all, so a listener
-		// waiting on RANKING_SYNC gets no answer in that case.
+		// A reply with neither an error nor a result is reported as a processing error, so a
+		// listener waiting on RANKING_SYNC always gets an answer.
 		if (tData.result != null)
 		{
 			ServerEvent tRankingSyncEvent = new ServerEvent (ServerEvent.RANKING_SYNC, ServerEvent.ServerResultCode.SUCCESS, null);
 			DestroyRequest (request);
 			EventManager.GetInstance().dispatchEvent (tRankingSyncEvent);
+		}
+		else
+		{
+			ServerEvent tRankingSyncEvent = new ServerEvent (ServerEvent.RANKING_SYNC, ServerEvent.ServerResultCode.ERROR, null);
+			tRankingSyncEvent.error = ErrorHandler.ErrorHandling(GameStringCode.ERROR_PROCESSING_ERROR);
+			EventManager.GetInstance().dispatchEvent (tRankingSyncEvent);
+			return;
 		}
 	}
 
