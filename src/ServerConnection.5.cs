@@ -302,7 +302,7 @@ public partial class ServerConnection : MonoBehaviour
             return false;
         }
         else
-            return false;
+            return true;
     }
 
     /// <summary>
@@ -359,13 +359,10 @@ public partial class ServerConnection : MonoBehaviour
             {
                 Destroy(mRequest);
             }
-            else
-            {
-                mRequest = request;
-                // The request URL is the current server base plus ext, for example "item" or
-                // "exchange". The request stays in mRequest until DestroyRequest clears it.
-                StartCoroutine(request.SubmitRequest(mCurrentServer + ext, wwwForm, headers, checkServerStatus));
-            }
+            mRequest = request;
+            // The request URL is the current server base plus ext, for example "item" or
+            // "exchange". The request stays in mRequest until DestroyRequest clears it.
+            StartCoroutine(request.SubmitRequest(mCurrentServer + ext, wwwForm, headers, checkServerStatus));
         }
     }
 
@@ -395,7 +392,7 @@ public partial class ServerConnection : MonoBehaviour
             {
                 if (jData.error != null)
                 {
-                    if (!string.IsNullOrEmpty(jData.error.message) || jData.error.message != string.Empty)
+                    if (!string.IsNullOrEmpty(jData.error.message))
                     {
                         // An error with a message but code 0 would pass the handlers' "code != 0"
                         // test as success, so it is forced to CLIENT_ERROR.
@@ -429,7 +426,7 @@ public partial class ServerConnection : MonoBehaviour
 
         // The undecodable text is embedded in the message, and code 2003 matches the empty-reply
         // case above.
-        jsonData = UnityEngine.JsonUtility.FromJson<ServerReturnData>("{\"error\":{\"message\":\"Parsing error. ===> " + source + " \", \"code\":" + 2003 + "}}");
+        jsonData = UnityEngine.JsonUtility.FromJson<ServerReturnData>("{\"error\":{\"message\":" + Json.Serialize("Parsing error. ===> " + source + " ") + ", \"code\":" + 2003 + "}}");
         return jsonData;
     }
 
