@@ -572,7 +572,7 @@ public class StoryDialogueHandler : UIController
 		// An id with no casual data plays the line without a portrait.
 		int characterId = (int)data.charID;
 
-		if (mCharacterCasualData.ContainsKey(characterId))
+		if (mCharacterCasualData.ContainsKey(characterId) && characterList.ContainsKey(characterId))
 		{
 			dialogueUIScript.Play(ReportScriptDone, characterId, data.charName, data.content, characterList[characterId], new Vector3(mCharacterCasualData[characterId].DialoguePosition.x, mCharacterCasualData[characterId].DialoguePosition.y, 0f));
 		}
