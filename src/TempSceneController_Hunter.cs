@@ -780,7 +780,7 @@ public class TempSceneController_Hunter : TempSceneController
 			dict.Add("hero", getHeroSyncData());
 			dict.Add("monster", getMonsterSyncData());
 			dict.Add("props", getPropsSyncData());
-			dict.Add("bomb", getBombSyncData());
+			dict.Add("bombs", getBombSyncData());
 			syncData.Add(key, dict);
 			if (key == "sync_beforeUseSkillEnd")
 			{
@@ -935,11 +935,12 @@ public class TempSceneController_Hunter : TempSceneController
 				if (dict.ContainsKey("hero"))
 				{
 					List<object> list = dict["hero"] as List<object>;
-					for (int i = 0; i < list.Count && i < mHeroesList.Count; i++)
+					int heroEntry = 0;
+					for (int i = 0; heroEntry < list.Count && i < mHeroesList.Count; i++)
 					{
 						if (mHeroesList[i] != null)
 						{
-							Dictionary<string, object> _dict = list[i] as Dictionary<string, object>;
+							Dictionary<string, object> _dict = list[heroEntry++] as Dictionary<string, object>;
 							Vector2 pos = new Vector2(Convert.ToSingle(_dict["posX"]), Convert.ToSingle(_dict["posY"]));
 							int hit = (int)_dict["hit"];
 							int sp = (int)_dict["sp"];
@@ -975,9 +976,9 @@ public class TempSceneController_Hunter : TempSceneController
 						}
 					}
 				}
-				if (dict.ContainsKey("bomb"))
+				if (dict.ContainsKey("bombs"))
 				{
-					List<object> list = dict["bomb"] as List<object>;
+					List<object> list = dict["bombs"] as List<object>;
 					for (int i = 0; i < list.Count && i < mBombList.Count; i++)
 					{
 						if (mBombList[i] != null)
