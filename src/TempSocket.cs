@@ -161,7 +161,7 @@ public class TempSocket : MonoBehaviour
 		string errorMessage = string.Empty;
 		if( dicData.ContainsKey ("code") )
 		{
-			errorCode = (int)dicData ["code"];
+			errorCode = Convert.ToInt32(dicData ["code"]);
 		}
 		if( dicData.ContainsKey("message") )
 		{
