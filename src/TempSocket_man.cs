@@ -148,7 +148,7 @@ public class TempSocket_man : MonoBehaviour {
 		List<object> huntingBossList = (List<object>)dicData["huntingBoss"];
         dicData = (Dictionary<string, object>)huntingBossList[0];
 
-        int stageID = (int)dicData["stageID"];
+        int stageID = System.Convert.ToInt32(dicData["stageID"]);
 
         getLobby(stageID);
     }
