@@ -78,7 +78,7 @@ public class UIAchievementList_ListViewData : ListViewData
     {
         get
         {
-            if (__rewardUserAsset == null)
+            if (__rewardUserAsset == null && achievementData.reward != null && achievementData.reward.Count > 0)
             {
                 // Only the first reward entry is shown as the row's reward icon. Any title reward
                 // is picked out separately in the constructor.
@@ -88,9 +88,9 @@ public class UIAchievementList_ListViewData : ListViewData
         }
     }
 
-    public bool shouldQuantityText => rewardUserAsset.haveQuantity && rewardUserAsset.quantity > 0;
+    public bool shouldQuantityText => rewardUserAsset != null && rewardUserAsset.haveQuantity && rewardUserAsset.quantity > 0;
 
-    public string rewardAmountText => rewardUserAsset.quantityText;
+    public string rewardAmountText => rewardUserAsset != null ? rewardUserAsset.quantityText : string.Empty;
 
     public SlotIconData slotIconData
     {
