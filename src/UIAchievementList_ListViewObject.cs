@@ -47,6 +47,7 @@ public class UIAchievementList_ListViewObject : ListViewObject
     {
         data = (UIAchievementList_ListViewData)listViewData;
         title_Label.text = data.titleText;
+        type_Label.text = data.typeText;
         content_Label.text = data.descriptionText;
         subPanel_L1_Label.text = data.subPanelLeftText;
         subPanel_L2_Label.text = data.progressText;

@@ -108,6 +108,7 @@ namespace GameTests
 			UIAchievementList_ListViewObject first = rows.Single(r => r.achievementPopupData.achievementID == 1);
 			Assert.True(first.claimButtonContainer_T.gameObject.activeSelf);
 			Assert.True(first.amountPanel_GO.activeSelf);
+			Assert.Equal(UIResource.getAchievementTypeString(first.achievementPopupData.group), first.type_Label.text);
 			long coins = GlobalData.GetInstance().playerProfile.coin;
 
 			first.OnClickGet();
