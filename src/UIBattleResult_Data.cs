@@ -30,7 +30,7 @@ public class UIBattleResult_Data {
 	/// <summary>
 	/// Tutorial chapters never play a stage story, even if the server sends one.
 	/// </summary>
-	public 	bool							haveStageStory	{ get { return !string.IsNullOrEmpty(stageStory) && chapterInfo.worldType != World.WorldType.TUTORIAL; } }
+	public 	bool							haveStageStory	{ get { return !string.IsNullOrEmpty(stageStory) && (chapterInfo == null || chapterInfo.worldType != World.WorldType.TUTORIAL); } }
 
 	public 	Flow								flow {
 		get {
