@@ -173,21 +173,21 @@ public class UIChapterData
 
     public System.DateTime startDate {
     	get {
-    		// With stages present this reads the first available stage; if none is available,
-    		// availableStage is null. With no stages, the current time is used.
-    		return stageDatas != null && stageDatas.Count > 0 ? availableStage.startDate : TimerController.getInstance().getCurrentTime();
+    		// With stages present this reads the first available stage; with no stages, or none
+    		// available, the current time is used.
+    		return stageDatas != null && stageDatas.Count > 0 && availableStage != null ? availableStage.startDate : TimerController.getInstance().getCurrentTime();
     	}
     }
 
     public System.DateTime endDate {
     	get {
-    		return stageDatas != null && stageDatas.Count > 0 ? availableStage.endDate : TimerController.getInstance().getCurrentTime();
+    		return stageDatas != null && stageDatas.Count > 0 && availableStage != null ? availableStage.endDate : TimerController.getInstance().getCurrentTime();
     	}
     }
 
     public bool haveTimeLimit {
     	get {
-    		return stageDatas != null && stageDatas.Count > 0 ? availableStage.haveTimeLimit : false;
+    		return stageDatas != null && stageDatas.Count > 0 && availableStage != null ? availableStage.haveTimeLimit : false;
     	}
     }
 
