@@ -574,10 +574,10 @@ public class UIHeroData
 	}
 	public float expProgress {
 		get {
-			// Divides the current level's threshold by the next one, not the hero's own exp. At
-			// max level both are equal, so this gives 1. If the next threshold is 0, float
-			// division yields NaN or infinity rather than throwing.
-			return ((float)currentBaseExp / (float)currentMaxExp);
+			// Divides the hero's exp gained within the current level by that level's span. At
+			// max level this gives 1. If the span is 0, float division yields NaN or infinity
+			// rather than throwing.
+			return isMaxLevel ? 1f : ((float)(currentExp - currentBaseExp) / (float)(currentMaxExp - currentBaseExp));
 		}
 	}
 	private void InitExpData () {
@@ -633,12 +633,14 @@ public class UIHeroData
 	}
 
 	/// <summary>
-	/// This writes equipment, then appends to equips. Calling BaseSetup resets isInitedSkillData,
+	/// This writes equipment, then rebuilds equips from the held items. Calling BaseSetup resets isInitedSkillData,
 	/// so the next read of equipments rebuilds _equipments from equips. Any unsent local selection
 	/// in _equipments is then replaced by what equips holds.
 	/// </summary>
 	private void RefreshEquipment() {
 		heroServerData.equipment = new List<EquipBagSyncData>();
+		if (!isInitedSkillData) InitSkillData();
+		if (heroServerData.equips != null) heroServerData.equips.Clear();
 		if (haveEquipment1) heroServerData.equips.Add(equipment1.equipmentServerData);
 		if (haveEquipment2) heroServerData.equips.Add(equipment2.equipmentServerData);
 		BaseSetup(heroServerData);
@@ -654,7 +656,7 @@ public class UIHeroData
 	/// once two are held. It returns false only when nothing changed.
 	/// </summary>
 	public bool SelectOrDeselectEquipment(UIEquipmentData equipmentData) {
-		if (_equipments.Exists(x => x.bagID == equipmentData.bagID)) {
+		if (equipments.Exists(x => x.bagID == equipmentData.bagID)) {
 			// 既に装備中の場合は装備から外す
 			_equipments.RemoveAll(x => x.bagID == equipmentData.bagID);
 			RefreshEquipment();

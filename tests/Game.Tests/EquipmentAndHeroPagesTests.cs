@@ -415,6 +415,9 @@ namespace GameTests
 			Assert.Equal(GS.P.Int(ServerRow("bag", "bagID", target), "exp"), hero.exp);
 			Assert.Equal(800, GlobalData.GetInstance().playerProfile.coin);
 			Assert.Equal(hero.level.ToString(), page.heroLevelFrom_Label.text);
+			// The bar shows the part of the level's exp the hero holds.
+			int levelExp = DB.GetInstance().heroExp(hero.cardID, hero.level);
+			Assert.Equal((hero.exp - levelExp) / (float)(DB.GetInstance().heroExp(hero.cardID, hero.level + 1) - levelExp), page.levelControl.progressImage.fillAmount, 3);
 			Assert.Empty(Cells(page));
 			Assert.Equal("0", page.cost_Label.text);
 			Assert.All(page.selectHeroesContainer_RTs, rt => Assert.Null(rt.GetComponentInChildren<SlotIcon>().data));
