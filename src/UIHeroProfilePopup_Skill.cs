@@ -107,7 +107,7 @@ public class UIHeroProfilePopup_Skill : iMono
            () =>
            {
                EventSystemManager.RemovePopupHold(this, "DISMISS");
-               Destroy(null);
+               Destroy(gameObject);
 
                 isBusy = false;
             }, EaseType.linear);
