@@ -53,9 +53,9 @@ public class UIHeroUpgrade_GridViewObject : GridViewObject
         if (!data.heroData.IsMatchFilter(SortAndFilter.GetSavedFiltering(SortAndFilter.Type.HERO_UPGRADE)))
             visibleType = SlotIcon.VisibleType.DIM;
 
-        // Already-selected heroes, and every hero once the limit is reached, are drawn dark; this
+        // Once the limit is reached, heroes not yet selected are drawn dark; this
         // overrides the dim look from the filter.
-        if (isOkToSelect || data.IsMaxSelection.Invoke())
+        if (!isOkToSelect && data.IsMaxSelection.Invoke())
             visibleType = SlotIcon.VisibleType.DARK;
 
         slotIcon.Setup(new SlotIconData(data.heroData, true, true)
