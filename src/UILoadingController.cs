@@ -153,12 +153,16 @@ public class UILoadingController : UIController {
 			// this cast.
 			string nameScript = ((StorySceneParam)sceneParam.paramsToNextScene).scriptName;
 
-			// With an empty script name nothing is queued and no callback runs, so the loading
-			// screen never moves on.
+			// With an empty script name no script is queued and the download starts directly
+			// through finishedDLStory.
 			if(nameScript != string.Empty)
 			{
 				AssetBundleController.GetInstance().LoadJSAsset(nameScript, 0, 
 				                                                new AssetBundleController.AssetBundleCallback(finishedDLStory), true, false);				
+			}
+			else
+			{
+				finishedDLStory(true);
 			}
 		}
 		else if(nextScene == ScreenId.PRACTICE_MODE)
