@@ -177,9 +177,9 @@ public class UIPlayerInfo : MonoBehaviour {
 	}
 
 	public void AddAPBar(int startAP, int endAP) {
-		// Integer division happens before the float conversion, so a maximum stamina of 50 gives a
-		// unit of 0 and 250 gives 2.
-		float unit = (int)GlobalData.GetInstance().playerProfile.maxStamina / 100;
+		// One stamina point as a fraction of the full bar, e.g. a maximum stamina of 50 gives a
+		// unit of 0.02.
+		float unit = 1f / GlobalData.GetInstance().playerProfile.maxStamina;
 
 		float start = unit * startAP;
 		float end = unit * endAP;
@@ -190,17 +190,17 @@ public class UIPlayerInfo : MonoBehaviour {
 		mEndAPValue = end;
 
 		if (mIsUpdatingAPBar) {
-			// These calls pass new enumerator instances, which are not the running coroutines, so
-			// they stop nothing.
-			StopCoroutine(AddAPBarPerFrame());
-			StopCoroutine(DeduceAPBarPerFrame());
+			// The bar coroutines are started by name so these string-based calls stop the running
+			// animation.
+			StopCoroutine("AddAPBarPerFrame");
+			StopCoroutine("DeduceAPBarPerFrame");
 		}
 
-		StartCoroutine(AddAPBarPerFrame());
+		StartCoroutine("AddAPBarPerFrame");
 	}
 
 	public void DeduceAPBar(int startAP, int endAP) {
-		float unit = (int)GlobalData.GetInstance().playerProfile.maxStamina / 100;
+		float unit = 1f / GlobalData.GetInstance().playerProfile.maxStamina;
 
 		float start = unit * startAP;
 		float end = unit * endAP;
@@ -209,20 +209,20 @@ public class UIPlayerInfo : MonoBehaviour {
 		mEndAPValue = end;
 
 		if (mIsUpdatingAPBar) {
-			StopCoroutine(AddAPBarPerFrame());
-			StopCoroutine(DeduceAPBarPerFrame());
+			StopCoroutine("AddAPBarPerFrame");
+			StopCoroutine("DeduceAPBarPerFrame");
 		}
 
-		StartCoroutine(DeduceAPBarPerFrame());
+		StartCoroutine("DeduceAPBarPerFrame");
 	}
 
 	public IEnumerator AddAPBarPerFrame() {
 		mIsUpdatingAPBar = true;
 
-		while (mMovingValue <= mEndAPValue) {
-			mMovingValue -= Time.deltaTime;
+		while (mMovingValue < mEndAPValue) {
+			mMovingValue += Time.deltaTime;
 
-			if (mMovingValue < mEndAPValue) {
+			if (mMovingValue > mEndAPValue) {
 				mMovingValue = mEndAPValue;
 			}
 
@@ -237,7 +237,7 @@ public class UIPlayerInfo : MonoBehaviour {
 	public IEnumerator DeduceAPBarPerFrame() {
 		mIsUpdatingAPBar = true;
 
-		while (mMovingValue >= mEndAPValue) {
+		while (mMovingValue > mEndAPValue) {
 			mMovingValue -= Time.deltaTime;
 
 			if (mMovingValue < mEndAPValue) {
