@@ -28,6 +28,7 @@ public class UIStageInfo_PopUp_SingleTeamPanel : iMono
 	/// </summary>
 	public void Setup(UIStageData stageData, UITeamData teamData, UIFriendData friendData)
 	{
+		this.stageData = stageData;
 		// Slots 0 to 3 hold the player's heroes; an empty position shows an empty icon.
 		for (var i = 0; i < 4; ++i)
 		{
