@@ -84,11 +84,14 @@ public class UITeamCollectionData  {
 	}
 
 	/// <summary>
-	/// This swaps in the snapshot list itself, so later edits also change orignalTeams and
-	/// IsChanged then reports no change.
+	/// This rebuilds teams from the same server teams as the snapshot, so later edits do not
+	/// change orignalTeams.
 	/// </summary>
 	public void Revert () {
-		teams = orignalTeams;
+		teams = new List<UITeamData> ();
+		foreach (Team teamServerData in teamServerDatas) {
+			teams.Add (new UITeamData (teamServerData));
+		}
 	}
 
 }
