@@ -33,7 +33,7 @@ namespace UIValue
 			return currentAp.apVal >= apVal;
 		}
 
-		public string ToString()
+		public override string ToString()
 		{
 			return Translate.T("UI_COMMON_AP", apVal.ToNumberString());
 		}
