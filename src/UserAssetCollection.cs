@@ -35,15 +35,15 @@ public class UserAssetCollection
     }
 
     /// <summary>
-    /// Only positive wallet amounts are added. The cards are read only after checking hero, not
-    /// cards, for null.
+    /// Only positive wallet amounts are added. The cards are read only after checking them for
+    /// null.
     /// </summary>
     public UserAssetCollection(MatchResultReturnServerData matchResultReturnServerData, bool shouldGroup = true)
     {
         foreach (KeyValuePair<MainUIConfig.WalletData, int> walletData in matchResultReturnServerData.wallets)
             AssignFromResultServerData(walletData.Key.userAssetType, walletData.Value);
 
-        if (matchResultReturnServerData.hero != null)
+        if (matchResultReturnServerData.cards != null)
             foreach (ServerCardResultData card in matchResultReturnServerData.cards)
                 AddAsset(new UserAsset(UserAsset.Type.HERO, card.cardID, card.level, 1), shouldGroup);
 
