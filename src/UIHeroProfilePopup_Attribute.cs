@@ -145,9 +145,9 @@ public class UIHeroProfilePopup_Attribute : iMono
         // The equipment section is hidden entirely when the hero has no equipment in either slot.
         equipmentSection_RTs.gameObject.SetActive(heroData.haveEquipment1 || heroData.haveEquipment2);
 
-        // Shows the experience still needed, currentMaxExp minus currentBaseExp. For example, 1000
-        // - 400 shows 600.
-        nextExpLabel.text = Translate.T("HERO_PROFILE_EXP_LEFT", heroData.currentMaxExp - heroData.currentBaseExp);
+        // Shows the experience still needed, currentMaxExp minus the hero's exp. For example, 1000
+        // - 700 shows 300; at max level it shows 0.
+        nextExpLabel.text = Translate.T("HERO_PROFILE_EXP_LEFT", heroData.isMaxLevel ? 0 : heroData.currentMaxExp - heroData.currentExp);
         expProgressImage.fillAmount = heroData.expProgress;
 
         HeroProfile_TextureRawBundle profileBundle = AssetBundleController.GetInstance().GetTextureRawBundle<HeroProfile_TextureRawBundle>(heroData.GetSpriteName(UIHeroData.SpriteType.PROFILE));
