@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Battle units (J12/J14 unit side): heroes and monsters spawned by the battle scene, the hit of a
+/// Battle units (stage battle, unit side): heroes and monsters spawned by the battle scene, the hit of a
 /// flicked hero, statuses over the rounds, element / critical / block rules, save and load.
 /// </summary>
 public class BattleUnitTests : IDisposable

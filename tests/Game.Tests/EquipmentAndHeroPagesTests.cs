@@ -14,7 +14,7 @@ using GS = GameServerStandIn::GameServer;
 namespace GameTests
 {
 	/// <summary>
-	/// J3 equipment bag, J4 equipment fuse plan, J5 hero upgrade: a player on the game-server stand-in
+	/// The equipment bag, the equipment fuse plan and the hero upgrade: a player on the game-server stand-in
 	/// (in-process, free port) logs in with stored credentials (the token reply syncs his state into the
 	/// local DB), the main scene is loaded as the host registers it, the page is opened with
 	/// MainUIController.PageShow and its buttons, grid cells and popup buttons are pressed as a player would.
@@ -141,7 +141,7 @@ namespace GameTests
 
 		#endregion
 
-		#region J3 equipment bag
+		#region equipment bag
 
 		[Fact]
 		public void EquipmentBag_SellOneWithConfirmation_ThenFavouriteIsSentOnLeavingForTheFusePage()
@@ -271,7 +271,7 @@ namespace GameTests
 
 		#endregion
 
-		#region J4 equipment fuse plan
+		#region equipment fuse plan
 
 		[Fact]
 		public void EquipmentFuse_PickMaterialApplyAndConfirm_SendsThePlan_AndANewPlanStartsOnTheUpgradedTarget()
@@ -372,7 +372,7 @@ namespace GameTests
 
 		#endregion
 
-		#region J5 hero upgrade
+		#region hero upgrade
 
 		int StartingHero(int cardID)
 		{

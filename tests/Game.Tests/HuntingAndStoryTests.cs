@@ -16,9 +16,9 @@ using GS = GameServerStandIn::GameServer;
 namespace GameTests
 {
 	/// <summary>
-	/// J16: the hunting lobby of two players against the server stand-in's hunting socket, driven
+	/// The hunting lobby of two players against the server stand-in's hunting socket, driven
 	/// through UIHuntingController, TempSocket and HuntingAPI as the hunting pages call them.
-	/// J17: the shared random seeds, reserve heroes, the team's and the boss's fall and give up of TempSceneController_Hunter, its HUD's slots and chat, its damage and hurt. J18: a story script played by
+	/// The shared random seeds, reserve heroes, the team's and the boss's fall and give up of TempSceneController_Hunter, its HUD's slots and chat, its damage and hurt. A story script played by
 	/// StoryDialogueHandler on the registered story scene.
 	/// </summary>
 	public class HuntingAndStoryTests : IDisposable
@@ -84,7 +84,7 @@ namespace GameTests
 			}
 		}
 
-		#region hunting lobby (J16)
+		#region hunting lobby
 
 		/// <summary>
 		/// One player's device. The hunting client is singletons (SocketController, TempSocket,
@@ -595,7 +595,7 @@ namespace GameTests
 
 		#endregion
 
-		#region hunting battle seeds (J17)
+		#region hunting battle seeds
 
 		/// <summary>The server's battle state of a turn as a battle message brings it (through JSON, as the socket does).</summary>
 		static Dictionary<string, object> TurnState(GS.HuntingRoom room)
@@ -671,7 +671,7 @@ namespace GameTests
 
 		#endregion
 
-		#region story (J18)
+		#region story
 
 		/// <summary>
 		/// The story of stage 2 as the data set ships it: a first show of three lines (narration, Aria in two

@@ -17,7 +17,7 @@ using GS = GameServerStandIn::GameServer;
 namespace GameTests
 {
 	/// <summary>
-	/// J19 loading scene and downloads, J20 gacha, J21 small parts, J22 social login and local
+	/// The loading scene and downloads, the gacha, small parts, social login and local
 	/// notifications, each through the first commit's own code as the game joins it.
 	/// </summary>
 	public class LoadingGachaAndSmallPartsTests : IDisposable

@@ -15,7 +15,7 @@ using GS = GameServerStandIn::GameServer;
 namespace GameTests
 {
 	/// <summary>
-	/// J6-J11, the meta pages: a new player on the game-server stand-in (in-process, free port) logs in
+	/// The meta pages: a new player on the game-server stand-in (in-process, free port) logs in
 	/// as the cover page does (stored credentials, MemberLogin: the token reply syncs his whole state
 	/// into the local DB), the main scene is loaded as the host registers it, and the page is opened
 	/// with MainUIController.PageShow (popups with their own show call); buttons are pressed through
@@ -87,7 +87,7 @@ namespace GameTests
 				return player.Find(table, key, value)[field];
 		}
 
-		#region J7 achievements
+		#region achievements
 
 		static List<UIAchievementList_ListViewObject> Rows(MainUICanvas page)
 		{
@@ -158,7 +158,7 @@ namespace GameTests
 
 		#endregion
 
-		#region J8 camp
+		#region camp
 
 		[Fact]
 		public void Camp_DailyGiftReady_PlantCollectsIt_ThenTheTimerCountsToTheNextAndASecondPressSendsNothing()
@@ -205,7 +205,7 @@ namespace GameTests
 
 		#endregion
 
-		#region J9 classroom
+		#region classroom
 
 		[Fact]
 		public void Classroom_LessonsGroupedByAreaThenCategory_ALessonOpensItsPagesAndClosesAfterTheLast()
@@ -239,7 +239,7 @@ namespace GameTests
 
 		#endregion
 
-		#region J11 player info and title bar
+		#region player info and title bar
 
 		static void SetStamina(GS.UserState u, int ap, DateTime updateDate)
 		{
@@ -318,7 +318,7 @@ namespace GameTests
 
 		#endregion
 
-		#region J6 hero profile popup
+		#region hero profile popup
 
 		[Fact]
 		public void HeroProfile_ShowsTheBagHero_AndBackLeavesZoomThenStoryThenTheSkillThenThePopup()

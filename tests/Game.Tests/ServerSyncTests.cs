@@ -11,7 +11,7 @@ using Xunit;
 namespace GameTests
 {
 	/// <summary>
-	/// J2: ServerConnection's requests against a fake server, the reply's sync applied to DB and
+	/// ServerConnection's requests against a fake server, the reply's sync applied to DB and
 	/// (through SYNC_DONE and RuntimeDBListener) to RuntimeDB, and the ServerEvent sent out.
 	/// The device holds an account (user 7) but no token, so each request is parked and sent
 	/// after the token renewal (auth "authorization", then auth "token"), as the game does.

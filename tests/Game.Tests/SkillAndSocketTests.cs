@@ -13,9 +13,9 @@ using GS = GameServerStandIn::GameServer;
 namespace GameTests
 {
 	/// <summary>
-	/// J16/J17 socket side: SocketController against a fake hunting server, driven by the lobby
+	/// Hunting lobby and battle, socket side: SocketController against a fake hunting server, driven by the lobby
 	/// chain of TempSocket_man (connect, init, getDistrict, getLobby) and by the callbacks the
-	/// hunting battle sets. J13: a hero's super skill through SuperSkillsController on a battle scene.
+	/// hunting battle sets. A hero's super skill through SuperSkillsController on a battle scene.
 	/// </summary>
 	public class SkillAndSocketTests : IDisposable
 	{

@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using GS = GameServerStandIn::GameServer;
 
-// J12, scene side: a small stage parsed by StageDataLoader as the server reply would be, the battle
+// Stage battle, scene side: a small stage parsed by StageDataLoader as the server reply would be, the battle
 // scene (TempSceneController) run through its states by the frame loop, a hero flick turn, the
 // monsters' turn, win, lose, save and resume.
 public class StageBattleTests : IDisposable

@@ -13,7 +13,7 @@ using UnityEngine.UI;
 using Xunit;
 using GS = GameServerStandIn::GameServer;
 
-// J10 and J15 through the game-server stand-in (in process, on a free port): a player logged in
+// Through the game-server stand-in (in process, on a free port): a player logged in
 // with stored credentials (full sync into the local DB), the main scene as the host builds it, the
 // stage info popup opened as the world map would, its battle-start checks, the stage start; then
 // the main scene after a match showing the battle result (submit, popups, then home or story).

@@ -14,7 +14,7 @@ using Stub = GameServerStandIn::GameServer;
 namespace GameTests
 {
 	/// <summary>
-	/// J1: the start, from the cover page to the main screen, against the game-server stand-in
+	/// The start, from the cover page to the main screen, against the game-server stand-in
 	/// running in this process (its addresses given to the game through GAME_SERVER_URL and
 	/// GAME_SOCKET_URL). The scenes are registered as host/Program.cs does.
 	/// </summary>
