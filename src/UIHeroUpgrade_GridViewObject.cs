@@ -46,7 +46,7 @@ public class UIHeroUpgrade_GridViewObject : GridViewObject
         // Index of this hero in the selection list, or -1 when not selected.
         var selectedIndex = data.GetSelectedIndex.Invoke(data.heroData.bagID);
 
-        var isOkToSelect = selectedIndex >= 0;
+        var isSelected = selectedIndex >= 0;
         var valueType = SortAndFilter.GetHeroIconValueType(SortAndFilter.Type.HERO_UPGRADE);
 
         var visibleType = SlotIcon.VisibleType.NORMAL;
@@ -55,7 +55,7 @@ public class UIHeroUpgrade_GridViewObject : GridViewObject
 
         // Once the limit is reached, heroes not yet selected are drawn dark; this
         // overrides the dim look from the filter.
-        if (!isOkToSelect && data.IsMaxSelection.Invoke())
+        if (!isSelected && data.IsMaxSelection.Invoke())
             visibleType = SlotIcon.VisibleType.DARK;
 
         slotIcon.Setup(new SlotIconData(data.heroData, true, true)
