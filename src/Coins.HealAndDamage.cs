@@ -110,7 +110,7 @@ public abstract partial class Coins : BattleObject
                     }
                     // The stored overflow is spent by the follow-up attack started here, and
                     // ReportDoDamageOn reads aaHealExtraDamageValue.
-                    StartCoroutine((this as Heros).tempAttackAnimator.Gogogo(this, (this as Heros).getTargetInRange()));
+                    StartCoroutine((this as Heros).tempAttackAnimator.PlayNormalAttack(this, (this as Heros).getTargetInRange()));
                 }
             }
         }

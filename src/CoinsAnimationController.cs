@@ -47,7 +47,7 @@ public class CoinsAnimationController : MonoBehaviour
 	/// <summary>
 	/// The normal attack of from on the targets. Returns once every hit is dealt.
 	/// </summary>
-	public IEnumerator Gogogo(Coins from, List<BattleObject> targets)
+	public IEnumerator PlayNormalAttack(Coins from, List<BattleObject> targets)
 	{
 		if (from == null || targets == null || targets.Count == 0)
 			yield break;

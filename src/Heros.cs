@@ -320,7 +320,7 @@ public class Heros : Coins
 		int count = 0;
 		if (targets.Count > 0 && tempAttackAnimator != null)
 		{
-			yield return StartCoroutine(tempAttackAnimator.Gogogo(this, targets));
+			yield return StartCoroutine(tempAttackAnimator.PlayNormalAttack(this, targets));
 			count = targets.Count;
 		}
 		AfterAttack(count);

@@ -306,7 +306,7 @@ public class Monster : Coins
 			BeforeAttack();
 			yield return new WaitForSeconds(BattleFieldCamera.getInstance().objectAttack(this, attackHerosList));
 			if (tempAttackAnimator != null)
-				yield return StartCoroutine(tempAttackAnimator.Gogogo(this, new List<BattleObject>(attackHerosList)));
+				yield return StartCoroutine(tempAttackAnimator.PlayNormalAttack(this, new List<BattleObject>(attackHerosList)));
 			AfterAttack(count);
 		}
 		if (mDisplayController != null)
