@@ -836,8 +836,8 @@ public partial class ServerConnection : MonoBehaviour
     }
 
     /// <summary>
-    /// This clears mRequest even when request is null, so the next SendRequest is not held back by
-    /// a finished call.
+    /// This clears mRequest even when request is null, so the next SendRequest finds no finished
+    /// call to destroy.
     /// </summary>
     public void DestroyRequest(ServerRequest request)
     {
