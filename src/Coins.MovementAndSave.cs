@@ -739,10 +739,12 @@ public abstract partial class Coins : BattleObject
             hiddenCoinValueList = new List<HiddenCoinValue>();
         }
 
-        data.hiddenCoinValue = new List<HiddenCoinValueData>();
-        foreach (HiddenCoinValue h in hiddenCoinValueList)
+        // The saved hidden values come back as they were: an installed one's HP is already in the
+        // saved HP.
+        hiddenCoinValueList.Clear();
+        foreach (HiddenCoinValueData h in data.hiddenCoinValue)
         {
-            data.hiddenCoinValue.Add(h.save());
+            hiddenCoinValueList.Add(new HiddenCoinValue(this, h));
         }
 
         // Refreshed last so the bar shows the restored statuses.

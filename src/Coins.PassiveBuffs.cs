@@ -461,12 +461,11 @@ public abstract partial class Coins : BattleObject
 						}
 					}
 				}
+            }
 
-				// The target's link cut reduces the hit once per passive skill in the loop, so two
-				// skills at 0.2 give 0.8 * 0.8 = 0.64 of the damage.
-				if ( (target as Coins).mLinkDamageDown != 0) {
-					damage -= damage * (target as Coins).mLinkDamageDown;
-				}
+            // The target's link cut reduces the hit once, whatever passive skills the attacker has.
+            if ( (target as Coins).mLinkDamageDown != 0) {
+                damage -= damage * (target as Coins).mLinkDamageDown;
             }
         }
         if (suckHpValue > 0)

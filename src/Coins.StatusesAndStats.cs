@@ -539,20 +539,4 @@ public abstract partial class Coins : BattleObject
 				hiddenCoinValueList.RemoveAt(i);
 		}
 	}
-
-	/// <summary>
-	/// Puts back the hidden values of a save (their HP is already in the saved HP, so they are
-	/// marked installed without adding it again).
-	/// </summary>
-	protected void restoreHiddenCoinValues(List<HiddenCoinValueData> saved)
-	{
-		hiddenCoinValueList = new List<HiddenCoinValue>();
-		if (saved == null)
-			return;
-		foreach (HiddenCoinValueData d in saved)
-		{
-			if (d != null)
-				hiddenCoinValueList.Add(new HiddenCoinValue(this, d));
-		}
-	}
 }

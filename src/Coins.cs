@@ -648,9 +648,8 @@ public abstract partial class Coins : BattleObject
 		if (!N) return;
 		int tileID = TempSceneController.GetInstance().mTileMap.GetTileIdAtPositionForSmartCity(transform.position);
 		tk2dRuntime.TileMap.TileInfo info = TempSceneController.GetInstance().mTileMap.GetTileInfoForTileId(tileID);
-		// info is read without a null check here, unlike CheckInLava and AddLavaEffect, so the
-		// tile lookup has to succeed for coins carrying Fire or FlowerPowder.
-		if (info.type == Stage.TileType.SEA) {
+		// Off the map there is no tile info, as in CheckInLava and AddLavaEffect.
+		if (info != null && info.type == Stage.TileType.SEA) {
 			if (currentFireStatus.theStatus == CoinsStatus.status.FlowerPowder) {
 				RemoveStatus(CoinsStatus.status.FlowerPowder);
 				StatisticController.GetInstance().AddToBattleStat(BattleStatName.Clean_Flower, 1);

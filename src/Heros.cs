@@ -573,11 +573,7 @@ public class Heros : Coins
 
 	public override void load(BattleObjectData data)
 	{
-		// Coins.load rebuilds data.hiddenCoinValue from the live list, so the saved one is kept
-		// aside first.
-		List<HiddenCoinValueData> savedHidden = data.hiddenCoinValue;
 		base.load(data);
-		restoreHiddenCoinValues(savedHidden);
 		actioned = data.actioned;
 		moveAgain = data.moveAgain;
 		canFlyMod = data.canFlyMod;

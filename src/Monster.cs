@@ -629,11 +629,7 @@ public class Monster : Coins
 
 	public override void load(BattleObjectData data)
 	{
-		// Coins.load rebuilds data.hiddenCoinValue from the live list, so the saved one is kept
-		// aside first.
-		List<HiddenCoinValueData> savedHidden = data.hiddenCoinValue;
 		base.load(data);
-		restoreHiddenCoinValues(savedHidden);
 		mRemainRound = data.remainRound;
 		callMonsterID = data.callMonsterID;
 		isAutoSpawn = data.isAutoSpawn;

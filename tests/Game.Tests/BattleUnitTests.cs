@@ -88,9 +88,12 @@ public class BattleUnitTests : IDisposable
 	[Fact]
 	public void FlickedHeroHitsMonsterItCollidedWith()
 	{
-		// Touching an enemy halves its defence for the hit (link passive).
-		Stage(new List<BattleHeroServerData> { HeroData(1, Nature.Element.FIRE, 0f, 0f, "{\"linkEnemy\":{\"def\":-0.5}}") },
-			MonsterData(11, Nature.Element.WOOD, 4f, 0f));
+		// Touching an enemy halves its defence for the hit (link passive); after its move the hero
+		// takes half damage (its own link cut).
+		EnermyServerData strong = MonsterData(11, Nature.Element.WOOD, 4f, 0f);
+		strong.atk = 200;
+		Stage(new List<BattleHeroServerData> { HeroData(1, Nature.Element.FIRE, 0f, 0f, "{\"linkEnemy\":{\"def\":-0.5},\"amDamageDown\":{\"DownP\":0.5}}") },
+			strong);
 		Heros hero = scene.SpawnHeroes()[0];
 		Monster monster = scene.SpawnMonster(0, 0);
 		Assert.Equal(1000f, (float)monster.hP);
@@ -115,6 +118,12 @@ public class BattleUnitTests : IDisposable
 		// 100² / (5 × 25) = 80, × 1.3 for the first melee hit, × 1.5 fire on wood = 156.
 		Assert.Equal(1000f - 156f, (float)monster.hP);
 		Assert.True(hero.actioned);
+
+		// The monster has no passive skill; its hit is still cut once.
+		float hp = hero.hP;
+		monster.ReportDoDamageOn(hero, monster, 1, true);
+		// 200² / (5 × 40) = 200, × 0.5 wood on fire, × 0.5 the cut.
+		Assert.Equal(50f, hp - (float)hero.hP);
 	}
 
 	[Fact]
@@ -154,6 +163,22 @@ public class BattleUnitTests : IDisposable
 		Assert.Equal(BattleProcess.RoundStates.HEROSTART, scene.roundState);
 		Assert.False(hero.CheckContainStatus(CoinsStatus.status.Stunned));
 		Assert.True(hero.canAction());
+
+		// A burning hero that stops where the map has no tile ends its move with no exception.
+		hero.AddStatus(monster, CoinsStatus.status.Fire, 2);
+		scene.GetFlick(new Vector2(-1f, 0f), 0.5f, 0.2f, false);
+		TextWriter console = Console.Error;
+		StringWriter log = new StringWriter();
+		Console.SetError(log);
+		try
+		{
+			EngineLoop.Step();
+			hero.setPosition(-99f, 0f);
+			Frames(600, () => scene.roundState == BattleProcess.RoundStates.MONSTERLOOP);
+		}
+		finally { Console.SetError(console); }
+		Assert.DoesNotContain("Exception", log.ToString());
+		Assert.True(hero.CheckContainStatus(CoinsStatus.status.Fire));
 	}
 
 	[Fact]
@@ -198,6 +223,10 @@ public class BattleUnitTests : IDisposable
 		monster.AddStatus(hero, CoinsStatus.status.DefDown, new SuperSkillStatus(SuperSkillStatusType.DEFDOWN, 3, 0.2f), Nature.Element.NO);
 		monster.DirectDamage(100f);
 		monster.setPosition(2f, 3f);
+		// A hidden value of a super skill (installed: its HP is in the HP above) with 2 rounds left.
+		HiddenCoinValue hidden = new HiddenCoinValue(monster, 2, 10, 0, 0, 0);
+		hidden.installed = true;
+		monster.hiddenCoinValueList.Add(hidden);
 		float defence = monster.defence;
 		Assert.Equal(40f, defence); // 50 × (1 − 0.2)
 
@@ -211,6 +240,9 @@ public class BattleUnitTests : IDisposable
 		Assert.Equal(defence, (float)loaded.defence);
 		Assert.Equal(3, loaded.getStatus(CoinsStatus.status.DefDown).remain);
 		Assert.Equal(2, loaded.getStatus(CoinsStatus.status.Posion).remain);
+		HiddenCoinValue loadedHidden = Assert.Single(loaded.hiddenCoinValueList);
+		Assert.Equal(new[] { 2, 10 }, new[] { loadedHidden.remain, loadedHidden.atk });
+		Assert.True(loadedHidden.installed);
 		// The loaded poison still works on its owner: 15 at the start of its round.
 		loaded.StartSelfRound();
 		Assert.Equal(885f, (float)loaded.hP);
