@@ -71,6 +71,7 @@ public class DB_Test_Controller : UIController
         EventManager.GetInstance().addEventListener(ServerEvent.FORMATION.ToString(), this.gameObject, "SubmitFormationEventHandler");
         EventManager.GetInstance().addEventListener(ServerEvent.EVOLUTION.ToString(), this.gameObject, "EvolutionEventHandler");
         EventManager.GetInstance().addEventListener(ServerEvent.POWERUP.ToString(), this.gameObject, "ProgressionEventHandler");
+        EventManager.GetInstance().addEventListener(ServerEvent.POWERUP_EQUIPMENT.ToString(), this.gameObject, "ProgressionEventHandler");
         EventManager.GetInstance().addEventListener(ServerEvent.SELL_HERO.ToString(), this.gameObject, "SellHeroEventHandler");
         EventManager.GetInstance().addEventListener(ServerEvent.SELL_EQUIPMENT.ToString(), this.gameObject, "SellEquipEventHandler");
         EventManager.GetInstance().addEventListener(ServerEvent.SET_FAV.ToString(), this.gameObject, "SetFavEventHandler");
@@ -627,6 +628,15 @@ public class DB_Test_Controller : UIController
                 }
             }            
         }
+        // The first piece collected is upgraded with the second as its material; without such a
+        // pair nothing is sent.
+        UIEquipFuseHistory history = mergeEquips.Count < 2 ? null : new UIEquipFuseHistory(new UIEquipmentData(m_equipList.Find(e => e.equipBagID == mergeEquips[0])));
+        if (history == null || !history.AddAnotherEquip(new UIEquipmentData(m_equipList.Find(e => e.equipBagID == mergeEquips[1]))))
+        {
+            comment.text = comment.text + Environment.NewLine + "You don't have two pieces of equipment that can fuse.";
+            return;
+        }
+        ServerConnection.GetInstance().EquipmentProgression(new List<UIEquipFuseHistory> { history });
         HideAllButtons();
         comment.text = comment.text + Environment.NewLine + " Connecting To Server.";
     }

@@ -374,5 +374,33 @@ namespace GameTests
 		}
 
 		#endregion
+
+		#region developer test screen
+
+		[Fact]
+		public void DeveloperScreen_EquipmentProgression_SendsTheFirstTwoFreePieces_AndTheReplyFreesTheButtons()
+		{
+			lock (GS.Store.Lock)
+				player = GS.NewUser.Create("Dev", "test");
+			PlayerPrefs.SetInt("UserId", player.userID);
+			PlayerPrefs.SetString("Secret", player.secret);
+			PlayerPrefs.Save();
+			SceneManager.LoadScene(Scenes.DB_TEST);
+			DB_Test_Controller screen = UnityEngine.Object.FindObjectOfType<DB_Test_Controller>();
+			EngineLoop.Step();
+			screen.Login();
+			Pump(() => screen.comment.text.Contains("Success"), "login");
+
+			// The starting bag holds two of equipment 1, then two of equipment 2: the first takes the second.
+			List<EquipBagSyncData> bag = ServerConnection.GetInstance().GetEquipmentList();
+			screen.EquipmentProgression();
+			Assert.False(screen.equipProgressionBtn.interactable);
+			Pump(() => screen.equipProgressionBtn.interactable, "the upgrade reply");
+			Assert.Equal(2, Convert.ToInt32(ServerRow("equipBag", "equipBagID", bag[0].equipBagID, "level")));
+			lock (GS.Store.Lock)
+				Assert.Null(player.Find("equipBag", "equipBagID", bag[1].equipBagID));
+		}
+
+		#endregion
 	}
 }
