@@ -57,10 +57,8 @@ public class UIHuntingHome_MainUICanvas : HuntingUICanvas
             DownloadAssets(
                 () =>
                 {
-                    // RefreshLayout already calls base.Setup, so base.Setup runs twice on this
-                    // path, and HuntingUICanvas.Setup adds the hunting listeners each time.
+                    // RefreshLayout calls base.Setup, which adds the hunting listeners.
                     RefreshLayout();
-                    base.Setup();
                 });
         });
     }

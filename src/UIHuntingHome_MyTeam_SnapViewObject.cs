@@ -121,9 +121,9 @@ public class UIHuntingHome_MyTeam_SnapViewObject : SnapViewObject
         {
             dotImages[i].gameObject.SetActive(true);
 
-            // Highlights the dot at serverIndex; if skipped teams leave serverIndex at or past the
-            // dot count, no dot is highlighted.
-            if (i == dataWrapper.serverIndex)
+            // Highlights the dot of the card's place among the shown teams (teams without a leader
+            // are not shown, so serverIndex may differ from it).
+            if (i == dataWrapper.snapViewIndex)
             {
                 dotImages[i].color = Common.Hex2Color("#94672c");
             }

@@ -295,6 +295,37 @@ namespace GameTests
 			Assert.Equal(ScreenId.HUNTER, ((SwitchSceneParam)GlobalData.GetInstance().paramToNextScene).nextScene);
 		}
 
+		[Fact]
+		public void HomePage_ATeamBehindOneWithoutLeader_LightsItsOwnPlaceAmongTheShownTeams()
+		{
+			Device a = NewPlayer("Dots");
+			Use(a);
+			// Team 1 keeps its leader, team 2 stays empty, team 3 gets the other starting heroes.
+			List<Team> teams = ServerConnection.GetInstance().GetTeamList();
+			List<BagHeroes> starting = teams[0].heroes;
+			teams[0].heroes = starting.Take(1).ToList();
+			teams[2].heroes = starting.Skip(1).ToList();
+			ServerConnection.GetInstance().SetTeam(teams);
+			Pump(() => ServerConnection.GetInstance().GetTeamList()[2].heroes.Count > 0, "the teams set");
+			SceneManager.LoadScene(ScreenId.MAIN_SCREEN);
+			MainUIController main = MainUIController.GetInstance();
+			Pump(() => main.currentPage == MainUIController.MainUIPage.MAIN && !main.fading, "home page");
+			main.PageShow(MainUIController.MainUIPage.HUNTING_CHAPTER_SELECTION, true);
+			Pump(() => main.currentCanvas is UIHuntingChapterSelection_MainUICanvas && main.currentCanvas.isShown && !main.fading, "hunting chapters");
+			UnityEngine.Object.FindObjectsOfType<UIHuntingBanner>().First(b => b.gameObject.activeInHierarchy).GetComponent<Button>().onClick.Invoke();
+			Pump(() => main.currentCanvas is UIHuntingHome_MainUICanvas && main.currentCanvas.isShown && !main.fading, "hunting home");
+
+			// Two teams are shown: two dots on each card, the card's own one lit.
+			Color lit = Common.Hex2Color("#94672c");
+			UIHuntingHome_MyTeam_SnapViewObject[] cards = main.currentCanvas.GetComponentsInChildren<UIHuntingHome_MyTeam_SnapViewObject>();
+			Assert.Contains(cards, c => c.snapViewIndex == 1);
+			foreach (UIHuntingHome_MyTeam_SnapViewObject card in cards)
+			{
+				Image[] dots = card.dotContainer_RT.GetComponentsInChildren<Image>().Where(x => x.transform.parent == card.dotContainer_RT).ToArray();
+				Assert.Equal(new[] { card.snapViewIndex == 0, card.snapViewIndex == 1 }, dots.Select(x => x.color == lit));
+			}
+		}
+
 		/// <summary>The battle's turn messages of a type that the current device's socket gets.</summary>
 		static List<Dictionary<string, object>> Listen(string type)
 		{
